@@ -1,0 +1,313 @@
+/*
+ * Prepares a secondary dialog when it opens. After base setup it caches the app data, canvas and
+ * form manager singletons and resets the jingle and frame counters. It then sets the two soft-key
+ * labels from the row for type_. Next it branches on type_ to fill the fields the dialog draws
+ * from: menu entries through AddMenu, a laid-out manual page, score lines, event resources,
+ * filtered lists of discovered branches, plans, categories and titles, or market popularity.
+ * Several branches read page_, select_, rackX_, rackY_, arg1_ and human_, so those must be set
+ * before Init is called, and it always returns true.
+ */
+using System;
+using java.lang;
+using java.util;
+using kairo.unity;
+using kairo.unity.ui;
+using kairo.unity.util;
+using game;
+using data;
+using main;
+namespace form {
+
+	public partial class SubForm : MyFormBase {
+
+		public override bool Init ()
+		{
+			base.Init ();
+
+			apdat_  = AppData.GetInstance ();
+			canvas_ = Canvas.GetInstance ();
+			formMan_ = FormManager.GetInstance ();
+			canvas_.DecideKeyState ();
+
+			// Stays -1 unless one of the find or level-up types below sets it to 3.
+			jingle_     = -1;
+			frame_      = 0;
+		
+		// ソフトラベルの決定
+			int[] labels = softLabels_[type_];
+			// The row for type_ holds two indices into AppData.softLabels_, one for each soft key.
+			SetSoftLabel (AppData.softLabels_[labels[0]],
+						  AppData.softLabels_[labels[1]]);
+
+		// 子フォームタイプに応じた項目などの生成
+			if (type_ == 2) {
+				// menus_ is cleared first, and select_ is then reset to 0 if it lies outside the
+				// four entries; for example, 4 becomes 0.
+				menus_ = null;
+				AddMenu (6, 1);
+				AddMenu (9, 1);
+				AddMenu (7, 1);
+				AddMenu (0, 1);
+				if (select_ < 0 || select_ >= menus_.Length) select_ = 0;
+
+			} else if (type_ == 3) {
+				AddMenu (8, 1);
+				// The second argument is 1 only while save int 14 is below 3.
+				if (apdat_.save_.ints [14] < 3) {
+					AddMenu (10, 1);
+				} else {
+					AddMenu (10, 0);
+				}
+			
+			} else if (type_ == 4) {
+				AddMenu (11, 1);
+				AddMenu (12, 1);
+				AddMenu (MENU_REPORT, 1);
+			} else if (type_ == 5) {
+				AddMenu (1, 1);
+				AddMenu (2, 1);
+				AddMenu (3, 1);
+				AddMenu (4, 1);
+				AddMenu (5, 1);
+			
+			} else if (type_ == 8) {
+				textLay_ = new TextLayout ();
+				// Text for manual page page_ is wrapped to a 176 by 124 area with 6 of line
+				// spacing.
+				textLay_.SetSize (176, 124);
+				textLay_.SetLineSpace (6);
+				textLay_.SetText (apdat_.manualTexts_[page_]);
+				textLay_.Flush ();
+			} else if (type_ == 9) { 
+				InitDialog ("游戏保存中", string.Empty);
+
+			} else if (type_ == 10) {
+
+			} else if (type_ == 12) {
+			// Raw value per score line; slots 4 and 10 stay 0 here and are filled later as
+			// subtotals.
+			long[] tmps = new long[11];
+			edItems_ = new string[11];
+			edPoints_ = new long[11];
+			edEffectPoints_ = new long[11];
+			
+			tmps[0] = apdat_.save_.lngs [0];
+			
+			tmps[1] =  apdat_.save_.ints [11];
+			
+			for (int i = 0; i < apdat_.recordTotalComeShopJobCount_.Length; i++) tmps[2] += apdat_.recordTotalComeShopJobCount_[i];
+			
+			for (int i = 0; i < apdat_.recordPackingCount_.Length; i++) tmps[3] += apdat_.recordPackingCount_[i];
+			
+			for (int i = 0; i < apdat_.categoryLevel_.Length; i++) tmps[5] += apdat_.categoryLevel_[i];
+			
+			for (int i = 0; i < apdat_.maps_.Length; i++) 
+				tmps[6] += apdat_.maps_[i].GetFamous ();
+			
+			for (int i = 0; i < apdat_.titleLevel_.Length; i++) 
+				tmps[7] += AppData.ClampMin (apdat_.titleLevel_[i], 0);
+			
+			for (int i = 0; i < apdat_.searchEventsState_.Length; i++) 
+				if (apdat_.searchEventsState_[i] == 2) tmps[8]++;
+			
+			tmps[9] = apdat_.recordTotalItemProfit_;
+			
+			for (int i = 0; i < tmps.Length; i++) 
+				edPoints_[i] = tmps[i]*POINT_MUL[i];
+			
+			long[][] moneyLevels = new long[][] {
+				new long[]{ 5000, 10000 },
+				new long[]{ 10000, 10000 },
+				new long[]{ 50000, 10000 },
+				new long[]{ 100000, 10000 },
+				new long[]{ 500000, 10000 },
+				new long[]{ 1000000, 10000 },
+				new long[]{ 1000000, 10000 },
+				new long[]{ 50000000, 10000 }
+			};
+			
+			// Money is scored by tiers. Each tier takes how many of its units fit in the
+			// remainder, capped at 10000, subtracts them and adds the count. For 60,000,000 the
+			// first tier gives 12000, capped to 10000, leaving 10,000,000, and the next tier gives
+			// 1000, for 11000 points in total.
+			edPoints_[0] = 0;
+			long tmpt = tmps[0];
+			for (int i = 0; i < moneyLevels.Length; i++) {
+				long tmpi = AppData.ClampMax (tmpt / moneyLevels[i][0], moneyLevels[i][1]);
+				tmpt -= moneyLevels[i][0] * tmpi;
+				edPoints_[0] += tmpi;
+			}
+			
+			// The subtotal is stored in both arrays so its text line shows the subtotal.
+			tmps[4] = edPoints_[4] = edPoints_[0] + edPoints_[1] + edPoints_[2] + edPoints_[3];
+			
+			// The grand total adds the scaled points of slots 4 to 6 but the raw, unscaled values
+			// of slots 7 to 9.
+			tmps[10] = edPoints_[10] = edPoints_[4] + edPoints_[5] + edPoints_[6] + tmps[7] + tmps[8] + tmps[9];
+			
+			// Each line shows tmps, not edPoints_, so the money line prints the money itself
+			// rather than its tier points.
+			for (int i = 0; i < edPoints_.Length; i++)
+				edItems_[i] = StringUtil.Replace (POINT_STR[i], "<0>", AppData.CommaSeparate (tmps[i]));
+			
+			// イベント
+			} else if (type_ == 6) {
+				resEvents_ = new ResourceManager[EVENT_END];
+				SetEvent (0);
+
+			// 支店一覧
+			} else if (type_ == TYPE_RACK_SETUP) {
+				Vector buff;
+				
+				// 発見済みの支店をリストに
+				buff = new Vector ();
+				for (int i = 0; i < apdat_.findRacks_.Length; i++)
+					if (apdat_.findRacks_[i])
+						buff.AddElement (new JInteger (i));
+				// Holds the indices of discovered branches in ascending order.
+				rackList_ = apdat_.IntegerVectorToIntAry (buff);
+				
+				// 支店インデックス
+				rackIndex_ = apdat_.GetRackFromPoint (rackX_, rackY_);
+
+			// 支店情報
+			} else if (type_ == TYPE_RACK_INFO) {
+				rackIndex_ = apdat_.GetRackFromPoint (rackX_, rackY_);
+				// The list holds only column 2 of the selected branch's row.
+				rackList_ = new int[]{apdat_.racks_[rackIndex_][2]};
+
+			// 品物計画内訳
+			} else if (type_ == TYPE_WORKER_PLAN) {
+				TMap map = apdat_.maps_ [apdat_.save_.ints [5]];
+				Vector buff = new Vector ();
+				
+				// リスト作成
+				for (int i = 0; i < apdat_.findPlans_.Length; i++) {
+					if (!apdat_.findPlans_ [i])
+						continue;
+					
+					PlanData plan = apdat_.planData_ [i];
+					// A type 1 plan gives one entry with -1 for both slot and worker.
+					if (plan.type_ == 1)
+						buff.AddElement (new int[]{i, -1, -1});
+					// A type 2 plan gives one entry per non-empty treasure slot of the current
+					// map. It is paired with the last worker in workers_[1] whose plan and slot
+					// match, or -1 if none does.
+					if (plan.type_ == 2) {
+						for (int j = 0; j < map.treasureItems_.Length; j++) {
+							if (map.treasureItems_ [j] == -1)
+								continue;
+							
+							int id = -1;
+							for (int k = 0; k < apdat_.workers_[1].Length; k++) {
+								Human human = apdat_.workers_ [1] [k];
+								if (human == null)
+									continue;
+								if (human.plan_ == i && human.judgmentIndex_ == j)
+									id = k;
+							}
+							
+							buff.AddElement (new int[]{i, j, id});
+						}
+					}
+				}
+				
+				// 一時リスト転写
+				plans_ = new int[buff.Size ()][];
+				for (int i = 0; i < buff.Size (); i++)
+					plans_ [i] = (int[])buff.ElementAt (i);
+				
+				// Matches by reference; humanIndex_ keeps its previous value if human_ is not in
+				// the list.
+				for (int i = 0; i < apdat_.workers_[1].Length; i++) {
+					if (human_ == apdat_.workers_[1][i]) {
+						humanIndex_ = i;
+					}
+				}
+				
+			// 市場調査
+			} else if (type_ == TYPE_MARKET_RESEARCH) {
+				int[] pops = new int[apdat_.categories_.Length];
+				TMap map = apdat_.maps_ [arg1_];
+				
+				// 計算
+				for (int i = 0; i < map.popularity_.Length; i++) pops [i] = map.popularity_[i];
+				// The reported category gains 4*(a-b)/a in integer division. For example, a=10 and
+				// b=4 give 4*6/10 = 2.
+				if (apdat_.save_.ints[TYPE_STAFFS] > 0 && apdat_.save_.ints[MENU_REPORT] != -1) {
+					int index = apdat_.save_.ints[MENU_REPORT];
+					pops[index] += 4 * (apdat_.save_.ints[TYPE_COMMODITY_INFO]-
+										apdat_.save_.ints[TYPE_EMPLOY])/apdat_.save_.ints[TYPE_COMMODITY_INFO];
+				}
+				// Limits every popularity to the range 0 to 4.
+				for (int i = 0; i < pops.Length; i++) pops[i] = AppData.Clamp (pops[i], 0, 4);
+
+				Vector buff = new Vector ();
+				for (int i = 0; i < pops.Length; i++)
+					if (apdat_.findCategory_[i])
+						buff.AddElement (new int[]{i, pops[i]});
+				
+				marketResearch_ = new int[buff.Size ()][];
+				for (int i = 0; i < marketResearch_.Length; i++)
+					marketResearch_ [i] = (int[])buff.ElementAt (i);
+
+			// カテゴリ詳細
+			} else if (type_ == TYPE_CATEGORY_INFO) {
+				// One row of five per category: index, experience, experience for the next level
+				// and purchases.
+				categoryInfo_ = JTool.MakeArray<int[][]> (new int[]{ apdat_.categories_.Length, 5 });
+				for (int i = 0; i < categoryInfo_.Length; i++) {
+					categoryInfo_[i][0] = i;
+					categoryInfo_[i][1] = apdat_.categoryExp_ [i];
+					categoryInfo_[i][2] = apdat_.GetNextCategoryLevelExp (i);
+					categoryInfo_[i][3] = apdat_.categoryPurchase_ [i];
+				}
+				
+				Vector buff = new Vector ();
+				for (int i = 0; i < apdat_.findCategory_.Length; i++)
+					if (apdat_.findCategory_[i])
+						buff.AddElement (categoryInfo_ [i]);
+
+				// Only discovered categories remain, and column 0 keeps each row's original
+				// category index.
+				categoryInfo_ = new int[buff.Size ()][];
+				for (int i = 0; i < categoryInfo_.Length; i++)
+					categoryInfo_ [i] = (int[])buff.ElementAt (i);
+
+			// 品物追加
+			} else if (type_ == TYPE_COMMODITY_ADD) {
+				value1_ = 10;
+
+			// なにか入手
+			} else if (type_ == TYPE_FIND_MAP || type_ == TYPE_FIND_RACK || type_ == TYPE_FIND_CATEGORY || type_ == TYPE_FIND_ITEM || type_ == TYPE_FIND_PLAN || type_ == TYPE_CATEGORY_LEVELUP || type_ == TYPE_WORKER_LEVELUP) {
+				jingle_ = 3;
+
+			// 称号リスト
+			} else if (type_ == TYPE_TITLE_BOOK) {
+				Vector buff = new Vector ();
+				
+				// 称号レベルが設定されている称号を発見済みとして列挙
+				for (int i = 0; i < apdat_.titleLevel_.Length; i++)
+					if (apdat_.titleLevel_[i] != -1)
+						buff.AddElement (new JInteger (i));
+				titles_ = apdat_.IntegerVectorToIntAry (buff);
+				
+				// カーソル位置を現在の称号にセット
+				page_ = 0;
+				// The cursor starts on the current title, or at 0 if that title is not in the
+				// list.
+				for (int i = 0; i < titles_.Length; i++)
+					if (titles_[i] == apdat_.save_.ints[TYPE_WORKER_PLAN])
+						{ page_ = i; break; }
+
+			// セーブメニュー
+			} else if (type_ == TYPE_SAVE_MENU) {
+				AddMenu (MENU_CONTINUE, 1);
+				AddMenu (14, 1);
+				AddMenu (MENU_DELETE, 1);
+			}
+
+			return true;
+		}
+	}
+}
