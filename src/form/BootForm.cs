@@ -256,7 +256,7 @@ namespace form
             if(state_ == STATE_BOOT) {
                 
             } else if(state_ == STATE_LOAD) {
-                String s = LT("游戏启动中");
+                String s = LocalizeText("游戏启动中");
                 // The loop starts at WAIT, so frames 0 to 4 add no dot, and frame 15 adds dots at
                 // 4, 8 and 12.
                 for(int i = WAIT; i < frame_; i += WAIT) {
@@ -264,7 +264,7 @@ namespace form
                 }
                 LoadBox(g, s, loadCnt_, loadMax_);
             } else if(state_ == STATE_REGIST) {
-                String s = LT("验证中");
+                String s = LocalizeText("验证中");
                 for(int i = WAIT; i < frame_; i += WAIT) {
                     s += ".";
                 }

@@ -1,9 +1,7 @@
-using com;
 
 using game;
 using kairo.unity.ui;
 using kairo.unity.form;
-using kairo.unity.soundsystem;
 
 using java.io;
 using java.lang;

@@ -7,10 +7,10 @@
  * SetTouchValue, keyed by a type built with PackValue. Static helpers format numbers with
  * thousands separators, and format money by the saved currency setting and the current language.
  */
-using bririlin.unity.form;
-using bririlin.unity.util;
-using bririlin.unity.ui;
-using bririlin.unity.surface;
+using kairo.unity.form;
+using kairo.unity.util;
+using kairo.unity.ui;
+using kairo.unity.surface;
 using main;
 using surface;
 using java.lang;
@@ -261,7 +261,7 @@ namespace form
 				default:
 					// An unknown type throws only when Config.PRINT is set; otherwise it reads as
 					// 0.
-					if (bririlin.common.cfg.Config.PRINT)
+					if (kairo.common.cfg.Config.PRINT)
 						throw new System.ArgumentException("getTouchValue() : not found value type (" + type + ")");
 					return (0);
 			}
@@ -324,7 +324,7 @@ namespace form
 					formMan_.DrawAllForms();
 					break;
 				default:
-					if (bririlin.common.cfg.Config.PRINT)
+					if (kairo.common.cfg.Config.PRINT)
 						throw new System.ArgumentException("setTouchValue() : not found value type (" + type + ")");
 					break;
 			}

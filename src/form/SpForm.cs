@@ -3,11 +3,11 @@ using java;
 using java.lang;
 using java.util;
 using java.io;
-using bririlin.common.cfg;
-using bririlin.unity.io;
-using bririlin.unity.ui;
-using bririlin.unity.surface;
-using bririlin.unity.util;
+using kairo.common.cfg;
+using kairo.unity.io;
+using kairo.unity.ui;
+using kairo.unity.surface;
+using kairo.unity.util;
 using main;
 namespace form {
     public class SpForm:MyFormBase, JRunnable {
@@ -85,13 +85,13 @@ namespace form {
             bool simapli=Config.APPLI_TYPE==0||Config.APPLI_TYPE==1;
             commands_=new Vector();
             if(!simapli){
-                AddCommand(10+0,LT("中断存档<0>","1"));
+                AddCommand(10+0,LocalizeText("中断存档<0>","1"));
             }
-            AddCommand(0+0,LT("存档<0>","1"));
+            AddCommand(0+0,LocalizeText("存档<0>","1"));
             if(!simapli){
-                AddCommand(10+1,LT("中断存档<0>","2"));
+                AddCommand(10+1,LocalizeText("中断存档<0>","2"));
             }
-            AddCommand(0+1,LT("存档<0>","2"));
+            AddCommand(0+1,LocalizeText("存档<0>","2"));
             AddCommand(-1,"发送所有数据");
             if(Config.APPLI_TYPE==0){
                 AddCommand(-2,"一起发送");
@@ -266,10 +266,10 @@ namespace form {
                             }else{
                                 int id=(cmd%10)+1;
                                 if(cmd/10==1){
-                                    ShowDialog(LT("发送中断存档<0>",JString.ValueOf(id)),"是\t否");
+                                    ShowDialog(LocalizeText("发送中断存档<0>",JString.ValueOf(id)),"是\t否");
                                 }
                                 else{
-                                    ShowDialog(LT("发送存档<0>",JString.ValueOf(id)),"是\t否");
+                                    ShowDialog(LocalizeText("发送存档<0>",JString.ValueOf(id)),"是\t否");
                                 }
                             }
                             return true;
@@ -508,8 +508,8 @@ namespace form {
                             int month_=(num%10000)/100;
                             int week=num%100;
                             g.SetColor(Graphics.GetColorOfRGB(30,30,30));
-                            g.DrawString(LF("10,,+2"),LT("<0>年<1>月<2>周",StringUtil.FormatString(JString.ValueOf(year+1),2,' ')+"\t"+StringUtil.FormatString(JString.ValueOf(month_+1),2,' ',false)+"\t"+JString.ValueOf(week+1)),x1+24+66-72,y1+oy);
-                            g.DrawString(YEN(JLong.ParseLong(command[5])),wr[WNDRET_BOX_RIGHT]-10,y1+oy,4);
+                            g.DrawString(LayoutFormat("10,,+2"),LocalizeText("<0>年<1>月<2>周",StringUtil.FormatString(JString.ValueOf(year+1),2,' ')+"\t"+StringUtil.FormatString(JString.ValueOf(month_+1),2,' ',false)+"\t"+JString.ValueOf(week+1)),x1+24+66-72,y1+oy);
+                            g.DrawString(FormatYen(JLong.ParseLong(command[5])),wr[WNDRET_BOX_RIGHT]-10,y1+oy,4);
                         }
                     }
                     if(select_==i&&Active()){
@@ -535,7 +535,7 @@ namespace form {
                 y1=wr[WNDRET_BOX_TOP]+(wr[WNDRET_BOX_BOTTOM]-wr[WNDRET_BOX_TOP]-28)/2;
                 Font f=g.GetFont(null);
                 g.SetColor(30,30,30);
-                string msg1=LT("数据发送中");
+                string msg1=LocalizeText("数据发送中");
                 string msg2="";
                 for(int i=4;i<frame_%16;i+=4){
                     msg2+=".";

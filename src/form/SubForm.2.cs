@@ -24,7 +24,7 @@ namespace form
     /// page_, select_ and scrollValue_ hold the current page, the highlighted row and the first
     /// visible row for whichever kind is open.
     /// </summary>
-    public class SubForm : MyFormBase
+    public partial class SubForm : MyFormBase
     {
         /// <summary>
         /// Renders the window for the current type_ and adds this frame's touch areas as a side

@@ -22,7 +22,7 @@ using game;
 namespace form
 {
 	// サブフォーム
-	public class SubForm : MyFormBase
+	public partial class SubForm : MyFormBase
 	{
 		/// <summary>
 		/// Runs one frame of the active sub-screen. It returns the result of any push, pop or event

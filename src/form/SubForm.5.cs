@@ -13,7 +13,6 @@ using java.lang;
 
 using kairo.unity.form;
 using kairo.unity.io;
-using kairo.unity.sound;
 using kairo.unity.ui;
 using kairo.unity.util;
 

@@ -20,6 +20,287 @@ namespace form {
 
 	public partial class SubForm : MyFormBase {
 
+		// 子フォームタイプ (type_); types 0-16 are written as literals.
+		public const int TYPE_STAFFS				= 17;
+		public const int TYPE_STATUS				= 18;
+		public const int TYPE_EMPLOY				= 19;
+		public const int TYPE_ITEM_SELECT			= 21;
+		public const int TYPE_RACK_SETUP			= 22;
+		public const int TYPE_RACK_INFO				= 23;
+		public const int TYPE_COMMODITY_ADD			= 24;
+		public const int TYPE_COMMODITY_INFO		= 25;
+		public const int TYPE_WORKER_PLAN			= 26;
+		public const int TYPE_MARKET_RESEARCH		= 27;
+		public const int TYPE_CATEGORY_INFO			= 28;
+		public const int TYPE_MAP_INFO				= 29;
+		public const int TYPE_FIND_RACK				= 30;
+		public const int TYPE_FIND_MAP				= 31;
+		public const int TYPE_FIND_CATEGORY			= 32;
+		public const int TYPE_FIND_ITEM				= 33;
+		public const int TYPE_FIND_PLAN				= 34;
+		public const int TYPE_CATEGORY_LEVELUP		= 35;
+		public const int TYPE_WORKER_LEVELUP		= 36;
+		public const int TYPE_REMOVAL				= 37;
+		public const int TYPE_TITLE_BOOK			= 38;
+		public const int TYPE_SAVE_MENU				= 39;
+		public const int TYPE_REPORT				= 40;
+		public const int TYPE_EXTENSION				= 41;
+
+		// メニューID (menus_[i][0], index into MENU_STR). 0-12 and 14 are literal ids.
+		public const int MENU_TITLE		= 13;
+		public const int MENU_DELETE	= 15;
+		public const int MENU_REPORT	= 16;
+		public const int MENU_CONTINUE	= 18;
+
+		// イベントシーンID (eventIds_); EVENT_END is the count.
+		public const int EVENT_HAPPY	= 0;
+		public const int EVENT_UNHAPPY	= 1;
+		public const int EVENT_SUMMER	= 2;
+		public const int EVENT_WINTER	= 3;
+		public const int EVENT_HONOR	= 4;
+		public const int EVENT_RENEWAL	= 5;
+		public const int EVENT_QUEUE	= 6;
+		public const int EVENT_REMOVAL	= 7;
+		public const int EVENT_END		= 8;
+
+		// 環境設定の行 (type 7)
+		public const int CONFIG_QUALITY	= 0;
+		public const int CONFIG_BGM		= 1;
+		public const int CONFIG_SE		= 2;
+
+		public const string BUTTONSTR_HAI_IIE = "是\t否";
+
+		// ソフトラベル: per type, the AppData.softLabels_ indices of SOFT1 and SOFT2.
+		// Types 30-36 start without labels; Update sets them when the effect ends.
+		public static readonly int[][] softLabels_ = {
+			new int[]{0, 0},	// 0
+			new int[]{0, 3},	// 1
+			new int[]{7, 3},	// 2
+			new int[]{TYPE_EMPLOY, 3},	// 3
+			new int[]{TYPE_EMPLOY, 3},	// 4
+			new int[]{TYPE_EMPLOY, 3},	// 5
+			new int[]{0, 0},	// 6
+			new int[]{0, 3},	// 7
+			new int[]{0, 3},	// 8
+			new int[]{0, 3},	// 9
+			new int[]{0, 3},	// 10
+			new int[]{0, 0},	// 11
+			new int[]{0, 0},	// 12
+			new int[]{0, 0},	// 13
+			new int[]{0, 3},	// 14
+			new int[]{0, 0},	// 15
+			new int[]{0, 0},	// 16
+			new int[]{0, 3},	// 17
+			new int[]{0, 3},	// 18
+			new int[]{0, 3},	// 19
+			new int[]{0, 3},	// 20
+			new int[]{0, 3},	// 21
+			new int[]{0, 3},	// 22
+			new int[]{0, 3},	// 23
+			new int[]{0, 3},	// 24
+			new int[]{0, 3},	// 25
+			new int[]{0, 3},	// 26
+			new int[]{0, 3},	// 27
+			new int[]{0, 3},	// 28
+			new int[]{TYPE_MAP_INFO, 3},	// 29
+			new int[]{0, 0},	// 30
+			new int[]{0, 0},	// 31
+			new int[]{0, 0},	// 32
+			new int[]{0, 0},	// 33
+			new int[]{0, 0},	// 34
+			new int[]{0, 0},	// 35
+			new int[]{0, 0},	// 36
+			new int[]{TYPE_MAP_INFO, 3},	// 37
+			new int[]{0, 3},	// 38
+			new int[]{0, 3},	// 39
+			new int[]{0, 3},	// 40
+			new int[]{0, 3}	// 41
+		};
+
+		// Types that vanish while a form other than a menu is above them (the menus).
+		public static readonly bool[] NOACTIVE_HIDE = {
+			false, false, true, true, true, true, false, false, false, false,	// 0-9
+			false, false, false, false, false, false, false, false, false, false,	// 10-19
+			false, false, false, false, false, false, false, false, false, false,	// 20-29
+			false, false, false, false, false, false, false, false, false, false,	// 30-39
+			false, false	// 40-41
+		};
+
+		// 環境設定: row names, touch value types (MyFormBase.Get/SetTouchValue), option names and
+		// whether option 0 stores 1.
+		public static readonly string[] CONFIG_NAMES = {"画质", "音乐", "音效"};
+		public static readonly int[] CONFIG_VALUES = {0x060000, 0x080000, 0x090000};
+		public static readonly string[][] CONFIG_VALUE_NAMES = {
+			new string[]{"画质优先", "速度优先"},
+			new string[0],
+			new string[0]
+		};
+		public static readonly bool[] CONFIG_VALUE_REVERSE = {true, false, false};
+
+		// メニュー項目名 (by menu id)
+		public static readonly string[] MENU_STR = {
+			"系统", "保存游戏", "系统设定", "操作说明", "排行榜", "结束游戏", "工作人员", "全部情报",
+			"迁移", "店铺", "增建", "称号辞典", "市场调查", "返回标题", "覆盖存档", "删除", "报告书", "", "继续"
+		};
+
+		// 最終結果 (type 12), 11 rows: money, smile, customers, packings, subtotal | category
+		// levels, map fame, title levels, finished search events, items sold, total.
+		// Page p ends before POINT_PAGE[p]; its last row is the footer.
+		public static readonly int[] POINT_PAGE = {5, 11};
+		// Points per unit (rows 0, 4 and 10 are computed; 7-9 must stay 1).
+		public static readonly long[] POINT_MUL = {1, 1, 1, 1, 1, 100, 10, 1, 1, 1, 1};
+		public static readonly string[] POINT_STR = {
+			"资金 <0>元", "满意度 <0>", "来店人数 <0>人", "包装次数 <0>次", "小计 <0>P",
+			"类别等级 <0>", "地区知名度 <0>", "称号等级 <0>", "完成事件 <0>个", "商品售出 <0>个", "通关分数 <0>P"
+		};
+		// Count-up step per frame (>= 1).
+		public static readonly long[] POINT_ADD = {100, 10, 10, 10, 1000000, 100, 10, 1, 1, 10, 1000000};
+		// 2 = label and points on separate lines.
+		public static readonly int[] POINT_LINES = {2, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1};
+
+		// 共通
+		public int type_;
+		public int originX, originY;
+		public int page_;
+		public int select_;
+		public int scrollValue_;
+		public int frame_, frame2_;
+		public int effFrame_;
+		public int jingle_ = -1;
+		public int wait_;
+		public bool untilActiveHide_;
+		public int loopCounter_;
+		public long touchInvalidTime_;
+		// ダイアログ (types 1, 9, 14)
+		public string text_;
+		public string[] selectButtons_;
+		public bool tresureFlg;
+		public int dialogId_;
+		// 作成側が設定する値
+		public int arg1_ = -1;
+		public int value1_;
+		public Human human_;
+		public int humanIndex_ = -1;
+		public int humanCharaIndex_;
+		public int[][] levelUp_;
+		public int[] characters_;
+		public int staffType_, staffIndex_;
+		public int[] removalTowns_;
+		public int rackX_, rackY_;
+		public int rackIndex_ = -1;
+		public int[] rackList_;
+		public int[] items_;
+		public bool inputMode_;
+		public int inputFig_;
+		public int pushTime;
+		// Init で作るリスト
+		public int[][] plans_;
+		public int[][] marketResearch_;
+		public int[][] categoryInfo_;
+		public int[] titles_;
+		public int[][] menus_;
+		public SubForm submenuParent_;
+		public int submenuIndex_;
+		// テキスト (types 0, 8, 10)
+		public TextLayout textLay_;
+		public string[] textAry_;
+		public int textIdx_;
+		public int pagesNum_ = 1;
+		// イベント (type 6)
+		public int[] eventIds_;
+		public string[] eventTexts_;
+		public int[] eventAnim_;
+		public ResourceManager[] resEvents_;
+		public ResourceManager resEsObj_, resEsView_, resEsCom_;
+		// セーブ (type 9)
+		public int saveState_;
+		// 最終結果 (type 12)
+		public string[] edItems_;
+		public long[] edPoints_;
+		public long[] edEffectPoints_;
+
+		public SubForm () : base (4)
+		{
+			type_ = 1;
+			eventAnim_ = new int[3];
+		}
+
+		public SubForm (int type) : base (4)
+		{
+			type_ = type;
+			eventAnim_ = new int[3];
+		}
+
+		public SubForm (int type, int x, int y) : base (4)
+		{
+			type_ = type;
+			eventAnim_ = new int[3];
+			originX = x;
+			originY = y;
+		}
+
+		// メッセージ (one "确定" button)
+		public static SubForm MakeDialog (string text)
+		{
+			return MakeDialog (text, "确定", 0);
+		}
+
+		// cmds: button labels separated by TAB
+		public static SubForm MakeDialog (string text, string cmds)
+		{
+			return MakeDialog (text, cmds, 0);
+		}
+
+		public static SubForm MakeDialog (string text, string cmds, int defaultSelect)
+		{
+			SubForm f = new SubForm (1);
+			f.InitDialog (text, cmds);
+			f.select_ = defaultSelect;
+			return f;
+		}
+
+		// Yes opens AppData.SITE_URL after the pop (type 14).
+		public static SubForm MakeNoMymenu (string text)
+		{
+			SubForm f = new SubForm (14);
+			f.InitDialog (text, BUTTONSTR_HAI_IIE);
+			return f;
+		}
+
+		// One-page event scene (debug).
+		public static SubForm MakeEvent2 (int eventId)
+		{
+			SubForm f = new SubForm (6);
+			f.eventIds_ = new int[]{eventId};
+			f.eventTexts_ = new string[]{string.Empty};
+			return f;
+		}
+
+		// 会話: pages of text separated by TAB; arg fills <0>, <1>, ... (TAB-separated).
+		public static SubForm MakeTalkForm (int charaIndex, string text, string arg)
+		{
+			SubForm f = new SubForm (0);
+			f.humanCharaIndex_ = charaIndex;
+			f.textAry_ = StringUtil.Split (text, "\t");
+			if (arg != null) {
+				for (int i = 0; i < f.textAry_.Length; i++)
+					f.textAry_[i] = StringUtil.Replace (f.textAry_[i], arg);
+			}
+			f.textIdx_ = 0;
+			// The talk box text area starts at (36, 90): 4 lines of 12 px with 6 px spacing.
+			f.textLay_ = new TextLayout ();
+			f.textLay_.SetSize (165, 66);
+			f.textLay_.SetLineSpace (6);
+			f.textLay_.SetText (f.textAry_[0]);
+			return f;
+		}
+
+		public void InitDialog (string text, string cmds)
+		{
+			text_ = text;
+			selectButtons_ = (cmds == null || cmds.Length == 0) ? new string[0] : StringUtil.Split (cmds, "\t");
+		}
+
 		public override bool Init ()
 		{
 			base.Init ();

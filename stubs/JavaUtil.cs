@@ -1,0 +1,138 @@
+// Stand-in for the missing framework: the java.util porting layer.
+using System;
+using System.Collections.Generic;
+
+namespace java.util
+{
+	public static class JTool
+	{
+		/// <summary>
+		/// Builds a jagged array of the full type T (e.g. int[][]) with every level given in dims
+		/// allocated: MakeArray&lt;int[][]&gt;(4, 2).
+		/// </summary>
+		public static T MakeArray<T>(params int[] dims)
+		{
+			return (T)(object)Make(typeof(T), dims, 0);
+		}
+
+		private static Array Make(Type type, int[] dims, int level)
+		{
+			Type elem = type.GetElementType();
+			Array a = Array.CreateInstance(elem, dims[level]);
+			if (elem.IsArray && level + 1 < dims.Length)
+			{
+				for (int i = 0; i < a.Length; i++)
+					a.SetValue(Make(elem, dims, level + 1), i);
+			}
+			return a;
+		}
+	}
+
+	public class Vector
+	{
+		private List<object> list_ = new List<object>();
+
+		public Vector()
+		{
+		}
+
+		public void AddElement(object o)
+		{
+			list_.Add(o);
+		}
+
+		public void Add(object o)
+		{
+			list_.Add(o);
+		}
+
+		public object ElementAt(int i)
+		{
+			return list_[i];
+		}
+
+		public int Size()
+		{
+			return list_.Count;
+		}
+
+		public void RemoveElementAt(int i)
+		{
+			list_.RemoveAt(i);
+		}
+
+		public void RemoveAllElements()
+		{
+			list_.Clear();
+		}
+
+		public void InsertElementAt(object o, int index)
+		{
+			list_.Insert(index, o);
+		}
+
+		public object FirstElement()
+		{
+			return list_[0];
+		}
+
+		/// <summary>
+		/// Removes the first occurrence of o (by reference).
+		/// </summary>
+		public void RemoveElement(object o)
+		{
+			for (int i = 0; i < list_.Count; i++)
+			{
+				if (ReferenceEquals(list_[i], o))
+				{
+					list_.RemoveAt(i);
+					return;
+				}
+			}
+		}
+	}
+
+	public class JDate
+	{
+		internal long millis_;
+
+		public JDate(long millis)
+		{
+			millis_ = millis;
+		}
+	}
+
+	/// <summary>
+	/// Local time; MONTH is 0-based as in Java.
+	/// </summary>
+	public class JCalendar
+	{
+		public const int YEAR = 1, MONTH = 2, DATE = 5, HOUR_OF_DAY = 11, MINUTE = 12, SECOND = 13;
+
+		private DateTime time_ = DateTime.Now;
+
+		public static JCalendar GetInstance()
+		{
+			return new JCalendar();
+		}
+
+		public void SetTime(JDate d)
+		{
+			time_ = DateTimeOffset.FromUnixTimeMilliseconds(d.millis_).LocalDateTime;
+		}
+
+		public int Get(int field)
+		{
+			switch (field)
+			{
+				case YEAR: return time_.Year;
+				case MONTH: return time_.Month - 1;
+				case DATE: return time_.Day;
+				case HOUR_OF_DAY: return time_.Hour;
+				case MINUTE: return time_.Minute;
+				case SECOND: return time_.Second;
+			}
+			throw new ArgumentException("field " + field);
+		}
+	}
+}
