@@ -33,6 +33,11 @@ namespace main
 		}
 
 		/// <summary>
+		/// Per eventData_ row: true once the event has run (kept in the save).
+		/// </summary>
+		public bool[] eventFlags_;
+
+		/// <summary>
 		/// Search-event state per search event (2 = completed).
 		/// </summary>
 		public int[] searchEventsState_;
