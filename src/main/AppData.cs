@@ -33,11 +33,12 @@ namespace main
 		/// <summary>
 		/// Soft-key label texts. Forms keep label ids and pass softLabels_[id] to SetSoftLabel;
 		/// IsPushSoftLabel(id) compares the current labels with softLabels_[id], so the non-blank
-		/// labels must differ from each other. 0 blank, 3 back, 7 save, 19 (SubForm.TYPE_EMPLOY)
-		/// site, 29 (TYPE_MAP_INFO) market research, 31 (TYPE_FIND_MAP) become the manager.
+		/// labels must differ from each other. 0 blank, 1 menu, 2 to the town, 3 back, 4 to the
+		/// shop, 7 save, 19 (SubForm.TYPE_EMPLOY) site, 29 (TYPE_MAP_INFO) market research, 31
+		/// (TYPE_FIND_MAP) become the manager.
 		/// </summary>
 		public static readonly string[] softLabels_ = {
-			"", "", "", "返回", "", "", "", "保存", "", "",			// 0..9
+			"", "菜单", "城镇", "返回", "店铺", "", "", "保存", "", "",	// 0..9
 			"", "", "", "", "", "", "", "", "", "网站",			// 10..19
 			"", "", "", "", "", "", "", "", "", "市场调查",		// 20..29
 			"", "当店长", "", "", "", "", "", "", "", "",			// 30..39
