@@ -67,6 +67,17 @@ namespace tests
 			Assert.True(Start(() => Top is TitleForm), "boot did not reach the title screen");
 		}
 
+		/// <summary>
+		/// Boots and, as a player, starts a new game in slot 1 (the first row of a fresh title
+		/// screen), waiting for the game screen.
+		/// </summary>
+		protected void NewGame()
+		{
+			Boot();
+			Key("fire");
+			Assert.True(RunUntil(() => Top is GameForm), "no game screen after a new game");
+		}
+
 		protected void Key(params string[] names)
 		{
 			foreach (string n in names)
