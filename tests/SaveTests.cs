@@ -1,6 +1,10 @@
 using System;
+using System.IO;
 using data;
+using form;
 using game;
+using kairo.unity.io;
+using kairo.unity.ui;
 using main;
 using Xunit;
 
@@ -15,7 +19,7 @@ namespace tests
 			Assert.Equal(0, Ap.slot_);
 			Assert.Equal(Ap.fixedValues_[0], Ap.save_.lngs[0]);
 			Assert.Equal(Ap.fixedValues_[1], Ap.save_.ints[11]);
-			Assert.Equal(Ap.fixedValues_[2], Ap.save_.ints[form.SubForm.MENU_CONTINUE]);
+			Assert.Equal(Ap.fixedValues_[2], Ap.save_.ints[SubForm.MENU_CONTINUE]);
 			Assert.Equal(new int[] { 1, -1, -1 }, new int[] { Ap.save_.ints[14], Ap.save_.ints[16], Ap.save_.ints[20] });
 			Assert.Equal(AppData.DEFAULT_SHOP_NAME, Ap.save_.strs[0]);
 			for (int i = 0; i < Ap.itemData_.Length; i++)
@@ -43,6 +47,130 @@ namespace tests
 			Assert.Equal(Ap.GetShopCellCenter(7, 0), new int[] { Ap.player_.x_, Ap.player_.y_ });
 			Assert.Null(Ap.workers_[0][0]);
 			Assert.NotNull(Ap.resClerk_);
+		}
+	
+		// The main menu, as the game screen's first soft key opens it.
+		private void Menu()
+		{
+			FormManager.GetInstance().Push(new SubForm(2));
+			Key("wait 1");
+		}
+
+		[Fact]
+		public void SaveFromTheMenuThenContinueRestoresTheWholeState()
+		{
+			NewGame();
+			Ap.save_.ints[1] = 1;
+			Ap.save_.ints[2] = 4;
+			Ap.save_.ints[3] = 2;
+			Ap.save_.lngs[0] = 123456;
+			Ap.stocks_[1] = 7;
+			Ap.SetRack(2, 0);
+			Ap.rackStock_[2][0] = 5;
+			Ap.workers_[1][0] = new Human(Human.TYPE_WORKER, Ap.characters_[2]);
+			Human c = new Human(Human.TYPE_CUSTOMER);
+			c.x_ = 33;
+			c.script_.AddElement(new int[] { Human.SCR_WAIT, 9, 1 });
+			Ap.customers_.AddElement(c);
+			Ap.eventFlags_[3] = true;
+			Ap.recordReports_[2][0][0] = 1L << 33;
+			Ap.maps_[1].FindMapChip(0, 0);
+			Menu();
+			Key("soft1");
+			Assert.Contains("游戏保存完毕", Screen);
+			byte[] saved = RecordStore.ReadRecord(0, 1);
+
+			Boot();
+			Assert.Contains("2年5月3周", Screen);
+			Assert.Contains("我的小店", Screen);
+			Assert.Contains("123,456元", Screen);
+			// the save menu, then continue: the game screen comes on the next frame
+			Key("fire");
+			Host.Press(1 << 20);
+			Host.Frame();
+			Assert.True(Top is GameForm);
+			Assert.Equal(123456, Ap.save_.lngs[0]);
+			Assert.Equal(7, Ap.stocks_[1]);
+			Assert.Equal(new int[] { 5, 1, 0, 0, 0 }, Ap.racks_[2]);
+			Assert.Equal(5, Ap.rackStock_[2][0]);
+			Assert.Equal(Ap.characters_[2].name_, Ap.workers_[1][0].name_);
+			Assert.Equal(Ap.characters_[2].gender_, Ap.workers_[1][0].gender_);
+			Human c2 = (Human)Ap.customers_.ElementAt(0);
+			Assert.Equal(33, c2.x_);
+			Assert.Equal(new int[] { Human.SCR_WAIT, 9, 1 }, (int[])c2.script_.ElementAt(0));
+			Assert.True(Ap.eventFlags_[3] && Ap.maps_[1].cells_[0][0].found_);
+			Assert.Equal(1L << 33, Ap.recordReports_[2][0][0]);
+			// what is written again is what was read
+			Ap.SaveGame(false);
+			Assert.Equal(saved, RecordStore.ReadRecord(0, 1));
+		}
+
+		[Fact]
+		public void OverwriteStartsANewGameInTheSlotAfterYes()
+		{
+			NewGame();
+			Ap.save_.lngs[0] = 5;
+			Ap.SaveGame(false);
+			Boot();
+			Key("fire", "down", "fire");
+			Assert.Contains("覆盖现在的存档", Screen);
+			// no (the default) keeps the menu
+			Key("fire");
+			Assert.True(Top is SubForm);
+			Key("fire", "left", "fire");
+			Assert.True(RunUntil(() => Top is GameForm));
+			Assert.Equal(Ap.fixedValues_[0], Ap.save_.lngs[0]);
+			Assert.Equal(0, Ap.slot_);
+		}
+
+		[Fact]
+		public void DeleteEmptiesTheSlotRecordAndSummary()
+		{
+			NewGame();
+			Ap.SaveGame(false);
+			Boot();
+			Key("fire", "down", "down", "fire");
+			Assert.Contains("将会消失", Screen);
+			Key("left", "fire");
+			Assert.True(Top is TitleForm);
+			Assert.Equal(-1, Ap.sysSave_.ints[14]);
+			// still empty on the next start; FIRE now starts a new game
+			Boot();
+			Assert.Equal(-1, Ap.sysSave_.ints[14]);
+			Key("fire");
+			Assert.True(RunUntil(() => Top is GameForm));
+		}
+
+		[Fact(Skip = "waits for GameForm.Finish to make the interrupt save")]
+		public void QuitFromTheGameMenuMakesTheInterruptSaveThatContinues()
+		{
+			NewGame();
+			Ap.save_.lngs[0] = 4321;
+			Menu();
+			Key("down", "down", "down", "fire", "down", "down", "down", "down", "fire");
+			Assert.Contains("结束游戏", Screen);
+			Key("fire");
+			Assert.False(Host.Ended);
+			Key("fire", "left", "fire");
+			Assert.True(Host.Ended);
+
+			Boot();
+			Assert.Equal(-1, Ap.sysSave_.ints[14]);
+			Assert.Contains("4,321元", Screen);
+			Key("down", "down", "fire");
+			Assert.True(RunUntil(() => Top is GameForm));
+			Assert.Equal(4321, Ap.save_.lngs[0]);
+		}
+
+		[Fact]
+		public void SaveThatCannotBeWrittenShowsFailure()
+		{
+			NewGame();
+			File.Delete(Path.Combine(dir_, "rs0_1.bin"));
+			Menu();
+			Key("soft1");
+			Assert.Contains("保存失败", Screen);
+			Assert.Equal(-1, Ap.sysSave_.ints[14]);
 		}
 	}
 }
