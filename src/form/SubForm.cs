@@ -267,16 +267,6 @@ namespace form {
 			return f;
 		}
 
-		// セーブメニュー at (x, y): continue, overwrite, delete; result_ 0, 1, 2 after the pop.
-		public static SubForm MakeSaveMenu (int x, int y)
-		{
-			SubForm f = new SubForm (TYPE_SAVE_MENU, x, y);
-			f.AddMenu (MENU_CONTINUE, 1);
-			f.AddMenu (14, 1);
-			f.AddMenu (MENU_DELETE, 1);
-			return f;
-		}
-
 		// One-page event scene (debug).
 		public static SubForm MakeEvent2 (int eventId)
 		{

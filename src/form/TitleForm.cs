@@ -61,7 +61,7 @@ namespace form
 					return empty || StartGame(select_ + 1);
 				if (empty)
 					return StartGame(-1);
-				dialog_ = SubForm.MakeSaveMenu(130, 20 + select_ * 36);
+				dialog_ = new SubForm(SubForm.TYPE_SAVE_MENU, 130, 20 + select_ * 36);
 				return Push(dialog_);
 			}
 			return true;
