@@ -82,7 +82,7 @@ namespace main
 			shopMap_ = new SMap();
 			shopMap_.Load(shopMapSource_[save_.ints[14] - 1]);
 			Vector spots = new Vector();
-			for (int yi = 0; yi < shopMap_.GetHeight(); yi++)
+			for (int yi = 0; yi < shopMap_.cells_[1].Length; yi++)
 			{
 				for (int xi = 0; xi < shopMap_.cells_[1][yi].Length; xi++)
 				{
