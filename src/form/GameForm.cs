@@ -11,7 +11,6 @@
 using System;
 using java.util;
 using kairo.common.cfg;
-using kairo.unity.io;
 using kairo.unity.ui;
 using kairo.unity.util;
 using main;
@@ -73,12 +72,6 @@ namespace form
 		public override bool Init()
 		{
 			base.Init();
-			// 店員の絵 (ストア 1 のレコード 7)
-			if (apdat_.resClerk_ == null)
-			{
-				apdat_.resClerk_ = new ResourceManager(null, null, null, null, null, null, null);
-				apdat_.resClerk_.Load(RecordStore.ReadRecord(1, 7), 3);
-			}
 			// 店主はレジ (shop 0) の係
 			apdat_.player_.shopId_ = 0;
 			cursor_ = 0;
