@@ -324,6 +324,13 @@ namespace form
 				DrawShop(g);
 			else
 				DrawTown(g);
+			// お知らせ
+			if (apdat_.popupMessages_.Size() > 0)
+			{
+				object[] p = (object[])apdat_.popupMessages_.ElementAt(0);
+				g.SetColor(Graphics.GetColorOfRGB(255, 255, 255));
+				g.DrawString((string)p[1], (int)p[2], (int)p[3]);
+			}
 			DrawHud(g);
 		}
 
@@ -361,8 +368,9 @@ namespace form
 		}
 
 		/// <summary>
-		/// The shop: the chips of both layers, the people, the cursor's spot with its goods, the
-		/// floating numbers, the last sale, the stock that went and the first notice.
+		/// The shop: the chips of both layers, the shutter (its frame in save_.ints[10]), the
+		/// people, the floating numbers, the cursor's spot with its goods, the last sale and the
+		/// stock that went.
 		/// </summary>
 		private void DrawShop(Graphics g)
 		{
@@ -383,6 +391,10 @@ namespace form
 					}
 				}
 			}
+			Seb shutter = res.seb[apdat_.shopChipModels_[25].seb_];
+			SMapChip door = (SMapChip)map.modelTable_[26].FirstElement();
+			int[] pos = apdat_.GetShopCellCenter(door.xi_, door.yi_);
+			shutter.DrawFrame(g, pos[0] - camX_, pos[1] - camY_, res.img, apdat_.save_.ints[10]);
 			DrawHuman(g, apdat_.player_, 1);
 			for (int i = 0; i < apdat_.workers_[0].Length; i++)
 			{
@@ -424,12 +436,6 @@ namespace form
 			if (stockSellWait_ > 0)
 			{
 				g.DrawString("库存 " + apdat_.itemData_[stockSellItem_].name_ + " -" + stockSellNum_ + " (" + apdat_.stocks_[stockSellItem_] + ")", 120, 206, 2);
-			}
-			// お知らせ
-			if (apdat_.popupMessages_.Size() > 0)
-			{
-				object[] p = (object[])apdat_.popupMessages_.ElementAt(0);
-				g.DrawString((string)p[1], (int)p[2], (int)p[3]);
 			}
 		}
 
