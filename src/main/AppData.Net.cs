@@ -4,9 +4,11 @@
  * server accepts. SendSaveData uploads the save data with an error report to the support server.
  */
 using System;
+using java.io;
 using java.lang;
 using kairo.common.cfg;
 using kairo.unity.io;
+using kairo.unity.util;
 
 namespace main
 {
@@ -16,6 +18,9 @@ namespace main
 		/// Device id sent to the servers.
 		/// </summary>
 		public string platform_ = "console";
+
+		// The size of one uploaded "save" chunk, as SpForm cuts them.
+		private const int SEND_CHUNK = 51200;
 
 		/// <summary>
 		/// Registers this copy. Returns the server's reply (line 2 is its version); throws when
@@ -43,11 +48,42 @@ namespace main
 		}
 
 		/// <summary>
-		/// Uploads the save and system data with info (an error report) to the support server.
+		/// Uploads info (an error report) to the support server as SpForm sends: the info chunk,
+		/// then with all every record of store 0 in "save" chunks, as "send all data" does. The
+		/// report is kept as the system data's error text until a send goes through.
 		/// </summary>
 		public void SendSaveData(string info, bool all)
 		{
-			// completed under the issue for the error report
+			string url = Config.URL_SP + "&ver=" + SYSTEM_VERSION;
+			sysSave_.strs[6] = info;
+			try
+			{
+				Http.Connect(url + "&file=info&index=0", StringEx.GetBytes("dev=" + platform_ + "\nver" + SYSTEM_VERSION + "\nerr=" + info + "\n" + (all ? "system" : "error")), true);
+				if (all)
+				{
+					ByteListOutputStream blos = new ByteListOutputStream();
+					foreach (char c in "save0")
+						StreamUtil.WriteByte(blos, c);
+					StreamUtil.WriteByte(blos, Config.APPLI_TYPE);
+					StreamUtil.WriteByte(blos, -1);
+					RecordStore rs = RecordStore.OpenRecordStore(0);
+					for (int i = 0; i < rs.GetNumRecords(); i++)
+						StreamUtil.Write(blos, rs.ReadRecord(i), true);
+					for (int i = 0; i < blos.Size(); i += SEND_CHUNK)
+						Http.Connect(url + "&file=save&index=" + i / SEND_CHUNK, blos.ToByteArray(i, Math.Min(SEND_CHUNK, blos.Size() - i)), true);
+				}
+				sysSave_.strs[6] = "";
+			}
+			catch (Exception)
+			{
+			}
+			try
+			{
+				SaveSystem();
+			}
+			catch (Exception)
+			{
+			}
 		}
 	}
 }
