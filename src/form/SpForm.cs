@@ -149,7 +149,7 @@ namespace form {
                 else{
                     try{
                         rs=RecordStore.OpenRecordStore(0);
-                        size=rs.GetRecordSize(1+slot);
+                        size=rs.GetRecordSize((!auto?1:3)+slot);
                     }catch(Exception){}finally{
                         if(rs!=null){
                             try{
@@ -355,7 +355,7 @@ namespace form {
                                                     Property p=new Property(AppData.defSaveP_,AppData.defSaveI_,AppData.defSaveL_,AppData.defSaveS_,AppData.defSaveB_);
                                                     p.Load(data);
                                                     bool auto=i==3||i==4;
-                                                    int slot=0;
+                                                    int slot=(i-1)%2;
                                                     apdat_.sysSave_.ints[(!auto?14:AppData.SYSSAVEI_AUTO1_DATE)+slot]=p.ints[1]*100*100+p.ints[2]*100+p.ints[3];
                                                     apdat_.sysSave_.strs[(!auto?4:AppData.SYSSAVES_AUTO1_MONEY)+slot]=JString.ValueOf(p.lngs[0]);
                                                     apdat_.sysSave_.strs[(!auto?2:AppData.SYSSAVES_AUTO1_NAME)+slot]=p.strs[0];
