@@ -12,7 +12,8 @@ namespace kairo.common.cfg
 		public static bool DEBUG_SLOW = Flag("DEBUG_SLOW", false);
 		public static bool SHOW_DEBUG = Flag("SHOW_DEBUG", false);
 		public static bool PTW = Flag("PTW", false);
-		public static bool REGIST_ENABLE = Flag("REGIST_ENABLE", true);
+		// The licence check is on in every build: no variable turns it off.
+		public static bool REGIST_ENABLE = true;
 		public static int APPLI_TYPE = Env("APPLI_TYPE") != null ? java.lang.JInteger.ParseInt(Env("APPLI_TYPE")) : 2;
 		public static string URL_SP = Env("URL_SP") ?? "sp://support/cgi?app=2";
 		public static string URL_SITE = Env("URL_SITE") ?? "site://home/";

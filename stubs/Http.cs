@@ -15,11 +15,12 @@ namespace kairo.unity.io
 
 		/// <summary>
 		/// A refused URL sets the error state (code -1, the url) and throws ConnectionException; a
-		/// successful call clears it.
+		/// successful call clears it. A URL under Config.URL_SITE (the site and its licence server)
+		/// is refused even when it also lies under URL_SP.
 		/// </summary>
 		public static byte[] Connect(string url, byte[] body, bool post)
 		{
-			if (!url.StartsWith(Config.URL_SP))
+			if (!url.StartsWith(Config.URL_SP) || url.StartsWith(Config.URL_SITE))
 			{
 				errorUrl_ = url;
 				errorCode_ = -1;
