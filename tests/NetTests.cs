@@ -63,6 +63,9 @@ namespace tests
 			byte[] all = AllRecords();
 			OpenSp();
 			Assert.Contains("发送所有数据", Screen);
+			// an empty slot (the first row) is not selectable
+			Key("fire");
+			Assert.IsType<SpForm>(Top);
 			Pick(4);
 			Assert.Contains("非常感谢您的协助", out_.ToString());
 			Assert.IsType<TitleForm>(Top);
