@@ -18,13 +18,12 @@ namespace tests
 	{
 		string Server(string f) { return Path.Combine(dir_, "server", f); }
 
-		// The support form's rows on a fresh folder: interrupt 1, slot 1, interrupt 2, slot 2, all
-		// data, then (DEBUG) receive.
-		SpForm OpenSp()
+		// Opens the support screen from a freshly shown title screen (its last row). Its rows:
+		// interrupt 1, slot 1, interrupt 2, slot 2, all data, then (DEBUG) receive.
+		void OpenSp()
 		{
-			FormManager.GetInstance().Push(new SpForm());
-			Host.Frames(2);
-			return (SpForm)Top;
+			Key("up", "fire");
+			Assert.IsType<SpForm>(Top);
 		}
 
 		// Moves down n rows, confirms and answers yes, then runs until the form closes or a retry
@@ -37,15 +36,14 @@ namespace tests
 			RunUntil(() => !(Top is SpForm) || Top is SubForm, 600);
 		}
 
-		// The records of store 0 as "send all data" packs them: "save0", app type, -1, each with
-		// its length.
-		static byte[] AllRecords()
+		// The upload of command cmd: "save0", app type, cmd, then each record with its length.
+		static byte[] Payload(int cmd, params int[] records)
 		{
 			MemoryStream ms = new MemoryStream();
 			ms.Write(Encoding.ASCII.GetBytes("save0"));
 			ms.WriteByte((byte)Config.APPLI_TYPE);
-			ms.WriteByte(0xff);
-			for (int i = 0; i < RecordStore.OpenRecordStore(0).GetNumRecords(); i++)
+			ms.WriteByte((byte)cmd);
+			foreach (int i in records)
 			{
 				byte[] r = RecordStore.ReadRecord(0, i);
 				ms.Write(new byte[] { (byte)(r.Length >> 24), (byte)(r.Length >> 16), (byte)(r.Length >> 8), (byte)r.Length });
@@ -54,19 +52,43 @@ namespace tests
 			return ms.ToArray();
 		}
 
+		static byte[] AllRecords()
+		{
+			return Payload(-1, 0, 1, 2, 3, 4);
+		}
+
+		[Fact]
+		public void SendSlotOneUploadsTheRecordBehindItsHeader()
+		{
+			NewGame();
+			Ap.save_.lngs[0] = 4321;
+			Ap.SaveGame(false);
+			Boot();
+			OpenSp();
+			Assert.Contains("我的小店", Screen);
+			Assert.Contains("4,321元", Screen);
+			Pick(1);
+			Assert.Contains("非常感谢您的协助", out_.ToString());
+			Assert.IsType<TitleForm>(Top);
+			Assert.EndsWith("\nsave1", File.ReadAllText(Server("info.bin")));
+			Assert.Equal(Payload(0, 1), File.ReadAllBytes(Server("save.bin")));
+		}
+
 		[Fact]
 		public void SendAllDataUploadsEveryRecordAndThanks()
 		{
+			NewGame();
+			Ap.SaveGame(true);
 			Boot();
 			Ap.sysSave_.strs[6] = "旧错误";
 			Ap.SaveSystem();
 			byte[] all = AllRecords();
 			OpenSp();
-			Assert.Contains("发送所有数据", Screen);
-			// an empty slot (the first row) is not selectable
-			Key("fire");
+			// the interrupt save shows its own record's size; the empty slot 1 is not selectable
+			Assert.Contains((RecordStore.ReadRecord(0, 3).Length + 1023) / 1024 + "k", Screen);
+			Key("down", "fire");
 			Assert.IsType<SpForm>(Top);
-			Pick(4);
+			Pick(3);
 			Assert.Contains("非常感谢您的协助", out_.ToString());
 			Assert.IsType<TitleForm>(Top);
 			Assert.Equal(all, File.ReadAllBytes(Server("save.bin")));
@@ -78,7 +100,8 @@ namespace tests
 		public void SendTasksAreInfoThenNumberedChunksOf51200()
 		{
 			Boot();
-			SpForm sp = OpenSp();
+			OpenSp();
+			SpForm sp = (SpForm)Top;
 			BindingFlags nf = BindingFlags.NonPublic | BindingFlags.Instance;
 			typeof(SpForm).GetField("send_", nf).SetValue(sp, 4);
 			typeof(SpForm).GetMethod("MakeSendDataTask", nf).Invoke(sp, null);
@@ -115,6 +138,36 @@ namespace tests
 		}
 
 		[Fact]
+		public void ReceiveRestoresSlotOneIntoTheEmptiedSlotAndTheGameContinues()
+		{
+			NewGame();
+			Ap.save_.lngs[0] = 4321;
+			Ap.SaveGame(false);
+			byte[] saved = RecordStore.ReadRecord(0, 1);
+			Config.DEBUG = true;
+			Boot();
+			OpenSp();
+			Pick(1);
+			// delete slot 1 from the title screen
+			Key("down", "fire", "down", "down", "fire", "left", "fire");
+			Assert.Equal(-1, Ap.sysSave_.ints[14]);
+			Key("up", "fire", "up");
+			Assert.Contains("接收存档", Screen);
+			Key("fire", "fire");
+			RunUntil(() => !(Top is SpForm), 600);
+			Assert.Contains("接收完成", out_.ToString());
+			Assert.Equal(saved, RecordStore.ReadRecord(0, 1));
+			Assert.Equal("4321", Ap.sysSave_.strs[4]);
+			Assert.Contains("4,321元", Screen);
+			// continue it
+			Key("down", "fire");
+			Host.Press(1 << 20);
+			Host.Frame();
+			Assert.IsType<GameForm>(Top);
+			Assert.Equal(4321, Ap.save_.lngs[0]);
+		}
+
+		[Fact]
 		public void ReceiveAllDataRestoresEveryRecordAndItsOwnSlotSummary()
 		{
 			Boot();
@@ -131,8 +184,7 @@ namespace tests
 			Pick(4);
 			for (int r = 1; r <= 4; r++)
 				RecordStore.WriteRecord(0, r, new byte[100352]);
-			OpenSp();
-			Key("up");
+			Key("fire", "up");
 			Assert.Contains("接收存档", Screen);
 			Key("fire", "fire");
 			RunUntil(() => !(Top is SpForm), 600);
