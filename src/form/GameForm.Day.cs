@@ -1,8 +1,8 @@
 /*
  * Game screen: the clock and the shop day. Time runs while the game screen is on top (no form
- * above it): fixedValues_[10] minutes a frame while the shutter is up, [11] while it is down. The
- * hour is save_.ints[4], the minute save_.ints[6]; a week is one shop day, so midnight turns the
- * week (GameForm.Term.cs). At the opening hour ([12]) the player raises the shutter and opens the
+ * above it): fixedValues_[10] seconds a frame while the shutter is up, [11] while it is down. The
+ * hour is save_.ints[4], the seconds into it save_.ints[6]; a week is one shop day, so midnight
+ * turns the week (GameForm.Term.cs). At the opening hour ([12]) the player raises the shutter and opens the
  * shop; customers come until the closing hour ([13]); the shutter comes down when the last one has
  * gone.
  * A customer's visit is a script of Human's commands: from an exit to the door, in, to a rack
@@ -30,8 +30,8 @@ namespace form
 		{
 			int[] ints = apdat_.save_.ints;
 			ints[6] += apdat_.fixedValues_[ints[9] == 1 ? 10 : 11];
-			ints[4] += ints[6] / 60;
-			ints[6] %= 60;
+			ints[4] += ints[6] / 3600;
+			ints[6] %= 3600;
 			if (ints[4] >= 24)
 			{
 				ints[4] -= 24;
