@@ -50,12 +50,6 @@ namespace tests
 		}
 	
 		// The main menu, as the game screen's first soft key opens it.
-		private void Menu()
-		{
-			FormManager.GetInstance().Push(new SubForm(2));
-			Key("wait 1");
-		}
-
 		[Fact]
 		public void SaveFromTheMenuThenContinueRestoresTheWholeState()
 		{
@@ -75,7 +69,7 @@ namespace tests
 			Ap.eventFlags_[3] = true;
 			Ap.recordReports_[2][0][0] = 1L << 33;
 			Ap.maps_[1].FindMapChip(0, 0);
-			Menu();
+			Key("soft1");
 			Key("soft1");
 			Assert.Contains("游戏保存完毕", Screen);
 			byte[] saved = RecordStore.ReadRecord(0, 1);
@@ -141,12 +135,12 @@ namespace tests
 			Assert.True(RunUntil(() => Top is GameForm));
 		}
 
-		[Fact(Skip = "waits for GameForm.Finish to make the interrupt save")]
+		[Fact]
 		public void QuitFromTheGameMenuMakesTheInterruptSaveThatContinues()
 		{
 			NewGame();
 			Ap.save_.lngs[0] = 4321;
-			Menu();
+			Key("soft1");
 			Key("down", "down", "down", "fire", "down", "down", "down", "down", "fire");
 			Assert.Contains("结束游戏", Screen);
 			Key("fire");
@@ -167,7 +161,7 @@ namespace tests
 		{
 			NewGame();
 			File.Delete(Path.Combine(dir_, "rs0_1.bin"));
-			Menu();
+			Key("soft1");
 			Key("soft1");
 			Assert.Contains("保存失败", Screen);
 			Assert.Equal(-1, Ap.sysSave_.ints[14]);
