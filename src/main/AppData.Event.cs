@@ -61,14 +61,6 @@ namespace main
 		public int seasonComeShop_;
 
 		/// <summary>
-		/// Tests the terms of the next tier of every title and awards the ones met.
-		/// </summary>
-		public void CheckTitleEvent()
-		{
-			// completed under the issue for events and titles
-		}
-
-		/// <summary>
 		/// Season of a 0-based month: three months each, January to March is season 0.
 		/// </summary>
 		public int GetSeason(int month)

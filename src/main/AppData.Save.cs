@@ -79,33 +79,11 @@ namespace main
 				stocks_[i] = itemData_[i].initNum_;
 			}
 
-			shopMap_ = new SMap();
-			shopMap_.Load(shopMapSource_[save_.ints[14] - 1]);
-			Vector spots = new Vector();
-			for (int yi = 0; yi < shopMap_.cells_[1].Length; yi++)
-			{
-				for (int xi = 0; xi < shopMap_.cells_[1][yi].Length; xi++)
-				{
-					if (shopMap_.cells_[1][yi][xi].GetModelId() == 1)
-						spots.AddElement(new int[] { xi, yi, -1, 0, 0 });
-				}
-			}
-			racks_ = new int[spots.Size()][];
-			rackStock_ = new int[racks_.Length][];
-			for (int i = 0; i < racks_.Length; i++)
-			{
-				racks_[i] = (int[])spots.ElementAt(i);
-				rackStock_[i] = new int[itemData_.Length];
-			}
 			customers_ = new Vector();
 			shopkeepers_ = new Human[0];
 			workers_ = new Human[][] { new Human[2], new Human[2] };
 			player_ = new Human(Human.TYPE_PLAYER);
-			SMapChip regi = (SMapChip)shopMap_.modelTable_[8].FirstElement();
-			int[] pos = GetShopCellCenter(regi.xi_ + 1, regi.yi_);
-			player_.x_ = pos[0];
-			player_.y_ = pos[1];
-			player_.dir_ = Human.DIR_LEFT;
+			LoadShop(new int[0][], null);
 			LoadClerk();
 		}
 
