@@ -8,7 +8,7 @@ namespace kairo.unity.ui
 	/// <summary>
 	/// Key bits are 1 &lt;&lt; code: digits 0-9, * 10, # 11, LEFT 16, UP 17, RIGHT 18, DOWN 19,
 	/// FIRE 20, SOFT1 21, SOFT2 22. A key pressed by the host (or KeyClick) is held for the next
-	/// frame only: held, pulse and repeat on that frame.
+	/// frame only: held, pulse and repeat on that frame. Keys in held_ stay held every frame.
 	/// </summary>
 	public class Canvas
 	{
@@ -17,6 +17,8 @@ namespace kairo.unity.ui
 		private static Canvas instance_;
 		// Keys pressed for the next frame.
 		private int next_;
+		// Keys the host keeps held down (the * key between two presses).
+		internal int held_;
 		private int state_, pulse_, repeat_, latch_;
 		private SurfaceManagerBase surface_;
 		internal Graphics graphics_ = new Graphics();
@@ -31,7 +33,7 @@ namespace kairo.unity.ui
 		// Host: starts a frame with the keys pressed since the last one.
 		internal void BeginFrame()
 		{
-			state_ = next_;
+			state_ = next_ | held_;
 			pulse_ = next_;
 			repeat_ = next_;
 			latch_ = 0;
@@ -40,7 +42,7 @@ namespace kairo.unity.ui
 
 		internal void Reset()
 		{
-			next_ = state_ = pulse_ = repeat_ = latch_ = 0;
+			next_ = held_ = state_ = pulse_ = repeat_ = latch_ = 0;
 			graphics_.Reset();
 		}
 

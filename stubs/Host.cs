@@ -81,8 +81,9 @@ namespace kairo.unity.ui
 
 		/// <summary>
 		/// One typed command: a key name (fire up down left right soft1 soft2 0-9 * #) = Press and 3
-		/// frames; "touch X Y" = a tap and 3 frames; "wait N"; "screen"; "quit" (asks the
-		/// termination dialog). False when the program has ended.
+		/// frames (* also stays held until the next *, so a player can keep it down); "touch X Y" = a
+		/// tap and 3 frames; "wait N"; "screen"; "quit" (asks the termination dialog). False when the
+		/// program has ended.
 		/// </summary>
 		public static bool Command(string line)
 		{
@@ -111,6 +112,8 @@ namespace kairo.unity.ui
 			}
 			else if (KeyCode(a[0]) >= 0)
 			{
+				if (a[0] == "*")
+					Canvas.GetInstance().held_ ^= 1 << 10;
 				Press(1 << KeyCode(a[0]));
 				Frames(3);
 			}
