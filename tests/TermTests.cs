@@ -67,12 +67,14 @@ namespace tests
 			Midnight();
 			Assert.Equal(money - wage - upkeep, Ap.save_.lngs[0]);
 			Ap.AddReport(0, 0, 700);
+			Ap.AddSmile(12);
 			// the report: info menu, third row; the week, then the month and the year
 			Key("soft1", "down", "down", "fire", "down", "down", "fire");
 			Assert.Contains("周间", Screen);
 			Assert.Contains("\\" + AppData.CommaSeparate(wage), Screen);
 			Assert.Contains("\\" + AppData.CommaSeparate(upkeep), Screen);
 			Assert.Contains("\\" + AppData.CommaSeparate(wage + upkeep), Screen);
+			Assert.Contains(") 12\n", Screen);
 			Key("right");
 			Assert.Contains("月间", Screen);
 			Assert.Contains("\\700", Screen);

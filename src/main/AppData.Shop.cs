@@ -631,11 +631,13 @@ namespace main
 		}
 
 		/// <summary>
-		/// Satisfaction (save_.ints[11]) never goes below 0.
+		/// Satisfaction (save_.ints[11]) never goes below 0. What is won counts in the report
+		/// (income row 7, beside the visitors).
 		/// </summary>
 		public void AddSmile(int v)
 		{
 			save_.ints[11] = ClampMin(save_.ints[11] + v, 0);
+			AddReport(0, 7, v);
 		}
 
 		public void SubSmile(int v)
