@@ -55,14 +55,16 @@ namespace form
 				apdat_.AddPopupMessage(POPUP_DAY, "关店了", 8, 32);
 			}
 
-			// 来客: every fixedValues_[14] frames, by the town's ratio and fame, up to its maximum
+			// 来客: every fixedValues_[14] frames, by the town's ratio, fame and the mood revision, up to
+			// its maximum (and its revision)
 			if (ints[9] == 1 && hours && --comeWait_ <= 0)
 			{
 				comeWait_ = apdat_.fixedValues_[14];
 				TMap map = apdat_.maps_[ints[5]];
-				if (AppData.Random(100) < map.customersRatio_ + map.GetFamous())
+				if (AppData.Random(100) < map.customersRatio_ + map.GetFamous() + apdat_.GetRevise(SearchEvent.SCR_REVISE_ATMOSPHERE))
 				{
-					for (int i = 0; i < map.customersAdd_ && apdat_.customers_.Size() < map.customersMax_; i++)
+					int most = map.customersMax_ + apdat_.GetRevise(SearchEvent.SCR_REVISE_MAX_CUSTOMERS);
+					for (int i = 0; i < map.customersAdd_ && apdat_.customers_.Size() < most; i++)
 						AddCustomer(map);
 				}
 			}
@@ -104,7 +106,7 @@ namespace form
 		/// A customer of the town: its job by the residents' ratios, a rack spot by the racks'
 		/// come ratios among those it can use (goods of a category its job likes, or no goods at
 		/// all), at a goods rack an item by job affinity and town popularity, and how many (up to
-		/// buyMax_ by the town's ratio). Nobody comes when no rack can be used.
+		/// buyMax_ by the town's ratio, more by the revision). Nobody comes when no rack can be used.
 		/// </summary>
 		private void AddCustomer(TMap map)
 		{
@@ -134,7 +136,7 @@ namespace form
 			if (goods)
 			{
 				c.buyItem_ = Pick(ItemWeights(map, job, rack));
-				c.buyItemNum_ = 1 + AppData.Random(AppData.ClampMin(apdat_.itemData_[c.buyItem_].buyMax_ * map.buyMaxRatio_ / 100, 1));
+				c.buyItemNum_ = 1 + apdat_.GetRevise(SearchEvent.SCR_REVISE_BUY_ITEM_NUM) + AppData.Random(AppData.ClampMin(apdat_.itemData_[c.buyItem_].buyMax_ * map.buyMaxRatio_ / 100, 1));
 			}
 
 			// 道: an exit, the door, in, beside the rack facing it

@@ -77,6 +77,7 @@ namespace form
 			cursor_ = 0;
 			staffCursor_ = 0;
 			comeWait_ = 0;
+			townClock_ = -1;
 			ChangeShopMode(0);
 			ResetDrag();
 			return true;
@@ -185,6 +186,7 @@ namespace form
 				return base.Push(new DebugForm());
 
 			UpdateDay();
+			UpdateTown();
 			UpdateEffects();
 			return true;
 		}
@@ -450,21 +452,36 @@ namespace form
 		}
 
 		/// <summary>
-		/// The town: its name, its map, and the outside workers with their plans (the cursor on the
-		/// picked one).
+		/// The town: its found cells with the outside workers on them (half the map's steps, as
+		/// AppData.GetTownCellCenter halved), its name, the cells found and its fame, a mark while a
+		/// new treasure waits, and the outside workers with their plans and the progress of an
+		/// order or appraisal (the cursor on the picked one).
 		/// </summary>
 		private void DrawTown(Graphics g)
 		{
 			TMap map = apdat_.maps_[apdat_.save_.ints[5]];
-			apdat_.DrawTownMapChip(g, map, 0, HUD_HEIGHT, false);
+			int top = HUD_HEIGHT + 40;
+			apdat_.DrawTownMapChip(g, map, map.cells_.Length * TMap.STEP_X / 2, top, false);
+			for (int i = 0; i < staffPlanSlot_.Length; i++)
+			{
+				Human h = apdat_.workers_[1][staffPlanSlot_[i]];
+				apdat_.DrawMapWorker(g, h.mapX_ / 2, top + h.mapY_ / 2, h.resourceId_, 20, 0);
+			}
 			g.SetColor(Graphics.GetColorOfRGB(255, 255, 255));
 			g.DrawString(map.name_, 120, HUD_HEIGHT + 4, 2);
+			g.DrawString("开拓 " + map.searchCount_ + "/" + map.searchTotal_ + "  知名度 " + map.GetFamous(), 120, HUD_HEIGHT + 18, 2);
+			if (AppData.newFlg)
+				g.DrawString("发现了宝物！", 120, 206, 2);
 			if (staffPlanSlot_.Length == 0)
 				g.DrawString("没有店外工作人员", 120, 120, 2);
 			for (int i = 0; i < staffPlanSlot_.Length; i++)
 			{
 				Human h = apdat_.workers_[1][staffPlanSlot_[i]];
-				g.DrawString((i == staffCursor_ ? "> " : "  ") + h.name_ + " " + apdat_.planData_[h.plan_].name2_, 16, HUD_HEIGHT + 24 + i * 16);
+				PlanData plan = apdat_.planData_[h.plan_];
+				string text = h.name_ + " " + plan.GetName2(h.judgmentIndex_ == -1 ? -1 : map.treasureItems_[h.judgmentIndex_]) + "中";
+				if (plan.type_ == PlanData.TYPE_ORDER || plan.type_ == PlanData.TYPE_JUDGMENT)
+					text += " " + (h.planMaxTime_ - h.planRestTime_) * 100 / h.planMaxTime_ + "%";
+				g.DrawString((i == staffCursor_ ? "> " : "  ") + text, 16, top + 100 + i * 16);
 			}
 		}
 	}

@@ -468,8 +468,8 @@ namespace form {
 						continue;
 					
 					PlanData plan = apdat_.planData_ [i];
-					// A type 1 plan gives one entry with -1 for both slot and worker.
-					if (plan.type_ == 1)
+					// Any other plan gives one entry with -1 for both slot and worker.
+					if (plan.type_ != 2)
 						buff.AddElement (new int[]{i, -1, -1});
 					// A type 2 plan gives one entry per non-empty treasure slot of the current
 					// map. It is paired with the last worker in workers_[1] whose plan and slot

@@ -140,6 +140,8 @@ namespace main
 			employWorkers_ = new bool[characters_.Length];
 			eventFlags_ = new bool[eventData_.Length];
 			searchEventsState_ = new int[searchEvents_.Length];
+			searchEventsCount_ = new int[searchEvents_.Length];
+			reviseItemPrice_ = new int[items];
 			titleLevel_ = new int[titles_.Length];
 			titleMasterDay_ = new int[titles_.Length];
 			recordReports_ = new long[3][][];
@@ -263,6 +265,8 @@ namespace main
 			searchEventsState_ = ReadInts(s);
 			titleLevel_ = ReadInts(s);
 			titleMasterDay_ = ReadInts(s);
+			searchEventsCount_ = ReadInts(s);
+			reviseItemPrice_ = ReadInts(s);
 			int[] v = ReadInts(s);
 			seasonComeService_ = v[0];
 			seasonComeShop_ = v[1];
@@ -316,7 +320,7 @@ namespace main
 			return new int[][] { stocks_, saleItemNum_, seasonSaleItem_, recordMonthlyItemProfit_, categoryExp_,
 				categoryLevel_, categoryPurchase_, revisePurchase_, recordTotalComeRackCount_, recordYearlyComeRackCount_,
 				revisePackingRatio_, revisePackingSkill_, recordPackingCount_, recordTotalComeShopJobCount_,
-				searchEventsState_, titleLevel_, titleMasterDay_ };
+				searchEventsState_, titleLevel_, titleMasterDay_, searchEventsCount_, reviseItemPrice_ };
 		}
 
 		private static int[] ToInts(bool[] a)

@@ -575,7 +575,7 @@ namespace main
 
 		/// <summary>
 		/// Unit sale price: the item's price, raised from category level 2 on by the category's
-		/// rankupPrice_[level - 2] percent.
+		/// rankupPrice_[level - 2] percent, then by the item's revision (reviseItemPrice_).
 		/// </summary>
 		public int GetSaleItemPrice(int itemNo)
 		{
@@ -583,7 +583,7 @@ namespace main
 			int[] rankup = categories_[item.category_].rankupPrice_;
 			int level = categoryLevel_[item.category_];
 			int up = level < 2 ? 0 : rankup[ClampMax(level - 2, rankup.Length - 1)];
-			return item.price_ * (100 + up) / 100;
+			return item.price_ * (100 + up) / 100 * (100 + reviseItemPrice_[itemNo]) / 100;
 		}
 
 		public int GetBuyItemPrice(int itemNo)
