@@ -31,6 +31,13 @@ namespace tests
 			Assert.True(Play(() => Ap.save_.ints[4] != h));
 		}
 
+		// Runs the clock from 23:00 to the turn of the day (the search events' check).
+		void Midnight()
+		{
+			Ap.save_.ints[4] = 23;
+			Assert.True(Play(() => Ap.save_.ints[4] == 0));
+		}
+
 		// Confirms every screen over the game screen.
 		void CloseAll()
 		{
@@ -154,7 +161,7 @@ namespace tests
 			// 河边的传闻: search at least 60 %; finds map 1 and gives 5 satisfaction
 			Town.searchCount_ = 29;
 			int smile = Ap.save_.ints[11];
-			NextHour();
+			Midnight();
 			Assert.Contains("听说河边有一片住宅区。", Screen);
 			Key("fire");
 			Assert.Equal(SubForm.TYPE_FIND_MAP, Sub.type_);
@@ -166,8 +173,8 @@ namespace tests
 
 			Ap.SaveGame(false);
 			Ap.LoadGame(1);
-			NextHour();
-			NextHour();
+			Midnight();
+			Midnight();
 			Assert.True(Top is GameForm);
 			Assert.Equal(1, Ap.searchEventsCount_[4]);
 			Assert.Equal(smile + 5, Ap.save_.ints[11]);
@@ -196,30 +203,29 @@ namespace tests
 		}
 
 		[Fact]
-		public void TimeLagEventWaitsForTheNextDayAndDelayHoldsTheEvents()
+		public void EventsComeAtTheTurnOfTheDayTimeLagOnesADayLaterUnlessDelayed()
 		{
 			NewGame();
 			OnlyEvent(3);
 			// 进货洽谈 (TYPE_HOUR): shop level 1 and 10 cells; finds plan 4, event message 2
 			Town.searchCount_ = 10;
-			Ap.save_.ints[4] = 20;
-			NextHour();
+			Midnight();
 			Assert.Equal(1, Ap.searchEventsState_[3]);
 			Assert.True(Top is GameForm);
-			Assert.True(Play(() => Ap.save_.ints[4] == 0 && Top is SubForm));
+			Midnight();
 			Assert.Equal(2, Ap.searchEventsState_[3]);
 			Assert.Contains("批发商邀请去谈生意。", Screen);
 			CloseAll();
 			Assert.True(Ap.findPlans_[4]);
 
-			// SCR_DELAY: no event for that many hours
+			// SCR_DELAY: no event for that many days
 			OnlyEvent(4);
 			Town.searchCount_ = 29;
 			Ap.frmGame_.ExecSearchEventScript(SearchEvent.ReadScript("16,2"), null, null);
-			NextHour();
-			NextHour();
+			Midnight();
+			Midnight();
 			Assert.Equal(0, Ap.searchEventsCount_[4]);
-			NextHour();
+			Midnight();
 			Assert.Equal(1, Ap.searchEventsCount_[4]);
 		}
 

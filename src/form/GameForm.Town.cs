@@ -9,10 +9,10 @@
  * raises the purchase skill of the found categories, a finished appraisal finds its item; the
  * worker then goes back to plan 0. Workers walk from found cell to found cell every
  * fixedValues_[41] frames, an appraiser stays at his treasure.
- * Each hour the town's other search events are checked: the first that may come and whose terms
- * hold (FLAG_PRIORITY ones first) runs; a time-lag event (TYPE_HOUR) and one an SCR_EVENT names
- * wait (state 1) for the next day; SCR_DELAY holds them all for some hours. A search event shows
- * its explanation as its notice.
+ * At each turn of the day (midnight) the town's other search events are checked: the waiting ones
+ * (state 1) run, then the first that may come and whose terms hold (FLAG_PRIORITY ones first): a
+ * time-lag event (TYPE_HOUR) waits for the next day, any other runs; SCR_DELAY holds them all for
+ * some days. A search event shows its explanation as its notice.
  * The scripts in the SearchEvent format run here: search events, a rack's active script (a
  * customer at a rack), a title's reward, an item's script (when the item is found).
  */
@@ -110,7 +110,8 @@ namespace form
 				}
 			}
 			map.treasurePoint_ = AppData.ClampMax(map.treasurePoint_, max);
-			CheckSearchEvents(map);
+			if (ints[4] == 0)
+				CheckSearchEvents(map);
 		}
 
 		// 1時間の仕事: power x rate % x ratio % x (100 + revision) %
@@ -171,7 +172,7 @@ namespace form
 			return -1;
 		}
 
-		// 捜索イベントの判定 (毎時)
+		// 捜索イベントの判定 (毎日)
 		private void CheckSearchEvents(TMap map)
 		{
 			int[] ints = apdat_.save_.ints;
@@ -180,8 +181,8 @@ namespace form
 				ints[AppData.SAVEI_SEARCH_DELAY]--;
 				return;
 			}
-			// 次の日: the waiting ones
-			for (int i = 0; i < apdat_.searchEvents_.Length && ints[4] == 0; i++)
+			// 待っているもの
+			for (int i = 0; i < apdat_.searchEvents_.Length; i++)
 			{
 				if (apdat_.searchEventsState_[i] == 1 && apdat_.searchEvents_[i].map_ == map.no_)
 					ExecSearchEvent(i);
@@ -259,7 +260,7 @@ namespace form
 		/// 1 map; 2 rack; 3 plan (found, with their notices); 4 money; 5 satisfaction; 6 chara (can be
 		/// hired); 7 event (runs the next day); 8 fame of the town; 9 boom of all goods; 10
 		/// category,n (purchase skill); 11 category (boom); 12 chara,talk (talk.txt); 13 news; 14
-		/// evtmsg (a popup); 15 n (more handled goods); 16 hours (the search events wait); 17
+		/// evtmsg (a popup); 15 n (more handled goods); 16 days (the search events wait); 17
 		/// item,% (price); 18 packing,% (skill); 19-22 % (treasure, search, publicity, judgment
 		/// speed); 23 category,% (purchase); 24 % (mood); 25 n (most customers); 26 n (goods a
 		/// customer buys); 27 packing,% (packing ratio); 28 n (handled goods limit); 29
@@ -276,131 +277,131 @@ namespace form
 				int[] s = script[i];
 				switch (s[0])
 				{
-				case SearchEvent.SCR_ITEM:
-					int slot = Array.IndexOf(map.treasureItems_, -1);
-					if (apdat_.itemData_[s[1]].type_ != Item.TYPE_ITEM)
-					{
-						FindItem(s[1]);
-						apdat_.stocks_[s[1]] += s[2];
-					}
-					else if (slot != -1)
-					{
-						int[] cell = GetFoundCell(map);
-						map.treasureItems_[slot] = s[1];
-						map.treasurePositions_[slot][0] = cell[0];
-						map.treasurePositions_[slot][1] = cell[1];
-						map.treasureJudgSmile_[slot] = apdat_.itemData_[s[1]].judgeCost_;
-						map.treasureEvent_[slot] = ev != null ? ev.no_ : -1;
-					}
-					break;
-				case SearchEvent.SCR_MAP:
-					Find(apdat_.findMaps_, s[1], SubForm.TYPE_FIND_MAP);
-					break;
-				case SearchEvent.SCR_RACK:
-					Find(apdat_.findRacks_, s[1], SubForm.TYPE_FIND_RACK);
-					break;
-				case SearchEvent.SCR_PLAN:
-					Find(apdat_.findPlans_, s[1], SubForm.TYPE_FIND_PLAN);
-					break;
-				case SearchEvent.SCR_MONEY:
-					if (s[1] >= 0)
-						apdat_.AddMoney(s[1]);
-					else
-						apdat_.SubMoney(-s[1]);
-					apdat_.AddReport(s[1] >= 0 ? 0 : 1, 5, Math.Abs(s[1]));
-					break;
-				case SearchEvent.SCR_SMILE:
-					if (s[1] >= 0)
-						apdat_.AddSmile(s[1]);
-					else
-						apdat_.SubSmile(-s[1]);
-					if (who != null)
-						apdat_.AddEffectSmile(who.x_, who.y_ - 40, s[1]);
-					break;
-				case SearchEvent.SCR_CHARA:
-					apdat_.employWorkers_[s[1]] = true;
-					break;
-				case SearchEvent.SCR_EVENT:
-					apdat_.searchEventsState_[s[1]] = 1;
-					break;
-				case SearchEvent.SCR_FAMOUS:
-					map.famous_ = AppData.Clamp(map.famous_ + s[1], 0, FAMOUS_MAX);
-					break;
-				case SearchEvent.SCR_BOOM_SHOP:
-					StartBoom(-1, apdat_.fixedValues_[42]);
-					break;
-				case SearchEvent.SCR_PURCHASE:
-					apdat_.categoryPurchase_[s[1]] += s[2];
-					break;
-				case SearchEvent.SCR_BOOM_CATEGORY:
-					StartBoom(s[1], apdat_.fixedValues_[42]);
-					break;
-				case SearchEvent.SCR_TALK:
-					Push(SubForm.MakeTalkForm(s[1], AppData.TALK_MESSAGE[s[2]], apdat_.save_.strs[0]));
-					break;
-				case SearchEvent.SCR_NEWS:
-					SubForm news = new SubForm(10);
-					news.textLay_ = new TextLayout();
-					news.textLay_.SetSize(158, 102);
-					news.textLay_.SetLineSpace(6);
-					news.textLay_.SetText(apdat_.newsTitles_[s[1]] + "<br>" + apdat_.newsTexts_[s[1]]);
-					news.textLay_.Flush();
-					Push(news);
-					break;
-				case SearchEvent.SCR_EVTMSG:
-					apdat_.AddPopupMessage(POPUP_TOWN, apdat_.eventMsgs_[s[1]], 8, 32);
-					break;
-				case SearchEvent.SCR_COMMODITY_MAX:
-					ints[SubForm.MENU_CONTINUE] += s[1];
-					break;
-				case SearchEvent.SCR_DELAY:
-					ints[AppData.SAVEI_SEARCH_DELAY] = s[1];
-					break;
-				case SearchEvent.SCR_REVISE_ITEM_PRICE:
-					apdat_.reviseItemPrice_[s[1]] += s[2];
-					break;
-				case SearchEvent.SCR_REVISE_PACKING_SKILL:
-					apdat_.revisePackingSkill_[s[1]] += s[2];
-					break;
-				case SearchEvent.SCR_REVISE_TREASURE_SPEED:
-				case SearchEvent.SCR_REVISE_SEARCH_SPEED:
-				case SearchEvent.SCR_REVISE_PUBLICITY_SPEED:
-				case SearchEvent.SCR_REVISE_JUDGMENT_SPEED:
-				case SearchEvent.SCR_REVISE_ATMOSPHERE:
-				case SearchEvent.SCR_REVISE_MAX_CUSTOMERS:
-				case SearchEvent.SCR_REVISE_BUY_ITEM_NUM:
-					ints[AppData.SAVEI_REVISE + s[0] - SearchEvent.SCR_REVISE_TREASURE_SPEED] += s[1];
-					break;
-				case SearchEvent.SCR_REVISE_PURCHASE:
-					apdat_.revisePurchase_[s[1]] += s[2];
-					break;
-				case SearchEvent.SCR_REVISE_PACKING_RATIO:
-					apdat_.revisePackingRatio_[s[1]] += s[2];
-					break;
-				case SearchEvent.SCR_SLOT_NUM:
-					ints[SubForm.MENU_CONTINUE] = s[1];
-					break;
-				case SearchEvent.SCR_PACKING_BOOM:
-					ints[20] = s[1];
-					ints[21] = s[2];
-					break;
-				case SearchEvent.SCR_POPULARITY:
-					apdat_.maps_[s[1]].famous_ = AppData.Clamp(apdat_.maps_[s[1]].famous_ + s[2], 0, FAMOUS_MAX);
-					break;
-				case SearchEvent.SCR_STATUS:
-					if (s[1] == 0)
-						map.searchPoint_ += s[2];
-					else if (s[1] == 1)
-						map.treasurePoint_ += s[2];
-					else
-						map.publicityPoint_ += s[2];
-					break;
-				case SearchEvent.SCR_SETTERM_BOOM_SHOP:
-					StartBoom(-1, s[1]);
-					break;
-				case SearchEvent.SCR_SETTERM_BOOM_CATEGORY:
-					StartBoom(s[1], s[2]);
-					break;
+					case SearchEvent.SCR_ITEM:
+						int slot = Array.IndexOf(map.treasureItems_, -1);
+						if (apdat_.itemData_[s[1]].type_ != Item.TYPE_ITEM)
+						{
+							FindItem(s[1]);
+							apdat_.stocks_[s[1]] += s[2];
+						}
+						else if (slot != -1)
+						{
+							int[] cell = GetFoundCell(map);
+							map.treasureItems_[slot] = s[1];
+							map.treasurePositions_[slot][0] = cell[0];
+							map.treasurePositions_[slot][1] = cell[1];
+							map.treasureJudgSmile_[slot] = apdat_.itemData_[s[1]].judgeCost_;
+							map.treasureEvent_[slot] = ev != null ? ev.no_ : -1;
+						}
+						break;
+					case SearchEvent.SCR_MAP:
+						Find(apdat_.findMaps_, s[1], SubForm.TYPE_FIND_MAP);
+						break;
+					case SearchEvent.SCR_RACK:
+						Find(apdat_.findRacks_, s[1], SubForm.TYPE_FIND_RACK);
+						break;
+					case SearchEvent.SCR_PLAN:
+						Find(apdat_.findPlans_, s[1], SubForm.TYPE_FIND_PLAN);
+						break;
+					case SearchEvent.SCR_MONEY:
+						if (s[1] >= 0)
+							apdat_.AddMoney(s[1]);
+						else
+							apdat_.SubMoney(-s[1]);
+						apdat_.AddReport(s[1] >= 0 ? 0 : 1, 5, Math.Abs(s[1]));
+						break;
+					case SearchEvent.SCR_SMILE:
+						if (s[1] >= 0)
+							apdat_.AddSmile(s[1]);
+						else
+							apdat_.SubSmile(-s[1]);
+						if (who != null)
+							apdat_.AddEffectSmile(who.x_, who.y_ - 40, s[1]);
+						break;
+					case SearchEvent.SCR_CHARA:
+						apdat_.employWorkers_[s[1]] = true;
+						break;
+					case SearchEvent.SCR_EVENT:
+						apdat_.searchEventsState_[s[1]] = 1;
+						break;
+					case SearchEvent.SCR_FAMOUS:
+						map.famous_ = AppData.Clamp(map.famous_ + s[1], 0, FAMOUS_MAX);
+						break;
+					case SearchEvent.SCR_BOOM_SHOP:
+						StartBoom(-1, apdat_.fixedValues_[42]);
+						break;
+					case SearchEvent.SCR_PURCHASE:
+						apdat_.categoryPurchase_[s[1]] += s[2];
+						break;
+					case SearchEvent.SCR_BOOM_CATEGORY:
+						StartBoom(s[1], apdat_.fixedValues_[42]);
+						break;
+					case SearchEvent.SCR_TALK:
+						Push(SubForm.MakeTalkForm(s[1], AppData.TALK_MESSAGE[s[2]], apdat_.save_.strs[0]));
+						break;
+					case SearchEvent.SCR_NEWS:
+						SubForm news = new SubForm(10);
+						news.textLay_ = new TextLayout();
+						news.textLay_.SetSize(158, 102);
+						news.textLay_.SetLineSpace(6);
+						news.textLay_.SetText(apdat_.newsTitles_[s[1]] + "<br>" + apdat_.newsTexts_[s[1]]);
+						news.textLay_.Flush();
+						Push(news);
+						break;
+					case SearchEvent.SCR_EVTMSG:
+						apdat_.AddPopupMessage(POPUP_TOWN, apdat_.eventMsgs_[s[1]], 8, 32);
+						break;
+					case SearchEvent.SCR_COMMODITY_MAX:
+						ints[SubForm.MENU_CONTINUE] += s[1];
+						break;
+					case SearchEvent.SCR_DELAY:
+						ints[AppData.SAVEI_SEARCH_DELAY] = s[1];
+						break;
+					case SearchEvent.SCR_REVISE_ITEM_PRICE:
+						apdat_.reviseItemPrice_[s[1]] += s[2];
+						break;
+					case SearchEvent.SCR_REVISE_PACKING_SKILL:
+						apdat_.revisePackingSkill_[s[1]] += s[2];
+						break;
+					case SearchEvent.SCR_REVISE_TREASURE_SPEED:
+					case SearchEvent.SCR_REVISE_SEARCH_SPEED:
+					case SearchEvent.SCR_REVISE_PUBLICITY_SPEED:
+					case SearchEvent.SCR_REVISE_JUDGMENT_SPEED:
+					case SearchEvent.SCR_REVISE_ATMOSPHERE:
+					case SearchEvent.SCR_REVISE_MAX_CUSTOMERS:
+					case SearchEvent.SCR_REVISE_BUY_ITEM_NUM:
+						ints[AppData.SAVEI_REVISE + s[0] - SearchEvent.SCR_REVISE_TREASURE_SPEED] += s[1];
+						break;
+					case SearchEvent.SCR_REVISE_PURCHASE:
+						apdat_.revisePurchase_[s[1]] += s[2];
+						break;
+					case SearchEvent.SCR_REVISE_PACKING_RATIO:
+						apdat_.revisePackingRatio_[s[1]] += s[2];
+						break;
+					case SearchEvent.SCR_SLOT_NUM:
+						ints[SubForm.MENU_CONTINUE] = s[1];
+						break;
+					case SearchEvent.SCR_PACKING_BOOM:
+						ints[20] = s[1];
+						ints[21] = s[2];
+						break;
+					case SearchEvent.SCR_POPULARITY:
+						apdat_.maps_[s[1]].famous_ = AppData.Clamp(apdat_.maps_[s[1]].famous_ + s[2], 0, FAMOUS_MAX);
+						break;
+					case SearchEvent.SCR_STATUS:
+						if (s[1] == 0)
+							map.searchPoint_ += s[2];
+						else if (s[1] == 1)
+							map.treasurePoint_ += s[2];
+						else
+							map.publicityPoint_ += s[2];
+						break;
+					case SearchEvent.SCR_SETTERM_BOOM_SHOP:
+						StartBoom(-1, s[1]);
+						break;
+					case SearchEvent.SCR_SETTERM_BOOM_CATEGORY:
+						StartBoom(s[1], s[2]);
+						break;
 				}
 			}
 		}

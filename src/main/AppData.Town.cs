@@ -14,7 +14,7 @@ namespace main
 	public partial class AppData
 	{
 		/// <summary>
-		/// save_.ints: hours the search events still wait (SCR_DELAY), and from SAVEI_REVISE on the
+		/// save_.ints: days the search events still wait (SCR_DELAY), and from SAVEI_REVISE on the
 		/// revisions by SCR kind - SCR_REVISE_TREASURE_SPEED: the treasure, search, publicity and
 		/// judgment speeds (%), -, the mood (come ratio +%), the most customers (+n), the goods a
 		/// customer buys (+n).
@@ -72,70 +72,70 @@ namespace main
 			int[] ints = save_.ints;
 			switch (t[0])
 			{
-			case SearchEvent.TERM_SEARCH_RATIO:			return map.GetSearchRatio() >= t[1];
-			case SearchEvent.TERM_ACHIEVEMENT_RATIO:	return map.GetAchievementRatio() >= t[1];
-			case SearchEvent.TERM_MONEY:				return save_.lngs[0] >= t[1];
-			case SearchEvent.TERM_SMILE:				return ints[11] >= t[1];
-			case SearchEvent.TERM_FINDMAP:				return findMaps_[t[1]];
-			case SearchEvent.TERM_FINDCHARA:			return employWorkers_[t[1]];
-			case SearchEvent.TERM_FINDRACK:				return findRacks_[t[1]];
-			case SearchEvent.TERM_FINDPLAN:				return findPlans_[t[1]];
-			case SearchEvent.TERM_FINDITEM:				return findItems_[t[1]];
-			case SearchEvent.TERM_EMPLOY:				return CountWorkers(0) + CountWorkers(1) >= t[1];
-			case SearchEvent.TERM_SETUP_RACK:
-				for (int i = 0; i < racks_.Length; i++)
-				{
-					if (racks_[i][2] == t[1])
-						return true;
-				}
-				return false;
-			// イベントアイテム: the item of search event t[1] is found (judged)
-			case SearchEvent.TERM_EVENT:
-				int bargain = searchEvents_[t[1]].bargainItem_;
-				return bargain != -1 && findItems_[bargain];
-			case SearchEvent.TERM_STOCK_CATEGORY:
-			case SearchEvent.TERM_STOCK_ITEM:
-			case SearchEvent.TERM_STOCK_TOTAL:
-				return CountGoods(stocks_, t[0] - SearchEvent.TERM_STOCK_CATEGORY) >= t[1];
-			case SearchEvent.TERM_YEAR:					return ints[1] + 1 == t[1];
-			case SearchEvent.TERM_MONTH:				return ints[2] + 1 == t[1];
-			case SearchEvent.TERM_WEEK:					return ints[3] + 1 == t[1];
-			case SearchEvent.TERM_CATEGORY_RANK:		return categoryLevel_[t[1]] >= t[2];
-			case SearchEvent.TERM_FAMOUS:				return map.GetFamous() >= t[1];
-			case SearchEvent.TERM_SALE_CATEGORY:
-			case SearchEvent.TERM_SALE_ITEM:
-			case SearchEvent.TERM_SALE_TOTAL:
-				return CountGoods(saleItemNum_, t[0] - SearchEvent.TERM_SALE_CATEGORY) >= t[1];
-			case SearchEvent.TERM_SEARCH_RATIO_MAP:		return maps_[t[1]].GetSearchRatio() >= t[2];
-			case SearchEvent.TERM_ACHIEVEMENT_RATIO_MAP: return maps_[t[1]].GetAchievementRatio() >= t[2];
-			case SearchEvent.TERM_FAMOUS_MAP:			return maps_[t[1]].GetFamous() >= t[2];
-			case SearchEvent.TERM_TITLE:				return titleLevel_[t[1]] >= t[2];
-			case SearchEvent.TERM_PACKING:				return recordPackingCount_[t[1]] >= t[2];
-			case SearchEvent.TERM_TOTAL_COME_COUNT:
-				int come = 0;
-				for (int i = 0; i < recordTotalComeShopJobCount_.Length; i++)
-					come += recordTotalComeShopJobCount_[i];
-				return come >= t[1];
-			case SearchEvent.TERM_TOTAL_JOB_COUNT:		return recordTotalComeShopJobCount_[t[1]] >= t[2];
-			case SearchEvent.TERM_TOTAL_RACK_COUNT:		return recordTotalComeRackCount_[t[1]] >= t[2];
-			case SearchEvent.TERM_INSIDE_STAFFS:		return CountWorkers(0) >= t[1];
-			case SearchEvent.TERM_OUTSIDE_STAFFS:		return CountWorkers(1) >= t[1];
-			case SearchEvent.TERM_SHOP_LEVEL:			return ints[14] >= t[1];
-			case SearchEvent.TERM_FIND_MAPS:
-				int maps = 0;
-				for (int i = 0; i < findMaps_.Length; i++)
-					maps += findMaps_[i] ? 1 : 0;
-				return maps >= t[1];
-			case SearchEvent.TERM_SEARCH_NUM:			return map.searchCount_ >= t[1];
-			case SearchEvent.TERM_NOTFIND_ITEM:			return !findItems_[t[1]];
-			case SearchEvent.TERM_UNJUDG_ITEMS:
-				int unjudged = 0;
-				for (int i = 0; i < map.treasureItems_.Length; i++)
-					unjudged += map.treasureItems_[i] != -1 ? 1 : 0;
-				return unjudged >= t[1];
-			// 撤去週: a relocation is booked and its week has come
-			case SearchEvent.TERM_REMOVAL_WEEK:
-				return ints[SubForm.TYPE_RACK_INFO] == 1 && ints[3] == ints[SubForm.TYPE_FIND_CATEGORY];
+				case SearchEvent.TERM_SEARCH_RATIO:			return map.GetSearchRatio() >= t[1];
+				case SearchEvent.TERM_ACHIEVEMENT_RATIO:	return map.GetAchievementRatio() >= t[1];
+				case SearchEvent.TERM_MONEY:				return save_.lngs[0] >= t[1];
+				case SearchEvent.TERM_SMILE:				return ints[11] >= t[1];
+				case SearchEvent.TERM_FINDMAP:				return findMaps_[t[1]];
+				case SearchEvent.TERM_FINDCHARA:			return employWorkers_[t[1]];
+				case SearchEvent.TERM_FINDRACK:				return findRacks_[t[1]];
+				case SearchEvent.TERM_FINDPLAN:				return findPlans_[t[1]];
+				case SearchEvent.TERM_FINDITEM:				return findItems_[t[1]];
+				case SearchEvent.TERM_EMPLOY:				return CountWorkers(0) + CountWorkers(1) >= t[1];
+				case SearchEvent.TERM_SETUP_RACK:
+					for (int i = 0; i < racks_.Length; i++)
+					{
+						if (racks_[i][2] == t[1])
+							return true;
+					}
+					return false;
+				// イベントアイテム: the item of search event t[1] is found (judged)
+				case SearchEvent.TERM_EVENT:
+					int bargain = searchEvents_[t[1]].bargainItem_;
+					return bargain != -1 && findItems_[bargain];
+				case SearchEvent.TERM_STOCK_CATEGORY:
+				case SearchEvent.TERM_STOCK_ITEM:
+				case SearchEvent.TERM_STOCK_TOTAL:
+					return CountGoods(stocks_, t[0] - SearchEvent.TERM_STOCK_CATEGORY) >= t[1];
+				case SearchEvent.TERM_YEAR:					return ints[1] + 1 == t[1];
+				case SearchEvent.TERM_MONTH:				return ints[2] + 1 == t[1];
+				case SearchEvent.TERM_WEEK:					return ints[3] + 1 == t[1];
+				case SearchEvent.TERM_CATEGORY_RANK:		return categoryLevel_[t[1]] >= t[2];
+				case SearchEvent.TERM_FAMOUS:				return map.GetFamous() >= t[1];
+				case SearchEvent.TERM_SALE_CATEGORY:
+				case SearchEvent.TERM_SALE_ITEM:
+				case SearchEvent.TERM_SALE_TOTAL:
+					return CountGoods(saleItemNum_, t[0] - SearchEvent.TERM_SALE_CATEGORY) >= t[1];
+				case SearchEvent.TERM_SEARCH_RATIO_MAP:		return maps_[t[1]].GetSearchRatio() >= t[2];
+				case SearchEvent.TERM_ACHIEVEMENT_RATIO_MAP: return maps_[t[1]].GetAchievementRatio() >= t[2];
+				case SearchEvent.TERM_FAMOUS_MAP:			return maps_[t[1]].GetFamous() >= t[2];
+				case SearchEvent.TERM_TITLE:				return titleLevel_[t[1]] >= t[2];
+				case SearchEvent.TERM_PACKING:				return recordPackingCount_[t[1]] >= t[2];
+				case SearchEvent.TERM_TOTAL_COME_COUNT:
+					int come = 0;
+					for (int i = 0; i < recordTotalComeShopJobCount_.Length; i++)
+						come += recordTotalComeShopJobCount_[i];
+					return come >= t[1];
+				case SearchEvent.TERM_TOTAL_JOB_COUNT:		return recordTotalComeShopJobCount_[t[1]] >= t[2];
+				case SearchEvent.TERM_TOTAL_RACK_COUNT:		return recordTotalComeRackCount_[t[1]] >= t[2];
+				case SearchEvent.TERM_INSIDE_STAFFS:		return CountWorkers(0) >= t[1];
+				case SearchEvent.TERM_OUTSIDE_STAFFS:		return CountWorkers(1) >= t[1];
+				case SearchEvent.TERM_SHOP_LEVEL:			return ints[14] >= t[1];
+				case SearchEvent.TERM_FIND_MAPS:
+					int maps = 0;
+					for (int i = 0; i < findMaps_.Length; i++)
+						maps += findMaps_[i] ? 1 : 0;
+					return maps >= t[1];
+				case SearchEvent.TERM_SEARCH_NUM:			return map.searchCount_ >= t[1];
+				case SearchEvent.TERM_NOTFIND_ITEM:			return !findItems_[t[1]];
+				case SearchEvent.TERM_UNJUDG_ITEMS:
+					int unjudged = 0;
+					for (int i = 0; i < map.treasureItems_.Length; i++)
+						unjudged += map.treasureItems_[i] != -1 ? 1 : 0;
+					return unjudged >= t[1];
+				// 撤去週: a relocation is booked and its week has come
+				case SearchEvent.TERM_REMOVAL_WEEK:
+					return ints[SubForm.TYPE_RACK_INFO] == 1 && ints[3] == ints[SubForm.TYPE_FIND_CATEGORY];
 			}
 			// TERM_SPECIAL: no state names it
 			return false;
