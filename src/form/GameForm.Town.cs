@@ -134,9 +134,7 @@ namespace form
 				int item = map.treasureItems_[h.judgmentIndex_];
 				map.treasureItems_[h.judgmentIndex_] = map.treasureEvent_[h.judgmentIndex_] = -1;
 				map.treasureJudgSmile_[h.judgmentIndex_] = 0;
-				// a relocation may have left the treasure behind
-				if (item != -1)
-					FindItem(item);
+				FindItem(item);
 			}
 			else
 			{

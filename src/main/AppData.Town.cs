@@ -133,9 +133,8 @@ namespace main
 					for (int i = 0; i < map.treasureItems_.Length; i++)
 						unjudged += map.treasureItems_[i] != -1 ? 1 : 0;
 					return unjudged >= t[1];
-				// 撤去週: a relocation is booked and its week has come
-				case SearchEvent.TERM_REMOVAL_WEEK:
-					return ints[SubForm.TYPE_RACK_INFO] == 1 && ints[3] == ints[SubForm.TYPE_FIND_CATEGORY];
+				// 撤去週: the weeks while a relocation is booked
+				case SearchEvent.TERM_REMOVAL_WEEK:			return ints[SubForm.TYPE_RACK_INFO] == 1;
 			}
 			// TERM_SPECIAL: no state names it
 			return false;
