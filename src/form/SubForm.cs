@@ -270,9 +270,20 @@ namespace form {
 		// One-page event scene (debug).
 		public static SubForm MakeEvent2 (int eventId)
 		{
+			return MakeEvent2 (eventId, string.Empty, null);
+		}
+
+		// イベント: scene eventId on every page; pages of text separated by TAB, arg fills <0>, <1>, ...
+		public static SubForm MakeEvent2 (int eventId, string text, string arg)
+		{
 			SubForm f = new SubForm (6);
-			f.eventIds_ = new int[]{eventId};
-			f.eventTexts_ = new string[]{string.Empty};
+			f.eventTexts_ = StringUtil.Split (text, "\t");
+			f.eventIds_ = new int[f.eventTexts_.Length];
+			for (int i = 0; i < f.eventTexts_.Length; i++) {
+				f.eventIds_[i] = eventId;
+				if (arg != null)
+					f.eventTexts_[i] = StringUtil.Replace (f.eventTexts_[i], arg);
+			}
 			return f;
 		}
 

@@ -3,7 +3,10 @@
  * the weekly/monthly/yearly report and the other records, and the high score.
  */
 using kairo.common.cfg;
+using kairo.unity.ui;
 using kairo.unity.util;
+using data;
+using form;
 
 namespace main
 {
@@ -14,13 +17,24 @@ namespace main
 		//========================================================================
 
 		/// <summary>
-		/// Runs event eventData_[id] (arg fills &lt;0&gt;, &lt;1&gt;, ... TAB-separated) and marks
-		/// it done. True when a form was pushed.
+		/// Runs event eventData_[id] (arg fills &lt;0&gt;, &lt;1&gt;, ... TAB-separated, else the shop
+		/// name) and marks it done: a talk by its character, or by talkRideCharaIndex_ when that is
+		/// set (it is used up here), or its event scene. True when a form was pushed.
 		/// </summary>
 		public bool ExecEvent(int id, string arg)
 		{
-			// completed under the issue for events and titles
-			return false;
+			EventData ev = eventData_[id];
+			eventFlags_[id] = true;
+			if (arg == null)
+				arg = save_.strs[0];
+			int chara = talkRideCharaIndex_ != -1 ? talkRideCharaIndex_ : ev.chara_;
+			talkRideCharaIndex_ = -1;
+			SubForm f;
+			if (ev.kind_ == 1)
+				f = SubForm.MakeEvent2(ev.scene_, ev.text_, arg);
+			else
+				f = SubForm.MakeTalkForm(chara, ev.text_, arg);
+			return FormManager.GetInstance().Push(f);
 		}
 
 		/// <summary>
@@ -28,8 +42,44 @@ namespace main
 		/// </summary>
 		public bool CheckAlreadyEvent(int id)
 		{
-			// completed under the issue for events and titles
-			return false;
+			return eventFlags_[id];
+		}
+
+		/// <summary>
+		/// 回収通信: a news entry's type is the month (0-based, save_.ints[2]) at whose first week it
+		/// arrives. Called after the week changes; in the first week of a month it opens that
+		/// month's entries as one newsletter, one page each (the title, then the text, whose lines
+		/// split by &lt;br&gt; must fit the page: at most 5 of 13 full-width characters). True when
+		/// a form was pushed.
+		/// </summary>
+		public bool ExecNews()
+		{
+			if (save_.ints[3] != 0)
+				return false;
+			string text = "";
+			int pages = 0;
+			for (int i = 0; i < newsTypes_.Length; i++)
+			{
+				if (newsTypes_[i] != save_.ints[2])
+					continue;
+				// A page is 6 lines: the next entry starts after the 6th line break.
+				string page = newsTitles_[i] + "<br>" + newsTexts_[i];
+				for (int n = StringUtil.Split(page, "<br>").Length; n <= 6; n++)
+					page += "<br>";
+				text += page;
+				pages++;
+			}
+			if (pages == 0)
+				return false;
+			SubForm f = new SubForm(10);
+			f.pagesNum_ = pages;
+			// The newsletter box draws its text from (41, 80): 6 lines of 12 px with 6 px spacing.
+			f.textLay_ = new TextLayout();
+			f.textLay_.SetSize(158, 102);
+			f.textLay_.SetLineSpace(6);
+			f.textLay_.SetText(text);
+			f.textLay_.Flush();
+			return FormManager.GetInstance().Push(f);
 		}
 
 		/// <summary>
