@@ -1,6 +1,7 @@
 using System;
 using form;
 using game;
+using kairo.unity.form;
 using kairo.unity.ui;
 using main;
 using Xunit;
@@ -9,13 +10,6 @@ namespace tests
 {
 	public class EventTests : GameTest
 	{
-		// The main menu, as the game screen's first soft key opens it.
-		private void Menu()
-		{
-			FormManager.GetInstance().Push(new SubForm(2));
-			Key("wait 1");
-		}
-
 		private bool Talk { get { return Top is SubForm && ((SubForm)Top).type_ == 0; } }
 
 		[Fact]
@@ -23,10 +17,10 @@ namespace tests
 		{
 			NewGame();
 			int n = Ap.save_.ints[SubForm.MENU_CONTINUE] = Ap.slots_.Size();
-			SubForm add = new SubForm(SubForm.TYPE_COMMODITY_ADD);
-			add.items_ = new int[] { 1 };
-			FormManager.GetInstance().Push(add);
-			Key("wait 1", "fire");
+			Ap.SetFindItem(2);
+			Key("1");
+			FormBase add = Top;
+			Key("fire");
 			// typed out: part of the first page, then FIRE completes it
 			Assert.True(Talk);
 			Assert.DoesNotContain("种商品。", Screen);
@@ -45,7 +39,7 @@ namespace tests
 		{
 			NewGame();
 			Ap.save_.lngs[0] = 2000000;
-			Menu();
+			Key("soft1");
 			Key("down", "fire", "down", "fire", "fire", "fire");
 			SubForm scene = (SubForm)Top;
 			Assert.Equal(6, scene.type_);
@@ -66,13 +60,13 @@ namespace tests
 		public void TitleBookTalkComesOnceAndNotAgainAfterSaveAndContinue()
 		{
 			NewGame();
-			Menu();
+			Key("soft1");
 			Key("down", "down", "fire", "fire", "fire");
 			Assert.True(Talk);
 			Assert.Contains("这是称号辞典。", Screen);
 			Key("fire", "fire", "fire", "soft2");
 			Assert.True(Top is GameForm);
-			Menu();
+			Key("soft1");
 			Key("soft1");
 			Assert.Contains("游戏保存完毕", Screen);
 
@@ -81,19 +75,28 @@ namespace tests
 			Host.Press(1 << 20);
 			Host.Frame();
 			Assert.True(Top is GameForm);
-			Menu();
+			Key("soft1");
 			Key("down", "down", "fire", "fire");
 			Assert.Equal(SubForm.TYPE_TITLE_BOOK, ((SubForm)Top).type_);
 		}
 
+		// Runs the clock from 23:00 of week w of month m (0-based) past midnight.
+		private void Midnight(int m, int w)
+		{
+			Ap.save_.ints[2] = m;
+			Ap.save_.ints[3] = w;
+			Ap.save_.ints[4] = 23;
+			RunUntil(() => Ap.save_.ints[4] == 0 || !(Top is GameForm), 20);
+			Key("wait 1");
+		}
+
 		[Fact]
-		public void NewsletterOfTheMonthPagesByEntryAndClosesAfterTheLast()
+		public void NewsletterOfTheMonthComesAtItsFirstWeekPagedByEntry()
 		{
 			NewGame();
-			Ap.save_.ints[2] = 1;
-			Assert.True(Ap.ExecNews());
-			Key("wait 1");
+			Midnight(0, 3);
 			Assert.Contains("回收通信 1/2", Screen);
+			Assert.Contains("2月 1周", Screen);
 			Assert.Contains("(41,80) 新春消息", Screen);
 			Key("fire");
 			Assert.Contains("回收通信 2/2", Screen);
@@ -101,28 +104,28 @@ namespace tests
 			Assert.Contains("(41,134) 客人会更容易找到。", Screen);
 			Key("fire");
 			Assert.True(Top is GameForm);
-			// other weeks and months without entries bring none
-			Ap.save_.ints[3] = 1;
-			Assert.False(Ap.ExecNews());
-			Ap.save_.ints[3] = 0;
-			Ap.save_.ints[2] = 2;
-			Assert.False(Ap.ExecNews());
+			// the next week, and a month without entries, bring none
+			Midnight(1, 0);
+			Midnight(1, 3);
+			Assert.True(Top is GameForm);
+			Assert.Equal(new int[] { 2, 0 }, new int[] { Ap.save_.ints[2], Ap.save_.ints[3] });
 		}
 
 		[Fact]
-		public void RideCharacterSpeaksTheNextTalkOnly()
+		public void AppraisalTalkIsSpokenByTheWorkerWithTheItemName()
 		{
 			NewGame();
-			Ap.talkRideCharaIndex_ = 2;
-			Ap.ExecEvent(11, "旧花瓶");
-			Key("fire");
+			Ap.EmployWorker(1, 0, Ap.characters_[2]);
+			Ap.maps_[0].treasureItems_[0] = 8;
+			Key("soft2", "fire", "down", "fire", "fire", "fire");
+			Assert.True(Talk);
 			Assert.Contains("开始鉴定旧花瓶了。", Screen);
 			Assert.Contains(Ap.characters_[2].name_, Screen);
 			Assert.Equal(-1, Ap.talkRideCharaIndex_);
-			Key("fire", "fire", "fire");
-			Ap.ExecEvent(16, null);
-			Key("fire");
-			Assert.Contains(Ap.characters_[0].name_, Screen);
+			// the ride is used up: the hire-limit help (a second outside worker) is the assistant's
+			Key("fire", "fire", "fire", "soft2", "soft1", "fire", "right", "down", "fire", "fire");
+			Assert.Contains("(36,90) 店面还小", Screen);
+			Assert.Contains("(80,166) " + Ap.characters_[0].name_, Screen);
 		}
 	}
 }

@@ -36,6 +36,7 @@ namespace form
 			{
 				ints[4] -= 24;
 				NextWeek();
+				apdat_.ExecNews();
 			}
 			bool hours = apdat_.fixedValues_[12] <= ints[4] && ints[4] < apdat_.fixedValues_[13];
 
