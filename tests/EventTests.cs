@@ -117,7 +117,7 @@ namespace tests
 			NewGame();
 			Ap.EmployWorker(1, 0, Ap.characters_[2]);
 			Ap.maps_[0].treasureItems_[0] = 8;
-			Key("soft2", "fire", "down", "fire", "fire", "fire");
+			Key("soft2", "fire", "up", "fire", "fire", "fire");
 			Assert.True(Talk);
 			Assert.Contains("开始鉴定旧花瓶了。", Screen);
 			Assert.Contains(Ap.characters_[2].name_, Screen);

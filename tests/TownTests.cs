@@ -206,6 +206,8 @@ namespace tests
 		public void EventsComeAtTheTurnOfTheDayTimeLagOnesADayLaterUnlessDelayed()
 		{
 			NewGame();
+			// a month without a newsletter at its turn
+			Ap.save_.ints[2] = 2;
 			OnlyEvent(3);
 			// 进货洽谈 (TYPE_HOUR): shop level 1 and 10 cells; finds plan 4, event message 2
 			Town.searchCount_ = 10;
