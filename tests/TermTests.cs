@@ -12,9 +12,11 @@ namespace tests
 	{
 		int[] Ints { get { return Ap.save_.ints; } }
 
-		// Runs the clock from 23:00 (the shop closed) to midnight, the turn of the week.
+		// Closes the screens on top, then runs the clock from 23:00 (the shop closed) to
+		// midnight, the turn of the week.
 		void Midnight()
 		{
+			Dismiss();
 			FormManager fm = FormManager.GetInstance();
 			fm.SetTargetFps(1000);
 			Ints[4] = 23;
@@ -23,7 +25,8 @@ namespace tests
 			finally { fm.SetTargetFps(20); }
 		}
 
-		// Confirms the screens on top (event scenes, the score) until the game screen is back.
+		// Confirms the screens on top (event scenes, talks, newsletters, the score) until the game
+		// screen is back.
 		void Dismiss()
 		{
 			for (int i = 0; i < 40 && !(Top is GameForm); i++)
@@ -68,6 +71,7 @@ namespace tests
 			Assert.Equal(money - wage - upkeep, Ap.save_.lngs[0]);
 			Ap.AddReport(0, 0, 700);
 			Ap.AddSmile(12);
+			Dismiss();
 			// the report: info menu, third row; the week, then the month and the year
 			Key("soft1", "down", "down", "fire", "down", "down", "fire");
 			Assert.Contains("周间", Screen);
@@ -200,6 +204,8 @@ namespace tests
 			Key("soft1", "down", "fire", "down", "fire", "fire", "fire");
 			Assert.Equal(1, Ints[SubForm.TYPE_COMMODITY_ADD]);
 			Assert.Equal(800000, Ap.save_.lngs[0]);
+			// a month without a newsletter
+			Ints[2] = 2;
 			Ints[3] = 2;
 			Midnight();
 			Assert.Equal(1, Ints[14]);
@@ -224,8 +230,9 @@ namespace tests
 			Ap.findMaps_[1] = true;
 			Ap.EmployWorker(1, 0, Ap.characters_[2]);
 			Human judge = Ap.workers_[1][0];
-			judge.plan_ = 2;
+			judge.plan_ = Array.FindIndex(Ap.planData_, p => p.type_ == PlanData.TYPE_JUDGMENT);
 			judge.judgmentIndex_ = 0;
+			judge.planRestTime_ = 9 * 24 * 3600;
 			// place menu, relocation, the next town, yes, yes to stopping the judgement
 			Key("soft1", "down", "fire", "fire", "right", "fire", "fire", "fire");
 			Assert.Equal(new[] { 1, 1, 2 }, new[] { Ints[SubForm.TYPE_RACK_INFO], Ints[SubForm.TYPE_FIND_ITEM], Ints[SubForm.TYPE_FIND_CATEGORY] });

@@ -183,8 +183,8 @@ namespace main
 
 		/// <summary>
 		/// The booked relocation: the shop moves to the town ints[TYPE_FIND_ITEM], the outside
-		/// workers judging treasures (a plan of type 2) stop and go back to the first plan, and the
-		/// relocation scene tells of it.
+		/// workers judging treasures (a TYPE_JUDGMENT plan) stop and go back to the first plan,
+		/// and the relocation scene tells of it.
 		/// </summary>
 		public void Relocate()
 		{
@@ -193,7 +193,7 @@ namespace main
 			for (int s = 0; s < workers_[1].Length; s++)
 			{
 				Human h = workers_[1][s];
-				if (h != null && planData_[h.plan_].type_ == 2)
+				if (h != null && planData_[h.plan_].type_ == PlanData.TYPE_JUDGMENT)
 				{
 					h.plan_ = 0;
 					h.judgmentIndex_ = -1;
