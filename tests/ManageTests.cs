@@ -210,6 +210,18 @@ namespace tests
 		}
 
 		[Fact]
+		public void TappingAButtonPressesIt()
+		{
+			NewGame();
+			Key("soft1", "fire", "fire");
+			Assert.Equal(SubForm.TYPE_EMPLOY, Type);
+			Key("touch 175 186");
+			Assert.Contains("(82,155) 是", Screen);
+			Key("touch 90 158");
+			Assert.NotNull(Ap.workers_[0][0]);
+		}
+
+		[Fact]
 		public void BookAnExtensionPaysAndShowsItOrdered()
 		{
 			NewGame();

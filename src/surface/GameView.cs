@@ -6,7 +6,8 @@
  * take a tap only when no other area does.
  * What a tap does: kinds 1 and 4 and values of type 0x10000 click a key (bit 1 << code); a
  * whole-screen area clicks the fire key; a drag option turns the tap's x into a value; any other
- * value goes to the top form's SetTouchValue(value, value & 0xffff). An extended value
+ * value goes to the top form's SetTouchValue(value, value & 0xffff), and a confirm or button area
+ * (kinds 2 and 3: dialog buttons, rows, "设置"...) then clicks the fire key too. An extended value
  * (TouchOption.ExtendValues) is handled the same way after the main one.
  */
 using System.Collections.Generic;
@@ -26,9 +27,10 @@ namespace surface
 		public const int GAME_WIDTH = 240;
 		public const int GAME_HEIGHT = 240;
 
-		// 種類: 矢印 (キー), 決定, キー
+		// 種類: 矢印 (キー), 決定, ボタン, キー
 		private const int KIND_ARROW = 1;
 		private const int KIND_CONFIRM = 2;
+		private const int KIND_BUTTON = 3;
 		private const int KIND_KEY = 4;
 
 		// キークリックの値の種類
@@ -210,6 +212,8 @@ namespace surface
 			else
 			{
 				SendValue(hit.value_);
+				if (hit.id_ == KIND_CONFIRM || hit.id_ == KIND_BUTTON)
+					Canvas.GetInstance().KeyClick(1 << KEY_FIRE);
 			}
 			if (hit.opt_ != null && hit.opt_.extendValues_ != 0)
 				SendValue(hit.opt_.extendValues_);
