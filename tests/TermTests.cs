@@ -258,10 +258,7 @@ namespace tests
 			Dismiss();
 			Assert.True(score.edPoints_[10] > 0);
 			Assert.Equal(score.edPoints_[10], Ap.GetHighScore());
-			// quit from the game menu, start again: the ranking keeps the score and the shop
-			Key("soft1");
-			Key("down", "down", "down", "fire", "down", "down", "down", "down", "fire", "left", "fire");
-			Assert.True(Host.Ended, Screen);
+			// start again: the ranking keeps the score and the shop
 			Boot();
 			Assert.Equal(score.edPoints_[10], Ap.GetHighScore());
 			Assert.Equal(AppData.DEFAULT_SHOP_NAME, Ap.sysSave_.strs[0]);

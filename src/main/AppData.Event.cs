@@ -156,7 +156,8 @@ namespace main
 		}
 
 		/// <summary>
-		/// The best final score (sysSave_.lngs[0]); SetHighScore stores it at once.
+		/// The best final score (sysSave_.lngs[0]); SetHighScore stores it at once, with the shop
+		/// name of the game that made it (sysSave_.strs[0]).
 		/// </summary>
 		public long GetHighScore()
 		{
@@ -166,6 +167,7 @@ namespace main
 		public void SetHighScore(long v)
 		{
 			sysSave_.lngs[0] = v;
+			sysSave_.strs[0] = save_.strs[0];
 			try
 			{
 				SaveSystem();
