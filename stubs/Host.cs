@@ -2,6 +2,7 @@
 // driver in-process for tests.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using kairo.unity.form;
@@ -35,9 +36,12 @@ namespace kairo.unity.ui
 
 		/// <summary>
 		/// Resets the engine state (keys, form stack, last frame, Http errors, input) and starts app.
+		/// Numbers turn into text and back as in Java, whatever the user's locale (a minus sign
+		/// other than '-' would fail JInteger.ParseInt).
 		/// </summary>
 		public static void Start(IApplication app)
 		{
+			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 			Canvas.GetInstance().Reset();
 			if (FormManagerBase.current_ != null)
 				FormManagerBase.current_.Clear();
