@@ -8,7 +8,8 @@ namespace kairo.unity.ui
 	/// <summary>
 	/// Key bits are 1 &lt;&lt; code: digits 0-9, * 10, # 11, LEFT 16, UP 17, RIGHT 18, DOWN 19,
 	/// FIRE 20, SOFT1 21, SOFT2 22. A key pressed by the host (or KeyClick) is held for the next
-	/// frame only: held, pulse and repeat on that frame. Keys in held_ stay held every frame.
+	/// frame only: held, pulse and repeat (the same as pulse) on that frame. Keys in held_ stay held
+	/// every frame.
 	/// </summary>
 	public class Canvas
 	{
@@ -19,7 +20,7 @@ namespace kairo.unity.ui
 		private int next_;
 		// Keys the host keeps held down (the * key between two presses).
 		internal int held_;
-		private int state_, pulse_, repeat_, latch_;
+		private int state_, pulse_;
 		private SurfaceManagerBase surface_;
 		internal Graphics graphics_ = new Graphics();
 
@@ -35,20 +36,18 @@ namespace kairo.unity.ui
 		{
 			state_ = next_ | held_;
 			pulse_ = next_;
-			repeat_ = next_;
-			latch_ = 0;
 			next_ = 0;
 		}
 
 		internal void Reset()
 		{
-			next_ = held_ = state_ = pulse_ = repeat_ = latch_ = 0;
+			next_ = held_ = state_ = pulse_ = 0;
 			graphics_.Reset();
 		}
 
 		public bool CheckKeyState(int mask)
 		{
-			return (state_ & ~latch_ & mask) != 0;
+			return (state_ & mask) != 0;
 		}
 
 		public bool CheckKeyPulse(int mask)
@@ -58,7 +57,7 @@ namespace kairo.unity.ui
 
 		public bool CheckKeyRepeat(int mask)
 		{
-			return (repeat_ & mask) != 0;
+			return (pulse_ & mask) != 0;
 		}
 
 		/// <summary>
@@ -66,9 +65,7 @@ namespace kairo.unity.ui
 		/// </summary>
 		public void DecideKeyState()
 		{
-			latch_ = state_;
-			pulse_ = 0;
-			repeat_ = 0;
+			state_ = pulse_ = 0;
 		}
 
 		public int GetKeypadState()
@@ -76,7 +73,7 @@ namespace kairo.unity.ui
 			return state_;
 		}
 
-		// No auto-repeat here: a key is never held longer than one frame.
+		// No auto-repeat here: repeat is the press itself.
 		public void SetKeyRepeatInterval(int frames)
 		{
 		}
@@ -107,8 +104,6 @@ namespace kairo.unity.ui
 
 		public SurfaceManagerBase GetSurfaceManager()
 		{
-			if (surface_ == null)
-				new SurfaceManagerBase();
 			return surface_;
 		}
 
