@@ -170,12 +170,8 @@ namespace kairo.unity.ui
 
 	public abstract class IApplication
 	{
+		// Host.Start makes the app it starts current.
 		internal static IApplication current_;
-
-		protected IApplication()
-		{
-			current_ = this;
-		}
 
 		public static IApplication GetCurrentApp()
 		{

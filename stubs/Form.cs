@@ -53,7 +53,7 @@ namespace kairo.unity.form
 		}
 
 		/// <summary>
-		/// Pushes f above this form (FormManagerBase.Push).
+		/// Pushes f on top (FormManagerBase.Push).
 		/// </summary>
 		public bool Push(FormBase f)
 		{
@@ -206,11 +206,8 @@ namespace kairo.unity.form
 		public void ChangeCurrentForm(FormBase f)
 		{
 			FormBase old = GetTopForm();
-			if (old != null)
-			{
-				forms_.RemoveAt(forms_.Count - 1);
-				old.Finish();
-			}
+			forms_.RemoveAt(forms_.Count - 1);
+			old.Finish();
 			Push(f);
 		}
 
@@ -228,11 +225,9 @@ namespace kairo.unity.form
 				f.Draw(g);
 		}
 
-		// One frame (Host): false when no form is left.
+		// One frame (Host, which runs none once the stack is empty): false when no form is left.
 		internal bool Frame()
 		{
-			if (forms_.Count == 0)
-				return false;
 			PreUpdate();
 			GetTopForm().Update();
 			Updated();

@@ -59,9 +59,8 @@ namespace kairo.unity.ui
 		{
 			if (Ended)
 				return false;
-			FormManagerBase man = FormManagerBase.current_;
 			Canvas.GetInstance().BeginFrame();
-			if (man == null || !man.Frame())
+			if (!FormManagerBase.current_.Frame())
 				Ended = true;
 			return !Ended;
 		}
@@ -95,6 +94,7 @@ namespace kairo.unity.ui
 			int x, y;
 			if (a.Length == 0)
 				return !Ended;
+			int key = KeyCode(a[0]);
 			if (a[0] == "touch" && a.Length == 3 && int.TryParse(a[1], out x) && int.TryParse(a[2], out y))
 			{
 				Canvas.GetInstance().GetSurfaceManager().Touch(x, y);
@@ -106,19 +106,17 @@ namespace kairo.unity.ui
 				Out.Write(Screen());
 			else if (a[0] == "quit")
 			{
-				FormManagerBase man = FormManagerBase.current_;
-				if (man == null || man.DoTerminationDialog())
+				if (FormManagerBase.current_.DoTerminationDialog())
 				{
-					if (man != null)
-						man.RemoveAllForms();
+					FormManagerBase.current_.RemoveAllForms();
 					Ended = true;
 				}
 			}
-			else if (KeyCode(a[0]) >= 0)
+			else if (key >= 0)
 			{
 				if (a[0] == "*")
 					Canvas.GetInstance().held_ ^= 1 << 10;
-				Press(1 << KeyCode(a[0]));
+				Press(1 << key);
 				Frames(3);
 			}
 			else
@@ -132,7 +130,7 @@ namespace kairo.unity.ui
 		/// </summary>
 		public static string Screen()
 		{
-			FormBase top = FormManagerBase.current_ != null ? FormManagerBase.current_.GetTopForm() : null;
+			FormBase top = FormManagerBase.current_.GetTopForm();
 			StringBuilder sb = new StringBuilder();
 			sb.Append("[" + (top != null ? top.GetSoftLabel(0) : "") + "] [" + (top != null ? top.GetSoftLabel(1) : "") + "]\n");
 			foreach (string t in Canvas.GetInstance().graphics_.texts_)
