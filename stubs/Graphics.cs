@@ -8,7 +8,7 @@ namespace kairo.unity.ui
 {
 	public class Graphics
 	{
-		private int originX_, originY_, color_;
+		private int originX_, originY_;
 		// "(x,y) text" per string drawn since the frame started, in drawing order.
 		internal List<string> texts_ = new List<string>();
 
@@ -31,12 +31,10 @@ namespace kairo.unity.ui
 
 		public void SetColor(int color)
 		{
-			color_ = color;
 		}
 
 		public void SetColor(int r, int g, int b)
 		{
-			color_ = GetColorOfRGB(r, g, b);
 		}
 
 		public void FillRect(int x, int y, int w, int h)
@@ -212,7 +210,7 @@ namespace kairo.unity.ui
 	/// Wrapped text in a w×h box (no wrap when the width is 0). &lt;co=RRGGBB&gt; and &lt;/co&gt; are
 	/// dropped; &lt;br&gt; and \n break lines. Lines are 12 px plus the line space apart; a line
 	/// past the box height is not drawn (the first always is). An instance reveals its text like a
-	/// typewriter, 2 characters per Frame().
+	/// typewriter, 2 characters per Frame(). Colours draw nothing.
 	/// </summary>
 	public class TextLayout
 	{
@@ -267,24 +265,15 @@ namespace kairo.unity.ui
 		/// </summary>
 		public void Draw(Graphics g, int x, int y, int offset)
 		{
-			List<string> lines = Wrap(text_.Substring(0, shown_), w_);
-			int lh = Font.HEIGHT + lineSpace_;
-			int start = offset / lh;
-			for (int i = start; i < lines.Count; i++)
-			{
-				int ly = (i - start) * lh;
-				if (i > start && h_ > 0 && ly + Font.HEIGHT > h_)
-					break;
-				g.DrawString(lines[i], x, y + ly, 0);
-			}
+			DrawLines(g, Wrap(text_.Substring(0, shown_), w_), offset / (Font.HEIGHT + lineSpace_), x, y, h_, lineSpace_, 0);
 		}
 
+		/// <summary>
+		/// Unwrapped lines, anchored at x as in Graphics.DrawString.
+		/// </summary>
 		public static void Draw(Graphics g, string text, int x, int y, int color, int anchor)
 		{
-			g.SetColor(color);
-			List<string> lines = Wrap(Plain(text), 0);
-			for (int i = 0; i < lines.Count; i++)
-				g.DrawString(lines[i], x, y + i * Font.HEIGHT, anchor);
+			Draw(g, text, x, y, 0, int.MaxValue, color, 0, anchor);
 		}
 
 		/// <summary>
@@ -292,15 +281,19 @@ namespace kairo.unity.ui
 		/// </summary>
 		public static void Draw(Graphics g, string text, int x, int y, int w, int h, int color, int lineSpace, int align)
 		{
-			g.SetColor(color);
-			List<string> lines = Wrap(Plain(text), w);
 			int ax = (align & 2) != 0 ? x + w / 2 : (align & 4) != 0 ? x + w : x;
-			for (int i = 0; i < lines.Count; i++)
+			DrawLines(g, Wrap(Plain(text), w), 0, ax, y, h, lineSpace, align);
+		}
+
+		// lines from first on, the first at y; a line past the height h is not drawn.
+		private static void DrawLines(Graphics g, List<string> lines, int first, int x, int y, int h, int lineSpace, int anchor)
+		{
+			for (int i = first; i < lines.Count; i++)
 			{
-				int ly = i * (Font.HEIGHT + lineSpace);
-				if (i > 0 && ly + Font.HEIGHT > h)
+				int ly = (i - first) * (Font.HEIGHT + lineSpace);
+				if (i > first && ly + Font.HEIGHT > h)
 					break;
-				g.DrawString(lines[i], ax, y + ly, align);
+				g.DrawString(lines[i], x, y + ly, anchor);
 			}
 		}
 
