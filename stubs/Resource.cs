@@ -21,12 +21,11 @@ namespace kairo.unity.ui
 	}
 
 	/// <summary>
-	/// A sprite with its frame count (at least 1) and its own animation frame.
+	/// A sprite with its frame count (at least 1); it draws and animates nothing.
 	/// </summary>
 	public class Seb
 	{
 		private int frames_;
-		private int frame_;
 
 		internal Seb(int frames)
 		{
@@ -51,7 +50,6 @@ namespace kairo.unity.ui
 
 		public void Frame()
 		{
-			frame_ = (frame_ + 1) % frames_;
 		}
 
 		public int GetMaxFrame()

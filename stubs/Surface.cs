@@ -5,21 +5,18 @@ using kairo.unity.ui;
 namespace kairo.unity.surface
 {
 	/// <summary>
-	/// Plain holder of a touch area's options, read by the game's GameView.AddTouch.
+	/// Plain holder of a touch area's options, read by the game's GameView (margin, drag range,
+	/// extended value); the values given to Create and the flag are not read.
 	/// </summary>
 	public class TouchOption
 	{
-		public int[] values_;
 		public int[] drag_;
 		public int[] margin_;
 		public int extendValues_;
-		public int flag_;
 
 		public static TouchOption Create(params int[] v)
 		{
-			TouchOption o = new TouchOption();
-			o.values_ = v;
-			return o;
+			return new TouchOption();
 		}
 
 		/// <summary>
@@ -28,7 +25,6 @@ namespace kairo.unity.surface
 		public static TouchOption Drag(int x, int y, int w, int h, int a, int b)
 		{
 			TouchOption o = new TouchOption();
-			o.values_ = new int[0];
 			o.drag_ = new int[] { x, y, w, h, a, b };
 			return o;
 		}
@@ -47,7 +43,6 @@ namespace kairo.unity.surface
 
 		public TouchOption Flag(int f)
 		{
-			flag_ = f;
 			return this;
 		}
 	}
