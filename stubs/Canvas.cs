@@ -153,18 +153,14 @@ namespace kairo.unity.ui
 		}
 	}
 
+	/// <summary>
+	/// Nothing here throws it; SpForm's error report asks a caught one for its status.
+	/// </summary>
 	public class UIException : Exception
 	{
-		private int status_;
-
-		public UIException(int status, string message) : base(message)
-		{
-			status_ = status;
-		}
-
 		public int GetStatus()
 		{
-			return status_;
+			return 0;
 		}
 	}
 

@@ -12,15 +12,9 @@ namespace java.io
 		/// </summary>
 		public abstract int Read();
 
-		public virtual long Skip(long n)
-		{
-			long i = 0;
-			while (i < n && Read() != -1)
-				i++;
-			return i;
-		}
+		public abstract long Skip(long n);
 
-		public virtual void Close()
+		public void Close()
 		{
 		}
 	}
@@ -33,10 +27,6 @@ namespace java.io
 		{
 			for (int i = 0; i < len; i++)
 				Write(b[off + i]);
-		}
-
-		public virtual void Close()
-		{
 		}
 	}
 
