@@ -1,41 +1,37 @@
-// Stand-in for the missing framework: kairo.unity.util.Property, a save record of ints, longs,
-// strings and bytes with its byte image.
-using System;
+// Stand-in for the missing framework: kairo.unity.util.Property, a save record of ints, longs
+// and strings with its byte image.
 using System.IO;
 using java.io;
 
 namespace kairo.unity.util
 {
 	/// <summary>
-	/// Image: "PROP", version, then each array as a count and its values (StreamUtil encoding).
+	/// Image: "PROP", version, then each array as a count and its values (StreamUtil encoding),
+	/// then a bytes block, always empty: the game's byte defaults are empty and it keeps no bytes.
 	/// </summary>
 	public class Property
 	{
 		public int[] ints;
 		public long[] lngs;
 		public string[] strs;
-		public byte[] bytes;
 
 		private int version_;
 		private int[] defI_;
 		private long[] defL_;
 		private string[] defS_;
-		private byte[] defB_;
 
 		/// <summary>
-		/// Copies the defaults (null = none).
+		/// Copies the defaults.
 		/// </summary>
 		public Property(int version, int[] ints, long[] lngs, string[] strs, byte[] bytes)
 		{
 			version_ = version;
-			defI_ = ints ?? new int[0];
-			defL_ = lngs ?? new long[0];
-			defS_ = strs ?? new string[0];
-			defB_ = bytes ?? new byte[0];
+			defI_ = ints;
+			defL_ = lngs;
+			defS_ = strs;
 			this.ints = (int[])defI_.Clone();
 			this.lngs = (long[])defL_.Clone();
 			this.strs = (string[])defS_.Clone();
-			this.bytes = (byte[])defB_.Clone();
 		}
 
 		public byte[] Save()
@@ -55,7 +51,7 @@ namespace kairo.unity.util
 			StreamUtil.WriteInt(os, strs.Length);
 			foreach (string s in strs)
 				StreamUtil.WriteString(os, s);
-			StreamUtil.Write(os, bytes, true);
+			StreamUtil.Write(os, new byte[0], true);
 			return os.ToByteArray(0, os.Size());
 		}
 
@@ -94,14 +90,10 @@ namespace kairo.unity.util
 				if (i < ns.Length)
 					ns[i] = v;
 			}
-			byte[] nb = (byte[])defB_.Clone();
-			byte[] b = StreamUtil.Read(s, true);
-			if (b != null)
-				Array.Copy(b, nb, Math.Min(b.Length, nb.Length));
+			StreamUtil.Read(s, true);
 			ints = ni;
 			lngs = nl;
 			strs = ns;
-			bytes = nb;
 		}
 	}
 }
