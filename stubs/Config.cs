@@ -6,12 +6,12 @@ namespace kairo.common.cfg
 {
 	public static class Config
 	{
-		public static bool DEBUG = Flag("DEBUG", false);
-		public static bool PRINT = Flag("PRINT", false);
-		public static bool DEBUG_CMD = Flag("DEBUG_CMD", false);
-		public static bool DEBUG_SLOW = Flag("DEBUG_SLOW", false);
-		public static bool SHOW_DEBUG = Flag("SHOW_DEBUG", false);
-		public static bool PTW = Flag("PTW", false);
+		public static bool DEBUG = Flag("DEBUG");
+		public static bool PRINT = Flag("PRINT");
+		public static bool DEBUG_CMD = Flag("DEBUG_CMD");
+		public static bool DEBUG_SLOW = Flag("DEBUG_SLOW");
+		public static bool SHOW_DEBUG = Flag("SHOW_DEBUG");
+		public static bool PTW = Flag("PTW");
 		// The licence check is on in every build: no variable turns it off.
 		public static bool REGIST_ENABLE = true;
 		public static int APPLI_TYPE = Env("APPLI_TYPE") != null ? java.lang.JInteger.ParseInt(Env("APPLI_TYPE")) : 2;
@@ -24,10 +24,11 @@ namespace kairo.common.cfg
 			return string.IsNullOrEmpty(v) ? null : v;
 		}
 
-		private static bool Flag(string name, bool def)
+		// Off unless set to "1" or "true".
+		private static bool Flag(string name)
 		{
 			string v = Env(name);
-			return v == null ? def : v == "1" || v.ToLowerInvariant() == "true";
+			return v == "1" || (v != null && v.ToLowerInvariant() == "true");
 		}
 	}
 }

@@ -7,24 +7,16 @@ namespace java.util
 	public static class JTool
 	{
 		/// <summary>
-		/// Builds a jagged array of the full type T (e.g. int[][]) with every level given in dims
-		/// allocated: MakeArray&lt;int[][]&gt;(4, 2).
+		/// Builds a two-level jagged array T (e.g. int[][]) of dims[0] rows of dims[1]:
+		/// MakeArray&lt;int[][]&gt;(4, 2).
 		/// </summary>
 		public static T MakeArray<T>(params int[] dims)
 		{
-			return (T)(object)Make(typeof(T), dims, 0);
-		}
-
-		private static Array Make(Type type, int[] dims, int level)
-		{
-			Type elem = type.GetElementType();
-			Array a = Array.CreateInstance(elem, dims[level]);
-			if (elem.IsArray && level + 1 < dims.Length)
-			{
-				for (int i = 0; i < a.Length; i++)
-					a.SetValue(Make(elem, dims, level + 1), i);
-			}
-			return a;
+			Type row = typeof(T).GetElementType();
+			Array a = Array.CreateInstance(row, dims[0]);
+			for (int i = 0; i < a.Length; i++)
+				a.SetValue(Array.CreateInstance(row.GetElementType(), dims[1]), i);
+			return (T)(object)a;
 		}
 	}
 
@@ -77,18 +69,11 @@ namespace java.util
 		}
 
 		/// <summary>
-		/// Removes the first occurrence of o (by reference).
+		/// Removes the first element equal to o.
 		/// </summary>
 		public void RemoveElement(object o)
 		{
-			for (int i = 0; i < list_.Count; i++)
-			{
-				if (ReferenceEquals(list_[i], o))
-				{
-					list_.RemoveAt(i);
-					return;
-				}
-			}
+			list_.Remove(o);
 		}
 	}
 
