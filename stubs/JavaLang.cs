@@ -1,4 +1,5 @@
-// Stand-in for the missing framework: the java.lang porting layer (J-prefixed types only).
+// Stand-in for the missing framework: the java.lang porting layer (J-prefixed types, and StringEx
+// for String's methods).
 using System;
 using System.Text;
 using System.Threading;

@@ -1,5 +1,5 @@
-// Stand-in for the missing framework: kairo.unity.util (string and stream helpers, language, log,
-// the silent sound player).
+// Stand-in for the missing framework: kairo.unity.util (string, stream and bit helpers, language,
+// log, the silent sound player).
 using System;
 using System.Collections.Generic;
 using System.IO;
