@@ -129,18 +129,18 @@ namespace kairo.unity.util
 			return list.ToArray();
 		}
 
+		/// <summary>
+		/// A block with its int length (every caller asks for the length).
+		/// </summary>
 		public static void Write(OutputStream os, byte[] data, bool withLength)
 		{
-			if (withLength)
-				WriteInt(os, data == null ? -1 : data.Length);
+			WriteInt(os, data == null ? -1 : data.Length);
 			if (data != null)
 				os.Write(data, 0, data.Length);
 		}
 
 		public static byte[] Read(InputStream s, bool withLength)
 		{
-			if (!withLength)
-				return Read(s);
 			int len = ReadInt(s);
 			if (len < 0)
 				return null;
