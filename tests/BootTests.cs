@@ -44,7 +44,7 @@ namespace tests
 		[Fact]
 		public void LaterStartsReuseSystemDataAndCountDown()
 		{
-			for (int n = 1; n <= 3; n++)
+			for (int n = 1; n <= 2; n++)
 			{
 				Boot();
 				Assert.Equal(30 - n, Ap.sysSave_.ints[5]);

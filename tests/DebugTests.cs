@@ -91,13 +91,13 @@ namespace tests
 		{
 			OpenRow(12);
 			Key("right", "fire");
-			SubForm f = (SubForm)Top;
+			SubForm f = Sub;
 			Assert.Equal(new[] { 6, SubForm.EVENT_UNHAPPY }, new[] { f.type_, f.eventIds_[0] });
 			for (int i = 0; i < 30 && Top is SubForm; i++)
-				Host.Press(Canvas.K_FIRE);
+				Key("fire");
 			Assert.True(Top is DebugForm);
 			Key("down", "right", "fire");
-			f = (SubForm)Top;
+			f = Sub;
 			Assert.Equal(new[] { SubForm.TYPE_FIND_MAP, 0 }, new[] { f.type_, f.arg1_ });
 			Key("wait 30");
 			Assert.Contains(Ap.maps_[0].name_, Screen);

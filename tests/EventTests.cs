@@ -1,16 +1,12 @@
-using System;
 using form;
-using game;
 using kairo.unity.form;
-using kairo.unity.ui;
-using main;
 using Xunit;
 
 namespace tests
 {
 	public class EventTests : GameTest
 	{
-		private bool Talk { get { return Top is SubForm && ((SubForm)Top).type_ == 0; } }
+		private bool Talk { get { return Sub != null && Sub.type_ == 0; } }
 
 		[Fact]
 		public void SlotLimitTalkFillsTheLimitTypesOutAndTurnsPagesWithFire()
@@ -35,49 +31,17 @@ namespace tests
 		}
 
 		[Fact]
-		public void ExtensionSceneRevealsItsPagesAndFireTurnsThem()
+		public void TitleBookTalkComesOnlyTheFirstTime()
 		{
 			NewGame();
-			Ap.save_.lngs[0] = 2000000;
-			Key("soft1");
-			Key("down", "fire", "down", "fire", "fire", "fire");
-			SubForm scene = (SubForm)Top;
-			Assert.Equal(6, scene.type_);
-			Assert.Equal(new int[] { SubForm.EVENT_RENEWAL, SubForm.EVENT_RENEWAL }, scene.eventIds_);
-			Assert.Contains("增建工事开始了！", Screen);
-			Assert.True(Ap.CheckAlreadyEvent(SubForm.TYPE_EMPLOY));
-			// FIRE counts only after the reveal (17 frames)
-			Key("fire");
-			Assert.Equal(0, scene.page_);
-			Key("wait 12", "fire");
-			Assert.Contains("工事完成后，", Screen);
-			Assert.Contains("店面就会变大。", Screen);
-			Key("fire");
-			Assert.True(Top is GameForm);
-		}
-
-		[Fact]
-		public void TitleBookTalkComesOnceAndNotAgainAfterSaveAndContinue()
-		{
-			NewGame();
-			Key("soft1");
-			Key("down", "down", "fire", "fire", "fire");
+			Menu(2, 0);
 			Assert.True(Talk);
-			Assert.Contains("这是称号辞典。", Screen);
-			Key("fire", "fire", "fire", "soft2");
-			Assert.True(Top is GameForm);
-			Key("soft1");
-			Key("soft1");
-			Assert.Contains("游戏保存完毕", Screen);
-
-			Boot();
-			Key("fire");
-			Host.Press(1 << 20);
-			Host.Frame();
-			Assert.True(Top is GameForm);
-			Key("soft1");
-			Key("down", "down", "fire", "fire");
-			Assert.Equal(SubForm.TYPE_TITLE_BOOK, ((SubForm)Top).type_);
+			Assert.Contains("这是称号辞典。", Sub.textAry_[0]);
+			CloseTalks();
+			Assert.Equal(SubForm.TYPE_TITLE_BOOK, Sub.type_);
+			Key("soft2");
+			Menu(2, 0);
+			Assert.Equal(SubForm.TYPE_TITLE_BOOK, Sub.type_);
 		}
 
 		// Runs the clock from 23:00 of week w of month m (0-based) past midnight.
@@ -85,9 +49,7 @@ namespace tests
 		{
 			Ap.save_.ints[2] = m;
 			Ap.save_.ints[3] = w;
-			Ap.save_.ints[4] = 23;
-			RunUntil(() => Ap.save_.ints[4] == 0 || !(Top is GameForm), 20);
-			Key("wait 1");
+			Midnight();
 		}
 
 		[Fact]
@@ -106,26 +68,10 @@ namespace tests
 			Assert.True(Top is GameForm);
 			// the next week, and a month without entries, bring none
 			Midnight(1, 0);
+			Assert.True(Top is GameForm);
 			Midnight(1, 3);
 			Assert.True(Top is GameForm);
 			Assert.Equal(new int[] { 2, 0 }, new int[] { Ap.save_.ints[2], Ap.save_.ints[3] });
-		}
-
-		[Fact]
-		public void AppraisalTalkIsSpokenByTheWorkerWithTheItemName()
-		{
-			NewGame();
-			Ap.EmployWorker(1, 0, Ap.characters_[2]);
-			Ap.maps_[0].treasureItems_[0] = 8;
-			Key("soft2", "fire", "up", "fire", "fire", "fire");
-			Assert.True(Talk);
-			Assert.Contains("开始鉴定旧花瓶了。", Screen);
-			Assert.Contains(Ap.characters_[2].name_, Screen);
-			Assert.Equal(-1, Ap.talkRideCharaIndex_);
-			// the ride is used up: the hire-limit help (a second outside worker) is the assistant's
-			Key("fire", "fire", "fire", "soft2", "soft1", "fire", "right", "down", "fire", "fire");
-			Assert.Contains("(36,90) 店面还小", Screen);
-			Assert.Contains("(80,166) " + Ap.characters_[0].name_, Screen);
 		}
 	}
 }

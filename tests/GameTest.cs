@@ -78,10 +78,86 @@ namespace tests
 			Assert.True(RunUntil(() => Top is GameForm), "no game screen after a new game");
 		}
 
+		protected SubForm Sub { get { return Top as SubForm; } }
+
+		protected game.TMap Town { get { return Ap.maps_[Ap.save_.ints[5]]; } }
+
+		/// <summary>
+		/// Typed commands, run without the 20 fps wait.
+		/// </summary>
 		protected void Key(params string[] names)
 		{
-			foreach (string n in names)
-				Host.Command(n);
+			Fast(() =>
+			{
+				foreach (string n in names)
+					Host.Command(n);
+			});
+		}
+
+		/// <summary>
+		/// RunUntil without the 20 fps wait.
+		/// </summary>
+		protected bool Play(Func<bool> done, int maxFrames = 3000)
+		{
+			bool r = false;
+			Fast(() => r = RunUntil(done, maxFrames));
+			return r;
+		}
+
+		// Runs frames as fast as they come: the game counts frames, not time.
+		private void Fast(Action a)
+		{
+			FormManager fm = FormManager.GetInstance();
+			int fps = fm.GetTargetFps();
+			fm.SetTargetFps(1000);
+			try { a(); }
+			finally { fm.SetTargetFps(fps); }
+		}
+
+		/// <summary>
+		/// The main menu (SOFT1), then row n of it and row m of its sub-menu.
+		/// </summary>
+		protected void Menu(int n, int m)
+		{
+			Key("soft1");
+			for (int i = 0; i < n; i++)
+				Key("down");
+			Key("fire");
+			for (int i = 0; i < m; i++)
+				Key("down");
+			Key("fire");
+		}
+
+		/// <summary>
+		/// Reads every talk and event scene on top to its end.
+		/// </summary>
+		protected void CloseTalks()
+		{
+			for (int i = 0; i < 20 && Sub != null && (Sub.type_ == 0 || Sub.type_ == 6); i++)
+				Key("fire");
+		}
+
+		/// <summary>
+		/// Confirms the screens on top (scenes, talks, notices, newsletters) until the game screen
+		/// is back.
+		/// </summary>
+		protected void Dismiss()
+		{
+			for (int i = 0; i < 40 && !(Top is GameForm); i++)
+				Key("fire");
+			Assert.True(Top is GameForm);
+		}
+
+		/// <summary>
+		/// Dismisses the screens on top, then runs the clock from 23:00 (the shop closed) to
+		/// midnight, the turn of the day and the week.
+		/// </summary>
+		protected void Midnight()
+		{
+			Dismiss();
+			Ap.save_.ints[4] = 23;
+			Ap.save_.ints[6] = 0;
+			Assert.True(Play(() => Ap.save_.ints[4] == 0));
 		}
 	}
 }

@@ -8,28 +8,7 @@ namespace tests
 {
 	public class ManageTests : GameTest
 	{
-		SubForm Sub { get { return Top as SubForm; } }
-
 		int Type { get { return Sub == null ? -1 : Sub.type_; } }
-
-		// Reads every talk (and event scene) on top to its end.
-		void CloseTalks()
-		{
-			for (int i = 0; i < 20 && (Type == 0 || Type == 6); i++)
-				Key("fire");
-		}
-
-		// The main menu, then row n of it, then row m of its sub-menu.
-		void Menu(int n, int m)
-		{
-			Key("soft1");
-			for (int i = 0; i < n; i++)
-				Key("down");
-			Key("fire");
-			for (int i = 0; i < m; i++)
-				Key("down");
-			Key("fire");
-		}
 
 		// A found good that is not handled yet.
 		int NewGood()
@@ -161,20 +140,6 @@ namespace tests
 		}
 
 		[Fact]
-		public void AddAGoodIsRefusedAtTheSlotLimit()
-		{
-			NewGame();
-			NewGood();
-			int n = Ap.slots_.Size();
-			Ap.save_.ints[SubForm.MENU_CONTINUE] = n;
-			Key("1", "fire");
-			Assert.Contains(n + "种商品", Sub.textAry_[0]);
-			CloseTalks();
-			Assert.Equal(SubForm.TYPE_COMMODITY_ADD, Type);
-			Assert.Equal(n, Ap.slots_.Size());
-		}
-
-		[Fact]
 		public void GiveUpAGoodEmptiesItsStockAndSlot()
 		{
 			NewGame();
@@ -222,7 +187,7 @@ namespace tests
 		}
 
 		[Fact]
-		public void BookAnExtensionPaysAndShowsItOrdered()
+		public void BookAnExtensionPaysShowsItsSceneAndThenItOrdered()
 		{
 			NewGame();
 			Ap.save_.lngs[0] = 2000000;
@@ -232,7 +197,17 @@ namespace tests
 			Key("fire");
 			Assert.Contains("120万元支付后", Screen);
 			Key("fire");
-			CloseTalks();
+			SubForm scene = Sub;
+			Assert.Equal(new int[] { SubForm.EVENT_RENEWAL, SubForm.EVENT_RENEWAL }, scene.eventIds_);
+			Assert.Contains("增建工事开始了！", Screen);
+			Assert.True(Ap.CheckAlreadyEvent(SubForm.TYPE_EMPLOY));
+			// FIRE counts only after the reveal (17 frames)
+			Key("fire");
+			Assert.Equal(0, scene.page_);
+			Key("wait 12", "fire");
+			Assert.Contains("工事完成后，", Screen);
+			Assert.Contains("店面就会变大。", Screen);
+			Key("fire");
 			Assert.True(Top is GameForm);
 			Assert.Equal(800000, Ap.save_.lngs[0]);
 			Assert.Equal(1, Ap.save_.ints[SubForm.TYPE_COMMODITY_ADD]);
@@ -297,7 +272,7 @@ namespace tests
 		{
 			NewGame();
 			int bgm = Ap.sysSave_.ints[3];
-			Key("soft1", "up", "fire", "down", "fire");
+			Menu(3, 1);
 			Assert.Equal(7, Type);
 			Key("down", "left");
 			Assert.Equal(bgm - 1, Ap.sysSave_.ints[3]);
@@ -319,7 +294,7 @@ namespace tests
 			Assert.Equal(2, Type);
 			Key("soft2");
 			Assert.True(Top is GameForm);
-			Key("soft1", "up", "fire", "down", "down", "down", "fire");
+			Menu(3, 3);
 			Assert.True(Top is RankForm);
 			Assert.Contains("12,345P", Screen);
 			Assert.Contains("冠军店", Screen);

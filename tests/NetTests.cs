@@ -160,9 +160,7 @@ namespace tests
 			Assert.Equal("4321", Ap.sysSave_.strs[4]);
 			Assert.Contains("4,321元", Screen);
 			// continue it
-			Key("down", "fire");
-			Host.Press(1 << 20);
-			Host.Frame();
+			Key("down", "fire", "fire");
 			Assert.IsType<GameForm>(Top);
 			Assert.Equal(4321, Ap.save_.lngs[0]);
 		}

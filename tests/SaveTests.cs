@@ -48,8 +48,7 @@ namespace tests
 			Assert.Null(Ap.workers_[0][0]);
 			Assert.NotNull(Ap.resClerk_);
 		}
-	
-		// The main menu, as the game screen's first soft key opens it.
+
 		[Fact]
 		public void SaveFromTheMenuThenContinueRestoresTheWholeState()
 		{
@@ -69,8 +68,7 @@ namespace tests
 			Ap.eventFlags_[3] = true;
 			Ap.recordReports_[2][0][0] = 1L << 33;
 			Ap.maps_[1].FindMapChip(0, 0);
-			Key("soft1");
-			Key("soft1");
+			Key("soft1", "soft1");
 			Assert.Contains("游戏保存完毕", Screen);
 			byte[] saved = RecordStore.ReadRecord(0, 1);
 
@@ -140,8 +138,7 @@ namespace tests
 		{
 			NewGame();
 			Ap.save_.lngs[0] = 4321;
-			Key("soft1");
-			Key("down", "down", "down", "fire", "down", "down", "down", "down", "fire");
+			Menu(3, 4);
 			Assert.Contains("结束游戏", Screen);
 			Key("fire");
 			Assert.False(Host.Ended);
@@ -161,8 +158,7 @@ namespace tests
 		{
 			NewGame();
 			File.Delete(Path.Combine(dir_, "rs0_1.bin"));
-			Key("soft1");
-			Key("soft1");
+			Key("soft1", "soft1");
 			Assert.Contains("保存失败", Screen);
 			Assert.Equal(-1, Ap.sysSave_.ints[14]);
 		}

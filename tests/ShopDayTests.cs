@@ -10,17 +10,6 @@ namespace tests
 {
 	public class ShopDayTests : GameTest
 	{
-		// Runs frames without the 20 fps wait until done holds.
-		bool Play(Func<bool> done, int maxFrames = 3000)
-		{
-			FormManager fm = FormManager.GetInstance();
-			fm.SetTargetFps(1000);
-			try { return RunUntil(done, maxFrames); }
-			finally { fm.SetTargetFps(20); }
-		}
-
-		TMap Town { get { return Ap.maps_[Ap.save_.ints[5]]; } }
-
 		bool Gone(Human h)
 		{
 			for (int i = 0; i < Ap.customers_.Size(); i++)
@@ -34,7 +23,7 @@ namespace tests
 		{
 			NewGame();
 			Key("fire");
-			Assert.Equal(SubForm.TYPE_RACK_SETUP, ((SubForm)Top).type_);
+			Assert.Equal(SubForm.TYPE_RACK_SETUP, Sub.type_);
 			Key("fire");
 			Assert.True(Top is GameForm);
 			Assert.Equal(RackData.TYPE_COMMODITY, Ap.rackData_[Ap.racks_[0][2]].type_);
@@ -92,13 +81,11 @@ namespace tests
 			NewGame();
 			int[] ints = Ap.save_.ints;
 			int year = ints[1];
-			ints[4] = 23;
 			ints[3] = 2;
 			ints[2] = 11;
-			Assert.True(Play(() => ints[4] == 0));
+			Midnight();
 			Assert.Equal(new[] { year, 11, 3 }, new[] { ints[1], ints[2], ints[3] });
-			ints[4] = 23;
-			Assert.True(Play(() => ints[4] == 0));
+			Midnight();
 			Assert.Equal(new[] { year + 1, 0, 0 }, new[] { ints[1], ints[2], ints[3] });
 			Assert.Contains((year + 2) + "年1月1周", Screen);
 			Assert.Contains("00:00", Screen);
@@ -109,12 +96,12 @@ namespace tests
 		{
 			NewGame();
 			Key("soft1");
-			Assert.Equal(2, ((SubForm)Top).type_);
+			Assert.Equal(2, Sub.type_);
 			Key("soft2");
 			Key("soft2");
 			Assert.Contains(Town.name_, Screen);
 			Key("3");
-			SubForm f = (SubForm)Top;
+			SubForm f = Sub;
 			Assert.Equal(SubForm.TYPE_MAP_INFO, f.type_);
 			Assert.Equal(new[] { Ap.save_.ints[5] }, f.removalTowns_);
 		}
@@ -160,7 +147,7 @@ namespace tests
 			Assert.Equal(0, q[1].shopOrderIndex_);
 			Assert.Equal(0, Ap.stocks_[item]);
 			Assert.Equal(level + 1, Ap.categoryLevel_[cat]);
-			Assert.Equal(SubForm.TYPE_CATEGORY_LEVELUP, ((SubForm)Top).type_);
+			Assert.Equal(SubForm.TYPE_CATEGORY_LEVELUP, Sub.type_);
 		}
 
 		[Fact]

@@ -12,28 +12,6 @@ namespace tests
 	{
 		int[] Ints { get { return Ap.save_.ints; } }
 
-		// Closes the screens on top, then runs the clock from 23:00 (the shop closed) to
-		// midnight, the turn of the week.
-		void Midnight()
-		{
-			Dismiss();
-			FormManager fm = FormManager.GetInstance();
-			fm.SetTargetFps(1000);
-			Ints[4] = 23;
-			Ints[6] = 0;
-			try { Assert.True(RunUntil(() => Ints[4] == 0)); }
-			finally { fm.SetTargetFps(20); }
-		}
-
-		// Confirms the screens on top (event scenes, talks, newsletters, the score) until the game
-		// screen is back.
-		void Dismiss()
-		{
-			for (int i = 0; i < 40 && !(Top is GameForm); i++)
-				Key("fire");
-			Assert.True(Top is GameForm);
-		}
-
 		[Fact]
 		public void RestockBuysTheHandledGoodsUpToTheirTargetWithinTheStoreAndCostsMoney()
 		{
@@ -73,7 +51,7 @@ namespace tests
 			Ap.AddSmile(12);
 			Dismiss();
 			// the report: info menu, third row; the week, then the month and the year
-			Key("soft1", "down", "down", "fire", "down", "down", "fire");
+			Menu(2, 2);
 			Assert.Contains("周间", Screen);
 			Assert.Contains("\\" + AppData.CommaSeparate(wage), Screen);
 			Assert.Contains("\\" + AppData.CommaSeparate(upkeep), Screen);
@@ -129,10 +107,10 @@ namespace tests
 			Ap.CheckTitleEvent();
 			Assert.Equal(1, Ap.titleLevel_[0]);
 			Assert.Equal(money + 10000, Ap.save_.lngs[0]);
-			Assert.Equal(SubForm.EVENT_HONOR, ((SubForm)Top).eventIds_[0]);
-			Assert.Contains(Ap.titles_[0][0].name_, ((SubForm)Top).eventTexts_[0]);
+			Assert.Equal(SubForm.EVENT_HONOR, Sub.eventIds_[0]);
+			Assert.Contains(Ap.titles_[0][0].name_, Sub.eventTexts_[0]);
 			Dismiss();
-			Key("soft1", "down", "down", "fire", "fire");
+			Menu(2, 0);
 			Assert.Contains(Ap.titles_[0][1].name_, Screen);
 			Assert.Contains("Lv1", Screen);
 			Assert.Contains("150人", Screen);
@@ -163,7 +141,7 @@ namespace tests
 			Dismiss();
 			// the title book opens on the current title
 			Ints[SubForm.TYPE_WORKER_PLAN] = 1;
-			Key("soft1", "down", "down", "fire", "fire");
+			Menu(2, 0);
 			Assert.Contains("这个称号已经有了", Screen);
 			Assert.Contains("2年 3月 4周", Screen);
 		}
@@ -177,34 +155,30 @@ namespace tests
 			Ints[SubForm.TYPE_COMMODITY_INFO] = 2;
 			Midnight();
 			Assert.Equal(1, Ints[SubForm.TYPE_EMPLOY]);
-			Key("soft1", "down", "down", "fire", "down", "fire");
+			Menu(2, 1);
 			Assert.Contains(Ap.categories_[0].name_ + "的人气很高", Screen);
 			int pop = Ap.maps_[Ints[5]].popularity_[0];
-			Assert.Equal(AppData.Clamp(pop + 2, 0, 4), ((SubForm)Top).marketResearch_[0][1]);
+			Assert.Equal(AppData.Clamp(pop + 2, 0, 4), Sub.marketResearch_[0][1]);
 			Key("soft2");
 			Midnight();
 			Assert.Equal(new[] { 0, -1 }, new[] { Ints[SubForm.TYPE_STAFFS], Ints[SubForm.MENU_REPORT] });
-			Key("soft1", "down", "down", "fire", "down", "fire");
+			Menu(2, 1);
 			Assert.Contains("数值越高越有人气", Screen);
-			Assert.Equal(AppData.Clamp(pop, 0, 4), ((SubForm)Top).marketResearch_[0][1]);
+			Assert.Equal(AppData.Clamp(pop, 0, 4), Sub.marketResearch_[0][1]);
 		}
 
 		[Fact]
 		public void PaidExtensionHappensAtTheNextMonthKeepingRacksAndSeatingStaff()
 		{
 			NewGame();
-			Ap.save_.lngs[0] = 2000000;
 			Ap.SetRack(2, 0);
 			Ap.UpdateMapChipRack();
 			Ap.rackStock_[2][0] = 5;
 			Ap.EmployWorker(0, 1, Ap.characters_[1]);
 			Human staff = Ap.workers_[0][1];
 			Assert.Equal(-1, staff.serviceCounter_);
-			// place menu, extension, yes
-			Key("soft1", "down", "fire", "down", "fire", "fire", "fire");
-			Assert.Equal(1, Ints[SubForm.TYPE_COMMODITY_ADD]);
-			Assert.Equal(800000, Ap.save_.lngs[0]);
-			// a month without a newsletter
+			// booked (ManageTests), in a month without a newsletter
+			Ints[SubForm.TYPE_COMMODITY_ADD] = 1;
 			Ints[2] = 2;
 			Ints[3] = 2;
 			Midnight();
@@ -217,7 +191,7 @@ namespace tests
 			Assert.Equal(5, Ap.rackStock_[rack][0]);
 			Assert.Equal(Ap.rackData_[0].model_, Ap.shopMap_.cells_[1][1][5].GetModelId());
 			Assert.Equal(1, staff.serviceCounter_);
-			Assert.Equal(SubForm.EVENT_RENEWAL, ((SubForm)Top).eventIds_[0]);
+			Assert.Equal(SubForm.EVENT_RENEWAL, Sub.eventIds_[0]);
 			Assert.Equal(Ap.GetShopCellCenter(7, 0), new[] { Ap.player_.x_, Ap.player_.y_ });
 		}
 
@@ -233,16 +207,17 @@ namespace tests
 			judge.plan_ = Array.FindIndex(Ap.planData_, p => p.type_ == PlanData.TYPE_JUDGMENT);
 			judge.judgmentIndex_ = 0;
 			judge.planRestTime_ = 9 * 24 * 3600;
-			// place menu, relocation, the next town, yes, yes to stopping the judgement
-			Key("soft1", "down", "fire", "fire", "right", "fire", "fire", "fire");
+			// relocation, the next town, yes, yes to stopping the judgement
+			Menu(1, 0);
+			Key("right", "fire", "fire", "fire");
 			Assert.Equal(new[] { 1, 1, 2 }, new[] { Ints[SubForm.TYPE_RACK_INFO], Ints[SubForm.TYPE_FIND_ITEM], Ints[SubForm.TYPE_FIND_CATEGORY] });
 			Midnight();
 			Assert.Equal(0, Ints[5]);
 			Midnight();
 			Assert.Equal(new[] { 1, 0 }, new[] { Ints[5], Ints[SubForm.TYPE_RACK_INFO] });
 			Assert.Equal(new[] { 0, -1 }, new[] { judge.plan_, judge.judgmentIndex_ });
-			Assert.Equal(SubForm.EVENT_REMOVAL, ((SubForm)Top).eventIds_[0]);
-			Assert.Contains(Ap.maps_[1].name_, ((SubForm)Top).eventTexts_[0]);
+			Assert.Equal(SubForm.EVENT_REMOVAL, Sub.eventIds_[0]);
+			Assert.Contains(Ap.maps_[1].name_, Sub.eventTexts_[0]);
 		}
 
 		[Fact]
@@ -253,7 +228,7 @@ namespace tests
 			Ints[2] = 11;
 			Ints[3] = 3;
 			Midnight();
-			SubForm score = (SubForm)Top;
+			SubForm score = Sub;
 			Assert.Equal(12, score.type_);
 			Dismiss();
 			Assert.True(score.edPoints_[10] > 0);

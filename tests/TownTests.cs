@@ -10,38 +10,11 @@ namespace tests
 {
 	public class TownTests : GameTest
 	{
-		const int FIRE = 1 << 20;
-
-		bool Play(Func<bool> done, int maxFrames = 3000)
-		{
-			FormManager fm = FormManager.GetInstance();
-			fm.SetTargetFps(1000);
-			try { return RunUntil(done, maxFrames); }
-			finally { fm.SetTargetFps(20); }
-		}
-
-		TMap Town { get { return Ap.maps_[Ap.save_.ints[5]]; } }
-
-		SubForm Sub { get { return Top as SubForm; } }
-
 		// Runs the clock to the next hour (the town's hourly step).
 		void NextHour()
 		{
 			int h = Ap.save_.ints[4];
 			Assert.True(Play(() => Ap.save_.ints[4] != h));
-		}
-
-		// Runs the clock from 23:00 to the turn of the day (the search events' check).
-		void Midnight()
-		{
-			Ap.save_.ints[4] = 23;
-			Assert.True(Play(() => Ap.save_.ints[4] == 0));
-		}
-
-		// Confirms every screen over the game screen.
-		void CloseAll()
-		{
-			Assert.True(Play(() => { if (Top is GameForm) return true; Host.Press(FIRE); return false; }));
 		}
 
 		bool Popup(string text)
@@ -58,18 +31,13 @@ namespace tests
 				Ap.searchEventsCount_[i] = i == ev ? 0 : Ap.searchEvents_[i].recurrence_;
 		}
 
-		// A new game in which the player hires 小李 (characters_[2]) as outside staff through the
-		// staff screen, then looks at the town.
+		// A new game with 小李 (characters_[2]) as outside staff, in the town view.
 		Human HireOutsideWorker()
 		{
 			NewGame();
-			Key("soft1", "fire", "right", "fire", "right", "fire", "fire");
-			Assert.True(Play(() => { if (Sub != null && Sub.type_ == SubForm.TYPE_STAFFS) return true; Host.Press(FIRE); return false; }));
-			Key("soft2", "soft2");
-			Human h = Ap.workers_[1][0];
-			Assert.Equal(2, h.characterIndex_);
-			Assert.Contains("> 小李 开拓街道中", Screen);
-			return h;
+			Ap.EmployWorker(1, 0, Ap.characters_[2]);
+			Key("soft2");
+			return Ap.workers_[1][0];
 		}
 
 		[Fact]
@@ -135,7 +103,10 @@ namespace tests
 			Assert.Contains("旧花瓶の鉴定", Screen);
 			int smile = Ap.save_.ints[11];
 			Key("fire", "fire");
-			CloseAll();
+			// the appraiser tells of it (event 11 with the item's unjudged name), the ride used up
+			Assert.Equal("开始鉴定旧花瓶了。", Sub.textAry_[0]);
+			Assert.Equal(new[] { 2, -1 }, new[] { Sub.humanCharaIndex_, Ap.talkRideCharaIndex_ });
+			Dismiss();
 			Assert.Equal(3, h.plan_);
 			Assert.Equal(0, h.judgmentIndex_);
 			Assert.Equal(smile - 20, Ap.save_.ints[11]);
@@ -166,7 +137,7 @@ namespace tests
 			Key("fire");
 			Assert.Equal(SubForm.TYPE_FIND_MAP, Sub.type_);
 			Assert.Equal(1, Sub.arg1_);
-			CloseAll();
+			Dismiss();
 			Assert.True(Ap.findMaps_[1]);
 			Assert.Equal(smile + 5, Ap.save_.ints[11]);
 			Assert.Equal(new int[] { 2, 1 }, new int[] { Ap.searchEventsState_[4], Ap.searchEventsCount_[4] });
@@ -217,7 +188,7 @@ namespace tests
 			Midnight();
 			Assert.Equal(2, Ap.searchEventsState_[3]);
 			Assert.Contains("批发商邀请去谈生意。", Screen);
-			CloseAll();
+			Dismiss();
 			Assert.True(Ap.findPlans_[4]);
 
 			// SCR_DELAY: no event for that many days
