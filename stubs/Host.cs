@@ -114,8 +114,8 @@ namespace kairo.unity.ui
 			}
 			else if (key >= 0)
 			{
-				if (a[0] == "*")
-					Canvas.GetInstance().held_ ^= 1 << 10;
+				if (a[0] == "*" || a[0] == "#")
+					Canvas.GetInstance().held_ ^= 1 << key;
 				Press(1 << key);
 				Frames(3);
 			}
