@@ -1,8 +1,8 @@
 /*
  * AppData: new game, save and load. A slot record starts with save_'s Property image (BootForm and
  * SpForm read the slot summaries from it); the rest of the game state follows: the town maps, the
- * shop map, the racks, the arrays, the handled goods and the people. Human scripts are written as a
- * count and then each command as a length and its ints.
+ * shop map, the racks, the arrays, the handled goods and the people. The handled goods and Human
+ * scripts are written as a count and then each int[] as a length and its ints.
  * Records of store 0: 1 + slot_ the game slots, 3 + slot_ the interrupt saves.
  */
 using java.io;
@@ -171,9 +171,7 @@ namespace main
 				for (int io = 0; io < 2; io++)
 					for (int row = 0; row < recordReports_[p][io].Length; row++)
 						WriteLong(os, recordReports_[p][io][row]);
-			StreamUtil.WriteInt(os, slots_.Size());
-			for (int i = 0; i < slots_.Size(); i++)
-				WriteInts(os, (int[])slots_.ElementAt(i));
+			SerializeScripts(os, slots_);
 			WriteHuman(os, player_);
 			StreamUtil.WriteInt(os, shopkeepers_.Length);
 			foreach (Human h in shopkeepers_)
@@ -263,9 +261,7 @@ namespace main
 					for (int row = 0; row < recordReports_[i][io].Length; row++)
 						recordReports_[i][io][row] = ReadLong(s);
 			}
-			slots_ = new Vector();
-			for (int i = StreamUtil.ReadInt(s); i > 0; i--)
-				slots_.AddElement(ReadInts(s));
+			slots_ = DeserializeScripts(s);
 			player_ = ReadHuman(s);
 			shopkeepers_ = new Human[StreamUtil.ReadInt(s)];
 			for (int i = 0; i < shopkeepers_.Length; i++)
@@ -368,18 +364,14 @@ namespace main
 		}
 
 		/// <summary>
-		/// A Vector of int[] commands: the count, then each command's length and values.
+		/// A Vector of int[] (a Human's script commands, the handled goods): the count, then each
+		/// array's length and values.
 		/// </summary>
 		public void SerializeScripts(OutputStream os, Vector script)
 		{
 			StreamUtil.WriteInt(os, script.Size());
 			for (int i = 0; i < script.Size(); i++)
-			{
-				int[] command = (int[])script.ElementAt(i);
-				StreamUtil.WriteInt(os, command.Length);
-				for (int j = 0; j < command.Length; j++)
-					StreamUtil.WriteInt(os, command[j]);
-			}
+				WriteInts(os, (int[])script.ElementAt(i));
 		}
 
 		/// <summary>
@@ -389,14 +381,8 @@ namespace main
 		public Vector DeserializeScripts(InputStream s)
 		{
 			Vector script = new Vector();
-			int num = StreamUtil.ReadInt(s);
-			for (int i = 0; i < num; i++)
-			{
-				int[] command = new int[StreamUtil.ReadInt(s)];
-				for (int j = 0; j < command.Length; j++)
-					command[j] = StreamUtil.ReadInt(s);
-				script.AddElement(command);
-			}
+			for (int i = StreamUtil.ReadInt(s); i > 0; i--)
+				script.AddElement(ReadInts(s));
 			return script;
 		}
 	}
