@@ -17,7 +17,6 @@
  * customer at a rack), a title's reward, an item's script (when the item is found).
  */
 using System;
-using kairo.unity.ui;
 using kairo.unity.util;
 using main;
 using game;
@@ -338,13 +337,7 @@ namespace form
 						Push(SubForm.MakeTalkForm(s[1], AppData.TALK_MESSAGE[s[2]], apdat_.save_.strs[0]));
 						break;
 					case SearchEvent.SCR_NEWS:
-						SubForm news = new SubForm(10);
-						news.textLay_ = new TextLayout();
-						news.textLay_.SetSize(158, 102);
-						news.textLay_.SetLineSpace(6);
-						news.textLay_.SetText(apdat_.newsTitles_[s[1]] + "<br>" + apdat_.newsTexts_[s[1]]);
-						news.textLay_.Flush();
-						Push(news);
+						apdat_.PushNews(apdat_.newsTitles_[s[1]] + "<br>" + apdat_.newsTexts_[s[1]], 1);
 						break;
 					case SearchEvent.SCR_EVTMSG:
 						apdat_.AddPopupMessage(POPUP_TOWN, apdat_.eventMsgs_[s[1]], 8, 32);

@@ -71,6 +71,15 @@ namespace main
 			}
 			if (pages == 0)
 				return false;
+			return PushNews(text, pages);
+		}
+
+		/// <summary>
+		/// Opens the newsletter screen (type 10) on text of that many pages. True when it was
+		/// pushed.
+		/// </summary>
+		public bool PushNews(string text, int pages)
+		{
 			SubForm f = new SubForm(10);
 			f.pagesNum_ = pages;
 			// The newsletter box draws its text from (41, 80): 6 lines of 12 px with 6 px spacing.
