@@ -72,8 +72,6 @@ namespace form
 		public override bool Init()
 		{
 			base.Init();
-			// 店主はレジ (shop 0) の係
-			apdat_.player_.shopId_ = 0;
 			cursor_ = 0;
 			staffCursor_ = 0;
 			comeWait_ = 0;

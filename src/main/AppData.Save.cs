@@ -83,6 +83,8 @@ namespace main
 			shopkeepers_ = new Human[0];
 			workers_ = new Human[][] { new Human[2], new Human[2] };
 			player_ = new Human(Human.TYPE_PLAYER);
+			// 店主はレジ (shop 0) の係
+			player_.shopId_ = 0;
 			LoadShop(new int[0][], null);
 			LoadClerk();
 		}
