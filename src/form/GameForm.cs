@@ -442,11 +442,7 @@ namespace form
 		// 人: humanType 0 customers, 1 the player, 2 staff (AppData.DrawHuman)
 		private void DrawHuman(Graphics g, Human h, int humanType)
 		{
-			ResourceManager res = h.GetResource();
-			int seb = h.GetSeb();
-			if (res == null || res.seb.Length <= seb)
-				return;
-			apdat_.DrawHuman(g, h.x_ - camX_, h.y_ - camY_, h.resourceId_, seb, h.frame_, humanType, h.gender_, h);
+			apdat_.DrawHuman(g, h.x_ - camX_, h.y_ - camY_, h.resourceId_, h.GetSeb(), h.frame_, humanType, h.gender_, h);
 		}
 
 		/// <summary>
