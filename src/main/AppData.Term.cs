@@ -205,9 +205,7 @@ namespace main
 		// 一枚のイベント画面
 		private void PushEvent(int scene, string text)
 		{
-			SubForm f = SubForm.MakeEvent2(scene);
-			f.eventTexts_[0] = text;
-			FormManager.GetInstance().Push(f);
+			FormManager.GetInstance().Push(SubForm.MakeEvent2(scene, text, null));
 		}
 
 		//========================================================================
