@@ -429,8 +429,7 @@ namespace main
 		{
 			racks_[rack][2] = rackDataIdx;
 			racks_[rack][4] = 0;
-			if (rackStock_ != null && rackStock_[rack] != null)
-				Array.Clear(rackStock_[rack], 0, rackStock_[rack].Length);
+			Array.Clear(rackStock_[rack], 0, rackStock_[rack].Length);
 		}
 
 		/// <summary>
@@ -569,8 +568,7 @@ namespace main
 		public void SetFindItem(int itemNo)
 		{
 			findItems_[itemNo] = true;
-			if (findCategory_ != null)
-				findCategory_[itemData_[itemNo].category_] = true;
+			findCategory_[itemData_[itemNo].category_] = true;
 		}
 
 		/// <summary>
