@@ -5,7 +5,8 @@
  * helpers and the sounds. The constructor touches no table and loads nothing, because the first
  * GetInstance comes from BootForm's Init before any data exists; it only creates the game and
  * title forms, which every SubForm and the end of booting need.
- * The other topics are in AppData.Save.cs, .Shop.cs, .Event.cs, .Draw.cs and .Net.cs.
+ * The other topics are in AppData.Save.cs, .Shop.cs, .Event.cs, .Term.cs, .Town.cs, .Draw.cs and
+ * .Net.cs.
  */
 using System;
 using java.lang;
