@@ -209,7 +209,7 @@ namespace form {
 		// イベント (type 6)
 		public int[] eventIds_;
 		public string[] eventTexts_;
-		public int[] eventAnim_;
+		public int[] eventAnim_ = new int[3];
 		public ResourceManager[] resEvents_;
 		public ResourceManager resEsObj_, resEsView_, resEsCom_;
 		// セーブ (type 9)
@@ -219,22 +219,17 @@ namespace form {
 		public long[] edPoints_;
 		public long[] edEffectPoints_;
 
-		public SubForm () : base (4)
+		public SubForm () : this (1)
 		{
-			type_ = 1;
-			eventAnim_ = new int[3];
 		}
 
 		public SubForm (int type) : base (4)
 		{
 			type_ = type;
-			eventAnim_ = new int[3];
 		}
 
-		public SubForm (int type, int x, int y) : base (4)
+		public SubForm (int type, int x, int y) : this (type)
 		{
-			type_ = type;
-			eventAnim_ = new int[3];
 			originX = x;
 			originY = y;
 		}
@@ -273,30 +268,23 @@ namespace form {
 			return MakeEvent2 (eventId, string.Empty, null);
 		}
 
-		// イベント: scene eventId on every page; pages of text separated by TAB, arg fills <0>, <1>, ...
+		// イベント: scene eventId on every page of text (MakePages).
 		public static SubForm MakeEvent2 (int eventId, string text, string arg)
 		{
 			SubForm f = new SubForm (6);
-			f.eventTexts_ = StringUtil.Split (text, "\t");
+			f.eventTexts_ = MakePages (text, arg);
 			f.eventIds_ = new int[f.eventTexts_.Length];
-			for (int i = 0; i < f.eventTexts_.Length; i++) {
+			for (int i = 0; i < f.eventIds_.Length; i++)
 				f.eventIds_[i] = eventId;
-				if (arg != null)
-					f.eventTexts_[i] = StringUtil.Replace (f.eventTexts_[i], arg);
-			}
 			return f;
 		}
 
-		// 会話: pages of text separated by TAB; arg fills <0>, <1>, ... (TAB-separated).
+		// 会話: character charaIndex speaks the pages of text (MakePages).
 		public static SubForm MakeTalkForm (int charaIndex, string text, string arg)
 		{
 			SubForm f = new SubForm (0);
 			f.humanCharaIndex_ = charaIndex;
-			f.textAry_ = StringUtil.Split (text, "\t");
-			if (arg != null) {
-				for (int i = 0; i < f.textAry_.Length; i++)
-					f.textAry_[i] = StringUtil.Replace (f.textAry_[i], arg);
-			}
+			f.textAry_ = MakePages (text, arg);
 			f.textIdx_ = 0;
 			// The talk box text area starts at (36, 90): 4 lines of 12 px with 6 px spacing.
 			f.textLay_ = new TextLayout ();
@@ -304,6 +292,17 @@ namespace form {
 			f.textLay_.SetLineSpace (6);
 			f.textLay_.SetText (f.textAry_[0]);
 			return f;
+		}
+
+		// Pages of text separated by TAB; arg (TAB-separated) fills <0>, <1>, ... on each.
+		private static string[] MakePages (string text, string arg)
+		{
+			string[] pages = StringUtil.Split (text, "\t");
+			if (arg != null) {
+				for (int i = 0; i < pages.Length; i++)
+					pages[i] = StringUtil.Replace (pages[i], arg);
+			}
+			return pages;
 		}
 
 		public void InitDialog (string text, string cmds)
