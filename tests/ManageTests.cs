@@ -106,6 +106,9 @@ namespace tests
 		public void PlaceARackPaysItsCostAndShowsItsNotice()
 		{
 			NewGame();
+			// a notice half shown: the rack's notice replaces it and gets its own full time
+			Ap.AddPopupMessage(1, "开店了", 8, 32);
+			Key("wait 30");
 			long money = Ap.save_.lngs[0];
 			Key("fire");
 			int r = Sub.rackList_[0];
@@ -116,6 +119,8 @@ namespace tests
 			Assert.Equal(rd.setupCost_, Ap.recordReports_[0][1][1]);
 			Assert.Equal(r, Ap.racks_[0][2]);
 			Assert.Equal(rd.model_, Ap.shopMap_.cells_[1][Ap.racks_[0][1]][Ap.racks_[0][0]].GetModelId());
+			Assert.Contains(rd.name_ + "设置完毕", Screen);
+			Key("wait 50");
 			Assert.Contains(rd.name_ + "设置完毕", Screen);
 		}
 

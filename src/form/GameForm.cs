@@ -62,9 +62,6 @@ namespace form
 		// 在庫が減った演出: 品物, 数, 残りフレーム
 		private int stockSellItem_, stockSellNum_, stockSellWait_;
 
-		// 先頭のお知らせの残りフレーム
-		private int popupTime_;
-
 		public GameForm() : base(2)
 		{
 		}
@@ -298,10 +295,12 @@ namespace form
 			}
 			apdat_.saleCommodityWait_ = AppData.ClampMin(apdat_.saleCommodityWait_ - 1, 0);
 			stockSellWait_ = AppData.ClampMin(stockSellWait_ - 1, 0);
-			if (apdat_.popupMessages_.Size() > 0 && ++popupTime_ >= apdat_.fixedValues_[19])
+			if (apdat_.popupMessages_.Size() > 0)
 			{
-				apdat_.popupMessages_.RemoveElementAt(0);
-				popupTime_ = 0;
+				object[] p = (object[])apdat_.popupMessages_.ElementAt(0);
+				p[4] = (int)p[4] - 1;
+				if ((int)p[4] <= 0)
+					apdat_.popupMessages_.RemoveElementAt(0);
 			}
 			// カメラ: the cursor's spot in the middle of the view under the HUD
 			int[] center = apdat_.GetShopCellCenter(apdat_.racks_[cursor_][0], apdat_.racks_[cursor_][1]);

@@ -673,8 +673,8 @@ namespace main
 		}
 
 		/// <summary>
-		/// On-screen notices in arrival order: {kind, text, x, y}. The game screen shows the first
-		/// one at screen (x, y) for fixedValues_[19] frames, then the next.
+		/// On-screen notices in arrival order: {kind, text, x, y, frames left}. The game screen
+		/// shows the first one at screen (x, y) for its fixedValues_[19] frames, then the next.
 		/// </summary>
 		public Vector popupMessages_ = new Vector();
 
@@ -683,7 +683,7 @@ namespace main
 		/// </summary>
 		public void AddPopupMessage(int kind, string text, int x, int y)
 		{
-			popupMessages_.AddElement(new object[] { kind, text, x, y });
+			popupMessages_.AddElement(new object[] { kind, text, x, y, fixedValues_[19] });
 		}
 
 		/// <summary>
