@@ -8,6 +8,7 @@ using kairo.common.cfg;
 using kairo.unity.form;
 using kairo.unity.ui;
 using main;
+using game;
 using form;
 using Xunit;
 
@@ -40,6 +41,13 @@ namespace tests
 
 		protected string Screen { get { return Host.Screen(); } }
 
+		protected SubForm Sub { get { return Top as SubForm; } }
+
+		/// <summary>
+		/// The town of the shop.
+		/// </summary>
+		protected TMap Town { get { return Ap.maps_[Ap.save_.ints[5]]; } }
+
 		/// <summary>
 		/// Starts the program and runs frames until done() holds, the program ends or maxFrames pass.
 		/// </summary>
@@ -57,6 +65,26 @@ namespace tests
 					break;
 			}
 			return done();
+		}
+
+		/// <summary>
+		/// RunUntil without the 20 fps wait (the clock and the visits of the game screen).
+		/// </summary>
+		protected bool Play(Func<bool> done, int maxFrames = 3000)
+		{
+			FormManager fm = FormManager.GetInstance();
+			fm.SetTargetFps(1000);
+			try { return RunUntil(done, maxFrames); }
+			finally { fm.SetTargetFps(20); }
+		}
+
+		/// <summary>
+		/// Confirms the screens on top (talks, event scenes, newsletters, notices, the score) until
+		/// the game screen is back.
+		/// </summary>
+		protected void CloseAll()
+		{
+			Assert.True(Play(() => { if (Top is GameForm) return true; Host.Press(1 << 20); return false; }));
 		}
 
 		/// <summary>

@@ -8,8 +8,6 @@ namespace tests
 {
 	public class ManageTests : GameTest
 	{
-		SubForm Sub { get { return Top as SubForm; } }
-
 		int Type { get { return Sub == null ? -1 : Sub.type_; } }
 
 		// Reads every talk (and event scene) on top to its end.

@@ -10,17 +10,6 @@ namespace tests
 {
 	public class ShopDayTests : GameTest
 	{
-		// Runs frames without the 20 fps wait until done holds.
-		bool Play(Func<bool> done, int maxFrames = 3000)
-		{
-			FormManager fm = FormManager.GetInstance();
-			fm.SetTargetFps(1000);
-			try { return RunUntil(done, maxFrames); }
-			finally { fm.SetTargetFps(20); }
-		}
-
-		TMap Town { get { return Ap.maps_[Ap.save_.ints[5]]; } }
-
 		bool Gone(Human h)
 		{
 			for (int i = 0; i < Ap.customers_.Size(); i++)

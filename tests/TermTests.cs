@@ -16,22 +16,10 @@ namespace tests
 		// midnight, the turn of the week.
 		void Midnight()
 		{
-			Dismiss();
-			FormManager fm = FormManager.GetInstance();
-			fm.SetTargetFps(1000);
+			CloseAll();
 			Ints[4] = 23;
 			Ints[6] = 0;
-			try { Assert.True(RunUntil(() => Ints[4] == 0)); }
-			finally { fm.SetTargetFps(20); }
-		}
-
-		// Confirms the screens on top (event scenes, talks, newsletters, the score) until the game
-		// screen is back.
-		void Dismiss()
-		{
-			for (int i = 0; i < 40 && !(Top is GameForm); i++)
-				Key("fire");
-			Assert.True(Top is GameForm);
+			Assert.True(Play(() => Ints[4] == 0));
 		}
 
 		[Fact]
@@ -71,7 +59,7 @@ namespace tests
 			Assert.Equal(money - wage - upkeep, Ap.save_.lngs[0]);
 			Ap.AddReport(0, 0, 700);
 			Ap.AddSmile(12);
-			Dismiss();
+			CloseAll();
 			// the report: info menu, third row; the week, then the month and the year
 			Key("soft1", "down", "down", "fire", "down", "down", "fire");
 			Assert.Contains("周间", Screen);
@@ -131,7 +119,7 @@ namespace tests
 			Assert.Equal(money + 10000, Ap.save_.lngs[0]);
 			Assert.Equal(SubForm.EVENT_HONOR, ((SubForm)Top).eventIds_[0]);
 			Assert.Contains(Ap.titles_[0][0].name_, ((SubForm)Top).eventTexts_[0]);
-			Dismiss();
+			CloseAll();
 			Key("soft1", "down", "down", "fire", "fire");
 			Assert.Contains(Ap.titles_[0][1].name_, Screen);
 			Assert.Contains("Lv1", Screen);
@@ -160,7 +148,7 @@ namespace tests
 			Ap.CheckTitleEvent();
 			Assert.Equal(2, Ap.titleLevel_[1]);
 			Assert.Equal(1023, Ap.titleMasterDay_[1]);
-			Dismiss();
+			CloseAll();
 			// the title book opens on the current title
 			Ints[SubForm.TYPE_WORKER_PLAN] = 1;
 			Key("soft1", "down", "down", "fire", "fire");
@@ -255,7 +243,7 @@ namespace tests
 			Midnight();
 			SubForm score = (SubForm)Top;
 			Assert.Equal(12, score.type_);
-			Dismiss();
+			CloseAll();
 			Assert.True(score.edPoints_[10] > 0);
 			Assert.Equal(score.edPoints_[10], Ap.GetHighScore());
 			// start again: the ranking keeps the score and the shop

@@ -12,18 +12,6 @@ namespace tests
 	{
 		const int FIRE = 1 << 20;
 
-		bool Play(Func<bool> done, int maxFrames = 3000)
-		{
-			FormManager fm = FormManager.GetInstance();
-			fm.SetTargetFps(1000);
-			try { return RunUntil(done, maxFrames); }
-			finally { fm.SetTargetFps(20); }
-		}
-
-		TMap Town { get { return Ap.maps_[Ap.save_.ints[5]]; } }
-
-		SubForm Sub { get { return Top as SubForm; } }
-
 		// Runs the clock to the next hour (the town's hourly step).
 		void NextHour()
 		{
@@ -36,12 +24,6 @@ namespace tests
 		{
 			Ap.save_.ints[4] = 23;
 			Assert.True(Play(() => Ap.save_.ints[4] == 0));
-		}
-
-		// Confirms every screen over the game screen.
-		void CloseAll()
-		{
-			Assert.True(Play(() => { if (Top is GameForm) return true; Host.Press(FIRE); return false; }));
 		}
 
 		bool Popup(string text)
