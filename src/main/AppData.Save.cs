@@ -85,7 +85,9 @@ namespace main
 			player_ = new Human(Human.TYPE_PLAYER);
 			// 店主はレジ (shop 0) の係
 			player_.shopId_ = 0;
-			LoadShop(new int[0][], null);
+			// 設置済みの棚なし
+			racks_ = new int[0][];
+			LoadShop();
 			LoadClerk();
 		}
 

@@ -124,7 +124,7 @@ namespace main
 		{
 			save_.ints[SubForm.TYPE_COMMODITY_ADD] = 0;
 			save_.ints[14]++;
-			LoadShop(racks_, rackStock_);
+			LoadShop();
 			for (int s = 0; s < workers_[0].Length; s++)
 			{
 				if (workers_[0][s] == null)
@@ -137,10 +137,10 @@ namespace main
 
 		/// <summary>
 		/// The shop map of the current level with its rack spots (layer-1 chips of model 1, row by
-		/// row): a spot that racks holds keeps its row and goods, a new one starts empty. The
+		/// row): a spot that racks_ holds keeps its row and goods, a new one starts empty. The
 		/// player stands right of the register, facing it.
 		/// </summary>
-		private void LoadShop(int[][] racks, int[][] stock)
+		private void LoadShop()
 		{
 			shopMap_ = new SMap();
 			shopMap_.Load(shopMapSource_[save_.ints[14] - 1]);
@@ -152,18 +152,9 @@ namespace main
 				{
 					if (shopMap_.cells_[1][yi][xi].GetModelId() != 1)
 						continue;
-					int[] rack = new int[] { xi, yi, -1, 0, 0 };
-					int[] goods = new int[itemData_.Length];
-					for (int i = 0; i < racks.Length; i++)
-					{
-						if (racks[i][0] == xi && racks[i][1] == yi)
-						{
-							rack = racks[i];
-							goods = stock[i];
-						}
-					}
-					spots.AddElement(rack);
-					stocks.AddElement(goods);
+					int old = GetRackFromPoint(xi, yi);
+					spots.AddElement(old != -1 ? racks_[old] : new int[] { xi, yi, -1, 0, 0 });
+					stocks.AddElement(old != -1 ? rackStock_[old] : new int[itemData_.Length]);
 				}
 			}
 			racks_ = new int[spots.Size()][];
