@@ -383,10 +383,10 @@ namespace form
 					{
 						SMapChip chip = map.cells_[z][yi][xi];
 						SChipModel model = chip.GetModel();
-						if (model == null || res.seb.Length <= model.seb_)
+						if (model == null)
 							continue;
 						int[] c = apdat_.GetShopCellCenter(xi, yi);
-						res.seb[model.seb_].DrawFrame(g, c[0] - camX_, c[1] - camY_, res.img, chip.frame_ % res.seb[model.seb_].GetMaxFrame());
+						apdat_.DrawSebFrame(g, res, model.seb_, c[0] - camX_, c[1] - camY_, chip.frame_);
 					}
 				}
 			}

@@ -163,8 +163,11 @@ namespace main
 			return new int[] { cl + margin, cr - margin };
 		}
 
-		// 範囲外のセブ・リソース無しは描かない
-		private void DrawSebFrame(Graphics g, ResourceManager res, int seb, int x, int y, int frame)
+		/// <summary>
+		/// A frame of res.seb[seb], looped over its frames; a seb out of range or a missing
+		/// resource draws nothing.
+		/// </summary>
+		public void DrawSebFrame(Graphics g, ResourceManager res, int seb, int x, int y, int frame)
 		{
 			if (res == null || res.seb == null || seb < 0 || seb >= res.seb.Length || res.seb[seb] == null)
 				return;
