@@ -69,12 +69,15 @@ namespace tests
 			Ap.eventFlags_[3] = true;
 			Ap.recordReports_[2][0][0] = 1L << 33;
 			Ap.maps_[1].FindMapChip(0, 0);
+			AppData.newFlg = true;
 			Key("soft1");
 			Key("soft1");
 			Assert.Contains("游戏保存完毕", Screen);
 			byte[] saved = RecordStore.ReadRecord(0, 1);
 
 			Boot();
+			// a static: a new program starts without the treasure mark
+			AppData.newFlg = false;
 			Assert.Contains("2年5月3周", Screen);
 			Assert.Contains("我的小店", Screen);
 			Assert.Contains("123,456元", Screen);
@@ -92,7 +95,7 @@ namespace tests
 			Human c2 = (Human)Ap.customers_.ElementAt(0);
 			Assert.Equal(33, c2.x_);
 			Assert.Equal(new int[] { Human.SCR_WAIT, 9, 1 }, (int[])c2.script_.ElementAt(0));
-			Assert.True(Ap.eventFlags_[3] && Ap.maps_[1].cells_[0][0].found_);
+			Assert.True(Ap.eventFlags_[3] && Ap.maps_[1].cells_[0][0].found_ && AppData.newFlg);
 			Assert.Equal(1L << 33, Ap.recordReports_[2][0][0]);
 			// what is written again is what was read
 			Ap.SaveGame(false);

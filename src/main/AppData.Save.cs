@@ -54,6 +54,7 @@ namespace main
 			save_.ints[SubForm.MENU_REPORT] = -1;
 			save_.ints[20] = -1;
 			save_.strs[0] = DEFAULT_SHOP_NAME;
+			newFlg = false;
 
 			NewArrays();
 			for (int i = 0; i < categories_.Length; i++)
@@ -169,7 +170,7 @@ namespace main
 			foreach (int[] a in IntArrays())
 				WriteInts(os, a);
 			WriteInts(os, new int[] { seasonComeService_, seasonComeShop_, recordMonthlyComeJob_, recordMonthlyPackingCount_,
-				saleCommodityNo_, saleCommodityNum_, saleCommodityPrice_, saleCommodityWait_ });
+				saleCommodityNo_, saleCommodityNum_, saleCommodityPrice_, saleCommodityWait_, newFlg ? 1 : 0 });
 			WriteLong(os, recordTotalItemProfit_);
 			for (int p = 0; p < recordReports_.Length; p++)
 				for (int io = 0; io < 2; io++)
@@ -256,6 +257,7 @@ namespace main
 			saleCommodityNum_ = v[5];
 			saleCommodityPrice_ = v[6];
 			saleCommodityWait_ = v[7];
+			newFlg = v[8] == 1;
 			recordTotalItemProfit_ = ReadLong(s);
 			recordReports_ = new long[3][][];
 			for (int i = 0; i < recordReports_.Length; i++)

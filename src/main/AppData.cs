@@ -143,7 +143,8 @@ namespace main
 		public static byte[] defSysB_ = new byte[0];
 
 		/// <summary>
-		/// Set when a dialog with tresureFlg closes; the plan screen clears it.
+		/// Set when a dialog with tresureFlg closes; the plan screen clears it. NewGame, SaveGame
+		/// and LoadGame keep it with the game.
 		/// </summary>
 		public static bool newFlg = false;
 
