@@ -25,11 +25,12 @@ namespace form
 		// 次の来客判定までのフレーム
 		private int comeWait_;
 
-		// 時計と店の一日 (毎フレーム)
-		private void UpdateDay()
+		// 時計と店の一日 (毎フレーム); returns the game seconds that passed
+		private int UpdateDay()
 		{
 			int[] ints = apdat_.save_.ints;
-			ints[6] += apdat_.fixedValues_[ints[9] == 1 ? 10 : 11];
+			int sec = apdat_.fixedValues_[ints[9] == 1 ? 10 : 11];
+			ints[6] += sec;
 			ints[4] += ints[6] / 3600;
 			ints[6] %= 3600;
 			if (ints[4] >= 24)
@@ -101,6 +102,7 @@ namespace form
 			if (!near)
 				ints[8] = 0;
 			door.frame_ = AppData.Clamp(door.frame_ + (ints[8] == 1 ? 1 : -1), 0, 5);
+			return sec;
 		}
 
 		/// <summary>

@@ -32,17 +32,12 @@ namespace form
 		// 知名度の上限
 		private const int FAMOUS_MAX = 100;
 
-		// 前のフレームの時計 (秒; -1 = まだ無い)
-		private int townClock_ = -1;
-
-		// 街の進行 (毎フレーム)
-		private void UpdateTown()
+		// 街の進行 (毎フレーム): sec game seconds have passed on the clock
+		private void UpdateTown(int sec)
 		{
 			int[] ints = apdat_.save_.ints;
-			int clock = ints[4] * 3600 + ints[6];
-			int sec = townClock_ < 0 ? 0 : (clock - townClock_ + 24 * 3600) % (24 * 3600);
-			bool hour = townClock_ >= 0 && clock / 3600 != townClock_ / 3600;
-			townClock_ = clock;
+			// a new hour: the seconds into it are fewer than those that passed
+			bool hour = ints[6] < sec;
 			TMap map = apdat_.maps_[ints[5]];
 			Human[] workers = apdat_.workers_[1];
 			for (int i = 0; i < workers.Length; i++)

@@ -72,7 +72,6 @@ namespace form
 			cursor_ = 0;
 			staffCursor_ = 0;
 			comeWait_ = 0;
-			townClock_ = -1;
 			ChangeShopMode(0);
 			ResetDrag();
 			return true;
@@ -180,8 +179,7 @@ namespace form
 			if (Config.DEBUG_CMD && canvas_.CheckKeyPulse(1 << 9))
 				return base.Push(new DebugForm());
 
-			UpdateDay();
-			UpdateTown();
+			UpdateTown(UpdateDay());
 			UpdateEffects();
 			return true;
 		}
