@@ -17,7 +17,6 @@
  * customer at a rack), a title's reward, an item's script (when the item is found).
  */
 using System;
-using kairo.unity.ui;
 using kairo.unity.util;
 using main;
 using game;
@@ -33,17 +32,12 @@ namespace form
 		// 知名度の上限
 		private const int FAMOUS_MAX = 100;
 
-		// 前のフレームの時計 (秒; -1 = まだ無い)
-		private int townClock_ = -1;
-
-		// 街の進行 (毎フレーム)
-		private void UpdateTown()
+		// 街の進行 (毎フレーム): sec game seconds have passed on the clock
+		private void UpdateTown(int sec)
 		{
 			int[] ints = apdat_.save_.ints;
-			int clock = ints[4] * 3600 + ints[6];
-			int sec = townClock_ < 0 ? 0 : (clock - townClock_ + 24 * 3600) % (24 * 3600);
-			bool hour = townClock_ >= 0 && clock / 3600 != townClock_ / 3600;
-			townClock_ = clock;
+			// a new hour: the seconds into it are fewer than those that passed
+			bool hour = ints[6] < sec;
 			TMap map = apdat_.maps_[ints[5]];
 			Human[] workers = apdat_.workers_[1];
 			for (int i = 0; i < workers.Length; i++)
@@ -338,13 +332,7 @@ namespace form
 						Push(SubForm.MakeTalkForm(s[1], AppData.TALK_MESSAGE[s[2]], apdat_.save_.strs[0]));
 						break;
 					case SearchEvent.SCR_NEWS:
-						SubForm news = new SubForm(10);
-						news.textLay_ = new TextLayout();
-						news.textLay_.SetSize(158, 102);
-						news.textLay_.SetLineSpace(6);
-						news.textLay_.SetText(apdat_.newsTitles_[s[1]] + "<br>" + apdat_.newsTexts_[s[1]]);
-						news.textLay_.Flush();
-						Push(news);
+						apdat_.PushNews(apdat_.newsTitles_[s[1]] + "<br>" + apdat_.newsTexts_[s[1]], 1);
 						break;
 					case SearchEvent.SCR_EVTMSG:
 						apdat_.AddPopupMessage(POPUP_TOWN, apdat_.eventMsgs_[s[1]], 8, 32);

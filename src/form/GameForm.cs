@@ -62,9 +62,6 @@ namespace form
 		// 在庫が減った演出: 品物, 数, 残りフレーム
 		private int stockSellItem_, stockSellNum_, stockSellWait_;
 
-		// 先頭のお知らせの残りフレーム
-		private int popupTime_;
-
 		public GameForm() : base(2)
 		{
 		}
@@ -72,12 +69,9 @@ namespace form
 		public override bool Init()
 		{
 			base.Init();
-			// 店主はレジ (shop 0) の係
-			apdat_.player_.shopId_ = 0;
 			cursor_ = 0;
 			staffCursor_ = 0;
 			comeWait_ = 0;
-			townClock_ = -1;
 			ChangeShopMode(0);
 			ResetDrag();
 			return true;
@@ -185,8 +179,7 @@ namespace form
 			if (Config.DEBUG_CMD && canvas_.CheckKeyPulse(1 << 9))
 				return base.Push(new DebugForm());
 
-			UpdateDay();
-			UpdateTown();
+			UpdateTown(UpdateDay());
 			UpdateEffects();
 			return true;
 		}
@@ -300,10 +293,12 @@ namespace form
 			}
 			apdat_.saleCommodityWait_ = AppData.ClampMin(apdat_.saleCommodityWait_ - 1, 0);
 			stockSellWait_ = AppData.ClampMin(stockSellWait_ - 1, 0);
-			if (apdat_.popupMessages_.Size() > 0 && ++popupTime_ >= apdat_.fixedValues_[19])
+			if (apdat_.popupMessages_.Size() > 0)
 			{
-				apdat_.popupMessages_.RemoveElementAt(0);
-				popupTime_ = 0;
+				object[] p = (object[])apdat_.popupMessages_.ElementAt(0);
+				p[4] = (int)p[4] - 1;
+				if ((int)p[4] <= 0)
+					apdat_.popupMessages_.RemoveElementAt(0);
 			}
 			// カメラ: the cursor's spot in the middle of the view under the HUD
 			int[] center = apdat_.GetShopCellCenter(apdat_.racks_[cursor_][0], apdat_.racks_[cursor_][1]);
@@ -386,10 +381,10 @@ namespace form
 					{
 						SMapChip chip = map.cells_[z][yi][xi];
 						SChipModel model = chip.GetModel();
-						if (model == null || res.seb.Length <= model.seb_)
+						if (model == null)
 							continue;
 						int[] c = apdat_.GetShopCellCenter(xi, yi);
-						res.seb[model.seb_].DrawFrame(g, c[0] - camX_, c[1] - camY_, res.img, chip.frame_ % res.seb[model.seb_].GetMaxFrame());
+						apdat_.DrawSebFrame(g, res, model.seb_, c[0] - camX_, c[1] - camY_, chip.frame_);
 					}
 				}
 			}
@@ -444,11 +439,7 @@ namespace form
 		// 人: humanType 0 customers, 1 the player, 2 staff (AppData.DrawHuman)
 		private void DrawHuman(Graphics g, Human h, int humanType)
 		{
-			ResourceManager res = h.GetResource();
-			int seb = h.GetSeb();
-			if (res == null || res.seb.Length <= seb)
-				return;
-			apdat_.DrawHuman(g, h.x_ - camX_, h.y_ - camY_, h.resourceId_, seb, h.frame_, humanType, h.gender_, h);
+			apdat_.DrawHuman(g, h.x_ - camX_, h.y_ - camY_, h.resourceId_, h.GetSeb(), h.frame_, humanType, h.gender_, h);
 		}
 
 		/// <summary>

@@ -1,8 +1,8 @@
 /*
  * AppData: new game, save and load. A slot record starts with save_'s Property image (BootForm and
  * SpForm read the slot summaries from it); the rest of the game state follows: the town maps, the
- * shop map, the racks, the arrays, the handled goods and the people. Human scripts are written as a
- * count and then each command as a length and its ints.
+ * shop map, the racks, the arrays, the handled goods and the people. The handled goods and Human
+ * scripts are written as a count and then each int[] as a length and its ints.
  * Records of store 0: 1 + slot_ the game slots, 3 + slot_ the interrupt saves.
  */
 using java.io;
@@ -54,6 +54,7 @@ namespace main
 			save_.ints[SubForm.MENU_REPORT] = -1;
 			save_.ints[20] = -1;
 			save_.strs[0] = DEFAULT_SHOP_NAME;
+			newFlg = false;
 
 			NewArrays();
 			for (int i = 0; i < categories_.Length; i++)
@@ -83,7 +84,11 @@ namespace main
 			shopkeepers_ = new Human[0];
 			workers_ = new Human[][] { new Human[2], new Human[2] };
 			player_ = new Human(Human.TYPE_PLAYER);
-			LoadShop(new int[0][], null);
+			// 店主はレジ (shop 0) の係
+			player_.shopId_ = 0;
+			// 設置済みの棚なし
+			racks_ = new int[0][];
+			LoadShop();
 			LoadClerk();
 		}
 
@@ -165,15 +170,13 @@ namespace main
 			foreach (int[] a in IntArrays())
 				WriteInts(os, a);
 			WriteInts(os, new int[] { seasonComeService_, seasonComeShop_, recordMonthlyComeJob_, recordMonthlyPackingCount_,
-				saleCommodityNo_, saleCommodityNum_, saleCommodityPrice_, saleCommodityWait_ });
+				saleCommodityNo_, saleCommodityNum_, saleCommodityPrice_, saleCommodityWait_, newFlg ? 1 : 0 });
 			WriteLong(os, recordTotalItemProfit_);
 			for (int p = 0; p < recordReports_.Length; p++)
 				for (int io = 0; io < 2; io++)
 					for (int row = 0; row < recordReports_[p][io].Length; row++)
 						WriteLong(os, recordReports_[p][io][row]);
-			StreamUtil.WriteInt(os, slots_.Size());
-			for (int i = 0; i < slots_.Size(); i++)
-				WriteInts(os, (int[])slots_.ElementAt(i));
+			SerializeScripts(os, slots_);
 			WriteHuman(os, player_);
 			StreamUtil.WriteInt(os, shopkeepers_.Length);
 			foreach (Human h in shopkeepers_)
@@ -254,6 +257,7 @@ namespace main
 			saleCommodityNum_ = v[5];
 			saleCommodityPrice_ = v[6];
 			saleCommodityWait_ = v[7];
+			newFlg = v[8] == 1;
 			recordTotalItemProfit_ = ReadLong(s);
 			recordReports_ = new long[3][][];
 			for (int i = 0; i < recordReports_.Length; i++)
@@ -263,9 +267,7 @@ namespace main
 					for (int row = 0; row < recordReports_[i][io].Length; row++)
 						recordReports_[i][io][row] = ReadLong(s);
 			}
-			slots_ = new Vector();
-			for (int i = StreamUtil.ReadInt(s); i > 0; i--)
-				slots_.AddElement(ReadInts(s));
+			slots_ = DeserializeScripts(s);
 			player_ = ReadHuman(s);
 			shopkeepers_ = new Human[StreamUtil.ReadInt(s)];
 			for (int i = 0; i < shopkeepers_.Length; i++)
@@ -368,18 +370,14 @@ namespace main
 		}
 
 		/// <summary>
-		/// A Vector of int[] commands: the count, then each command's length and values.
+		/// A Vector of int[] (a Human's script commands, the handled goods): the count, then each
+		/// array's length and values.
 		/// </summary>
 		public void SerializeScripts(OutputStream os, Vector script)
 		{
 			StreamUtil.WriteInt(os, script.Size());
 			for (int i = 0; i < script.Size(); i++)
-			{
-				int[] command = (int[])script.ElementAt(i);
-				StreamUtil.WriteInt(os, command.Length);
-				for (int j = 0; j < command.Length; j++)
-					StreamUtil.WriteInt(os, command[j]);
-			}
+				WriteInts(os, (int[])script.ElementAt(i));
 		}
 
 		/// <summary>
@@ -389,14 +387,8 @@ namespace main
 		public Vector DeserializeScripts(InputStream s)
 		{
 			Vector script = new Vector();
-			int num = StreamUtil.ReadInt(s);
-			for (int i = 0; i < num; i++)
-			{
-				int[] command = new int[StreamUtil.ReadInt(s)];
-				for (int j = 0; j < command.Length; j++)
-					command[j] = StreamUtil.ReadInt(s);
-				script.AddElement(command);
-			}
+			for (int i = StreamUtil.ReadInt(s); i > 0; i--)
+				script.AddElement(ReadInts(s));
 			return script;
 		}
 	}

@@ -429,8 +429,7 @@ namespace main
 		{
 			racks_[rack][2] = rackDataIdx;
 			racks_[rack][4] = 0;
-			if (rackStock_ != null && rackStock_[rack] != null)
-				Array.Clear(rackStock_[rack], 0, rackStock_[rack].Length);
+			Array.Clear(rackStock_[rack], 0, rackStock_[rack].Length);
 		}
 
 		/// <summary>
@@ -569,8 +568,7 @@ namespace main
 		public void SetFindItem(int itemNo)
 		{
 			findItems_[itemNo] = true;
-			if (findCategory_ != null)
-				findCategory_[itemData_[itemNo].category_] = true;
+			findCategory_[itemData_[itemNo].category_] = true;
 		}
 
 		/// <summary>
@@ -675,8 +673,8 @@ namespace main
 		}
 
 		/// <summary>
-		/// On-screen notices in arrival order: {kind, text, x, y}. The game screen shows the first
-		/// one at screen (x, y) for fixedValues_[19] frames, then the next.
+		/// On-screen notices in arrival order: {kind, text, x, y, frames left}. The game screen
+		/// shows the first one at screen (x, y) for its fixedValues_[19] frames, then the next.
 		/// </summary>
 		public Vector popupMessages_ = new Vector();
 
@@ -685,7 +683,7 @@ namespace main
 		/// </summary>
 		public void AddPopupMessage(int kind, string text, int x, int y)
 		{
-			popupMessages_.AddElement(new object[] { kind, text, x, y });
+			popupMessages_.AddElement(new object[] { kind, text, x, y, fixedValues_[19] });
 		}
 
 		/// <summary>

@@ -5,7 +5,8 @@
  * helpers and the sounds. The constructor touches no table and loads nothing, because the first
  * GetInstance comes from BootForm's Init before any data exists; it only creates the game and
  * title forms, which every SubForm and the end of booting need.
- * The other topics are in AppData.Save.cs, .Shop.cs, .Event.cs, .Draw.cs and .Net.cs.
+ * The other topics are in AppData.Save.cs, .Shop.cs, .Event.cs, .Term.cs, .Town.cs, .Draw.cs and
+ * .Net.cs.
  */
 using System;
 using java.lang;
@@ -142,7 +143,8 @@ namespace main
 		public static byte[] defSysB_ = new byte[0];
 
 		/// <summary>
-		/// Set when a dialog with tresureFlg closes; the plan screen clears it.
+		/// Set when a dialog with tresureFlg closes; the plan screen clears it. NewGame, SaveGame
+		/// and LoadGame keep it with the game.
 		/// </summary>
 		public static bool newFlg = false;
 
