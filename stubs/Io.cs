@@ -1,10 +1,12 @@
 // Stand-in for the missing framework: kairo.unity.io (record stores and scratch pads as files in
-// the save folder, bundled files, zip jars).
+// the save folder, on app type 0 the pads as the stores, bundled files, zip jars).
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using java.io;
+using kairo.common.cfg;
 
 namespace kairo.unity.io
 {
@@ -127,7 +129,9 @@ namespace kairo.unity.io
 	}
 
 	/// <summary>
-	/// Scratch pad n is the file &lt;save folder&gt;/sp&lt;n&gt;.bin.
+	/// Scratch pad n is the file &lt;save folder&gt;/sp&lt;n&gt;.bin. On app type 0 it is record store n,
+	/// as that kind of phone keeps it: the pad's image is each record as an int length (big-endian)
+	/// and its bytes, and writing an image writes its records back as the whole store.
 	/// </summary>
 	public static class ScratchPad
 	{
@@ -138,13 +142,15 @@ namespace kairo.unity.io
 
 		public static int GetSPSize(int pad)
 		{
+			if (Config.APPLI_TYPE == 0)
+				return Image(pad).Length;
 			string f = File_(pad);
 			return System.IO.File.Exists(f) ? (int)new FileInfo(f).Length : 0;
 		}
 
 		public static byte[] ReadByteArray(int pad, int offset, int len)
 		{
-			byte[] all = System.IO.File.ReadAllBytes(File_(pad));
+			byte[] all = Config.APPLI_TYPE == 0 ? Image(pad) : System.IO.File.ReadAllBytes(File_(pad));
 			byte[] b = new byte[len];
 			Array.Copy(all, offset, b, 0, len);
 			return b;
@@ -152,10 +158,50 @@ namespace kairo.unity.io
 
 		public static void WriteByteArray(int pad, int offset, byte[] data)
 		{
+			if (Config.APPLI_TYPE == 0)
+			{
+				WriteImage(pad, offset, data);
+				return;
+			}
 			using (FileStream fs = new FileStream(File_(pad), FileMode.OpenOrCreate))
 			{
 				fs.Position = offset;
 				fs.Write(data, 0, data.Length);
+			}
+		}
+
+		// Store pad's records packed in one image.
+		private static byte[] Image(int pad)
+		{
+			RecordStore rs = RecordStore.OpenRecordStore(pad);
+			MemoryStream ms = new MemoryStream();
+			byte[] len = new byte[4];
+			for (int i = 0; i < rs.GetNumRecords(); i++)
+			{
+				byte[] r = rs.ReadRecord(i);
+				BinaryPrimitives.WriteInt32BigEndian(len, r.Length);
+				ms.Write(len, 0, 4);
+				ms.Write(r, 0, r.Length);
+			}
+			return ms.ToArray();
+		}
+
+		// The image's first offset bytes and then data (the image ends with data) become the whole
+		// store; an image that does not unpack throws before the store is touched.
+		private static void WriteImage(int pad, int offset, byte[] data)
+		{
+			byte[] image = Image(pad);
+			Array.Resize(ref image, offset + data.Length);
+			Array.Copy(data, 0, image, offset, data.Length);
+			List<byte[]> records = new List<byte[]>();
+			for (int pos = 0; pos < image.Length; pos += 4 + records[records.Count - 1].Length)
+				records.Add(image.AsSpan(pos + 4, BinaryPrimitives.ReadInt32BigEndian(image.AsSpan(pos, 4))).ToArray());
+			RecordStore rs = RecordStore.OpenRecordStore(pad);
+			rs.RemoveAllRecord();
+			for (int i = 0; i < records.Count; i++)
+			{
+				rs.AddRecord(0);
+				rs.WriteRecord(i, records[i]);
 			}
 		}
 	}

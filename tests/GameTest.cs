@@ -27,6 +27,7 @@ namespace tests
 			Host.Out = out_;
 			Config.DEBUG = Config.DEBUG_CMD = Config.DEBUG_SLOW = false;
 			Config.REGIST_ENABLE = true;
+			Config.APPLI_TYPE = 2;
 		}
 
 		public void Dispose()

@@ -199,6 +199,73 @@ namespace tests
 		}
 
 		[Fact]
+		public void ReceiveAllDataEmptiesTheRowsOfRecordsThatHoldNoGame()
+		{
+			NewGame();
+			Ap.SaveGame(false);
+			Config.DEBUG = true;
+			Boot();
+			OpenSp();
+			Pick(4);
+			// after the upload, a new game in slot 2, saved and interrupted
+			Key("up", "up", "up", "fire");
+			Assert.True(RunUntil(() => Top is GameForm));
+			Ap.SaveGame(false);
+			Ap.SaveGame(true);
+			Boot();
+			Key("up", "fire", "up", "fire", "fire");
+			RunUntil(() => !(Top is SpForm), 600);
+			Assert.Contains("接收完成", out_.ToString());
+			Assert.Equal(-1, Ap.sysSave_.ints[15]);
+			Assert.Equal(-1, Ap.sysSave_.ints[AppData.SYSSAVEI_AUTO2_DATE]);
+			Assert.NotEqual(-1, Ap.sysSave_.ints[14]);
+			// 存档2 is empty again: FIRE starts a new game in it
+			Key("up", "up", "up", "fire");
+			Assert.True(RunUntil(() => Top is GameForm));
+		}
+
+		// A pad of app type 0 packs its store's records, each with its int length.
+		static int PadSize(int store)
+		{
+			RecordStore rs = RecordStore.OpenRecordStore(store);
+			int size = 0;
+			for (int i = 0; i < rs.GetNumRecords(); i++)
+				size += 4 + rs.GetRecordSize(i);
+			return size;
+		}
+
+		[Fact]
+		public void AppTypeZeroSendsStoreZeroAsItsPadAndAnotherFolderReceivesTheGame()
+		{
+			Config.APPLI_TYPE = 0;
+			NewGame();
+			Ap.save_.lngs[0] = 4321;
+			Ap.SaveGame(false);
+			Boot();
+			// rows: slot 1, slot 2, all data (pad 0), together (pads 0 and 1)
+			OpenSp();
+			Assert.Contains((PadSize(0) + 1023) / 1024 + "k", Screen);
+			Assert.Contains((PadSize(0) + PadSize(1) + 1023) / 1024 + "k", Screen);
+			Pick(2);
+			Assert.Contains("非常感谢您的协助", out_.ToString());
+			string other = Path.Combine(dir_, "other");
+			Directory.CreateDirectory(Path.Combine(other, "server"));
+			File.Copy(Server("save.bin"), Path.Combine(other, "server", "save.bin"));
+			Environment.SetEnvironmentVariable("GAME_SAVE_DIR", other);
+			Config.DEBUG = true;
+			Boot();
+			Assert.DoesNotContain("4,321元", Screen);
+			Key("up", "fire", "up", "fire", "fire");
+			RunUntil(() => !(Top is SpForm), 600);
+			Assert.Contains("接收完成", out_.ToString());
+			Boot();
+			Assert.Contains("4,321元", Screen);
+			Key("fire", "fire");
+			Assert.IsType<GameForm>(Top);
+			Assert.Equal(4321, Ap.save_.lngs[0]);
+		}
+
+		[Fact]
 		public void ReceiveWithNothingOnTheServerSaysSoAndStays()
 		{
 			Boot();

@@ -351,15 +351,18 @@ namespace form {
                                                 if(i==0){
                                                     continue;
                                                 }
+                                                bool auto=i==3||i==4;
+                                                int slot=(i-1)%2;
                                                 try{
                                                     Property p=new Property(AppData.defSaveP_,AppData.defSaveI_,AppData.defSaveL_,AppData.defSaveS_,AppData.defSaveB_);
                                                     p.Load(data);
-                                                    bool auto=i==3||i==4;
-                                                    int slot=(i-1)%2;
                                                     apdat_.sysSave_.ints[(!auto?14:AppData.SYSSAVEI_AUTO1_DATE)+slot]=p.ints[1]*100*100+p.ints[2]*100+p.ints[3];
                                                     apdat_.sysSave_.strs[(!auto?4:AppData.SYSSAVES_AUTO1_MONEY)+slot]=JString.ValueOf(p.lngs[0]);
                                                     apdat_.sysSave_.strs[(!auto?2:AppData.SYSSAVES_AUTO1_NAME)+slot]=p.strs[0];
-                                                }catch(Exception){}
+                                                }catch(Exception){
+                                                    // A record that holds no game leaves its row empty.
+                                                    apdat_.sysSave_.ints[(!auto?14:AppData.SYSSAVEI_AUTO1_DATE)+slot]=-1;
+                                                }
                                             }
                                         }finally{
                                             if(rs!=null){
