@@ -1,12 +1,12 @@
 // Stand-in for the missing framework: kairo.unity.io (record stores and scratch pads as files in
 // the save folder, on app type 0 the pads as the stores, bundled files, zip jars).
 using System;
-using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using java.io;
 using kairo.common.cfg;
+using kairo.unity.util;
 
 namespace kairo.unity.io
 {
@@ -130,8 +130,8 @@ namespace kairo.unity.io
 
 	/// <summary>
 	/// Scratch pad n is the file &lt;save folder&gt;/sp&lt;n&gt;.bin. On app type 0 it is record store n,
-	/// as that kind of phone keeps it: the pad's image is each record as an int length (big-endian)
-	/// and its bytes, and writing an image writes its records back as the whole store.
+	/// as that kind of phone keeps it: the pad's image is each record as a block with its length
+	/// (StreamUtil), and writing an image writes its records back as the whole store.
 	/// </summary>
 	public static class ScratchPad
 	{
@@ -170,20 +170,14 @@ namespace kairo.unity.io
 			}
 		}
 
-		// Store pad's records packed in one image.
+		// Store pad's records packed in one image, each a block with its length (StreamUtil).
 		private static byte[] Image(int pad)
 		{
 			RecordStore rs = RecordStore.OpenRecordStore(pad);
-			MemoryStream ms = new MemoryStream();
-			byte[] len = new byte[4];
+			ByteListOutputStream os = new ByteListOutputStream();
 			for (int i = 0; i < rs.GetNumRecords(); i++)
-			{
-				byte[] r = rs.ReadRecord(i);
-				BinaryPrimitives.WriteInt32BigEndian(len, r.Length);
-				ms.Write(len, 0, 4);
-				ms.Write(r, 0, r.Length);
-			}
-			return ms.ToArray();
+				StreamUtil.Write(os, rs.ReadRecord(i), true);
+			return os.ToByteArray(0, os.Size());
 		}
 
 		// The image's first offset bytes and then data (the image ends with data) become the whole
@@ -193,9 +187,10 @@ namespace kairo.unity.io
 			byte[] image = Image(pad);
 			Array.Resize(ref image, offset + data.Length);
 			Array.Copy(data, 0, image, offset, data.Length);
+			ByteArrayInputStream s = new ByteArrayInputStream(image);
 			List<byte[]> records = new List<byte[]>();
 			for (int pos = 0; pos < image.Length; pos += 4 + records[records.Count - 1].Length)
-				records.Add(image.AsSpan(pos + 4, BinaryPrimitives.ReadInt32BigEndian(image.AsSpan(pos, 4))).ToArray());
+				records.Add(StreamUtil.Read(s, true));
 			RecordStore rs = RecordStore.OpenRecordStore(pad);
 			rs.RemoveAllRecord();
 			for (int i = 0; i < records.Count; i++)
