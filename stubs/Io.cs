@@ -189,8 +189,12 @@ namespace kairo.unity.io
 			Array.Copy(data, 0, image, offset, data.Length);
 			ByteArrayInputStream s = new ByteArrayInputStream(image);
 			List<byte[]> records = new List<byte[]>();
-			for (int pos = 0; pos < image.Length; pos += 4 + records[records.Count - 1].Length)
-				records.Add(StreamUtil.Read(s, true));
+			for (int pos = 0; pos < image.Length; )
+			{
+				byte[] record = StreamUtil.Read(s, true);
+				records.Add(record);
+				pos += 4 + record.Length;
+			}
 			RecordStore rs = RecordStore.OpenRecordStore(pad);
 			rs.RemoveAllRecord();
 			for (int i = 0; i < records.Count; i++)
