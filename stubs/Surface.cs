@@ -1,5 +1,6 @@
 // Stand-in for the missing engine: kairo.unity.surface (touch option holders and the surface
-// manager hooks the host calls).
+// manager hooks the host calls, the touch effect manager's surfaces).
+using System.Collections.Generic;
 using kairo.unity.ui;
 
 namespace kairo.unity.surface
@@ -51,9 +52,16 @@ namespace kairo.unity.surface
 	{
 	}
 
+	/// <summary>
+	/// Counts the registrations of each surface that shows touch effects: a form adds the view in
+	/// Init and removes it in Finish, so it stays registered while any form holds it. Effects draw
+	/// nothing here.
+	/// </summary>
 	public class TouchEffectManager
 	{
 		private static TouchEffectManager instance_;
+
+		private readonly Dictionary<object, int> surfaces_ = new Dictionary<object, int>();
 
 		public static TouchEffectManager GetInstance()
 		{
@@ -62,8 +70,20 @@ namespace kairo.unity.surface
 			return instance_;
 		}
 
+		public void AddSurface(object surface)
+		{
+			surfaces_[surface] = HasSurface(surface) ? surfaces_[surface] + 1 : 1;
+		}
+
 		public void RemoveSurface(object surface)
 		{
+			if (HasSurface(surface) && --surfaces_[surface] == 0)
+				surfaces_.Remove(surface);
+		}
+
+		public bool HasSurface(object surface)
+		{
+			return surfaces_.ContainsKey(surface);
 		}
 	}
 

@@ -19,6 +19,8 @@ namespace tests
 			Assert.True(Start(() => { loading |= Screen.Contains("游戏启动中"); return Top is form.TitleForm; }));
 			Assert.True(loading);
 			Assert.Contains(Ap.title_, Screen);
+			// the title screen's view shows touch effects
+			Assert.True(kairo.unity.surface.TouchEffectManager.GetInstance().HasSurface(surface.SurfaceManager.view_));
 			Assert.True(File.Exists(Path.Combine(dir_, "rs0_0.bin")) && File.Exists(Path.Combine(dir_, "rs1_0.bin")));
 			// titles_: one group per level-1 row, each headed by it
 			int heads = 0;

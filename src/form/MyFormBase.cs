@@ -90,7 +90,7 @@ namespace form
 			// ボタン状態初期化
 			canvas_.DecideKeyState();
 			// タッチエフェクト初期化
-			TouchEffectManager.GetInstance().RemoveSurface(view_);
+			TouchEffectManager.GetInstance().AddSurface(view_);
 			return (true);
 		}
 
