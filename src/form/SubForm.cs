@@ -147,7 +147,7 @@ namespace form {
 		// levels, map fame, title levels, finished search events, items sold, total.
 		// Page p ends before POINT_PAGE[p]; its last row is the footer.
 		public static readonly int[] POINT_PAGE = {5, 11};
-		// Points per unit (rows 0, 4 and 10 are computed; 7-9 must stay 1).
+		// Points per unit (rows 0, 4 and 10 are computed).
 		public static readonly long[] POINT_MUL = {1, 1, 1, 1, 1, 100, 10, 1, 1, 1, 1};
 		public static readonly string[] POINT_STR = {
 			"资金 <0>元", "满意度 <0>", "来店人数 <0>人", "包装次数 <0>次", "小计 <0>P",
@@ -432,9 +432,8 @@ namespace form {
 			// The subtotal is stored in both arrays so its text line shows the subtotal.
 			tmps[4] = edPoints_[4] = edPoints_[0] + edPoints_[1] + edPoints_[2] + edPoints_[3];
 			
-			// The grand total adds the scaled points of slots 4 to 6 but the raw, unscaled values
-			// of slots 7 to 9.
-			tmps[10] = edPoints_[10] = edPoints_[4] + edPoints_[5] + edPoints_[6] + tmps[7] + tmps[8] + tmps[9];
+			// The grand total adds the scaled points of slots 4 to 9.
+			tmps[10] = edPoints_[10] = edPoints_[4] + edPoints_[5] + edPoints_[6] + edPoints_[7] + edPoints_[8] + edPoints_[9];
 			
 			// Each line shows tmps, not edPoints_, so the money line prints the money itself
 			// rather than its tier points.
