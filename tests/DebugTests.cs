@@ -74,13 +74,13 @@ namespace tests
 			OpenRow(9);
 			Key("fire");
 			Assert.Contains("(20,38) 2.饼干", Screen);
-			Key("down", "down", "fire", "left");
+			Key("down", "down", "fire", "right");
 			Assert.True(Ap.findItems_[2]);
 			Assert.Equal(10, Ap.stocks_[2]);
-			Key("right", "right");
+			Key("left", "left");
 			Assert.Equal(0, Ap.stocks_[2]);
 			Ap.stocks_[2] = 995;
-			Key("left");
+			Key("right");
 			Assert.Equal(999, Ap.stocks_[2]);
 			Key("soft2");
 			Assert.True(Top is GameForm);

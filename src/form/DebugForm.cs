@@ -293,11 +293,11 @@ public class DebugForm : MyFormBase {
             // Each press moves stock by 10, and the result is held within 0..999.
             if (canvas_.CheckKeyRepeat(Canvas.K_RIGHT))
             {
-                apdat_.stocks_[itemSelect_] = AppData.Clamp(apdat_.stocks_[itemSelect_] - 10, 0, 999);
+                apdat_.stocks_[itemSelect_] = AppData.Clamp(apdat_.stocks_[itemSelect_] + 10, 0, 999);
             }
             if (canvas_.CheckKeyRepeat(Canvas.K_LEFT))
             {
-                apdat_.stocks_[itemSelect_] = AppData.Clamp(apdat_.stocks_[itemSelect_] + 10, 0, 999);
+                apdat_.stocks_[itemSelect_] = AppData.Clamp(apdat_.stocks_[itemSelect_] - 10, 0, 999);
             }
             if (apdat_.IsPushSoftLabel(3))
             {
