@@ -555,10 +555,14 @@ namespace form
             RecordStore record = RecordStore.OpenRecordStore(1);
 
             // データファイルの読みこみ
-            byte[] resData = record.ReadRecord(1);
-            byte[] jarData = record.ReadRecord(0);
-
-            record.CloseRecordStore();
+            byte[] resData;
+            byte[] jarData;
+            try {
+                resData = record.ReadRecord(1);
+                jarData = record.ReadRecord(0);
+            } finally {
+                record.CloseRecordStore();
+            }
             loadCnt_++;
 
             JarInflater jia = null;

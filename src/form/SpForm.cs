@@ -403,7 +403,10 @@ namespace form {
                                     apdat_.SaveSystem();
                                 }catch(Exception){}
                             }
-                        }catch(Exception){}
+                        }catch(Exception){
+                            ShowDialog("出现错误，\n"+"要重新尝试吗？","是\t否");
+                            return true;
+                        }
                         Dialog dlg2=new Dialog(0,"结束");
                         dlg2.SetText("接收完成。");
                         dlg2.Show();

@@ -921,9 +921,8 @@ namespace form
                 }
                 title += ((" ") + (page_ + 1) + "/" + items_.Length + "");
                 apdat_.DrawWindow(g, 209, 166, originY + wheight / 2, title);
-                // This check passes whenever items_ is non-empty, so the arrows are added even for
-                // a single item.
-                if (items_.Length > 0)
+                // The arrows show only when there is another page.
+                if (items_.Length > 1)
                 {
                     GameView.AddTouch(g, 1, TYPE_COMMODITY_ADD - frame_ % 20 / 5, originY + 7 + TYPE_REMOVAL + wheight / 2, apdat_.resCom_.seb[9], 3, MENU_REPORT);
                     GameView.AddTouch(g, 1, 213 + frame_ % 20 / 5, originY + 7 + TYPE_REMOVAL + wheight / 2, apdat_.resCom_.seb[9], 1, TYPE_STATUS);

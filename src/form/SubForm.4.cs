@@ -1384,9 +1384,10 @@ namespace form
 						// path returns.
 						try {
 							if ( dialog_.result_ == 0 ) {
-								// A yes pays the extension price and sets the pending-extension
-								// flag before the TYPE_EMPLOY event runs.
+								// A yes pays the extension price, logs it as a report and sets the
+								// pending-extension flag before the TYPE_EMPLOY event runs.
 								int price = apdat_.save_.ints[ 14 ] == 2 ? 3000000 : 1200000;
+								apdat_.AddReport( 1, 5, price );
 								apdat_.SubMoney( price );
 								// 増設工事
 								apdat_.save_.ints[ TYPE_COMMODITY_ADD ] = 1;
