@@ -120,6 +120,14 @@ namespace tests
 		}
 
 		[Fact]
+		public void ShopMapLoadsAServiceCounterInItsLastColumnWithItsCarpet()
+		{
+			SMap m = new SMap();
+			m.Load("0,0,0,0\n0-0,0-0\n7-0,9-0");
+			Assert.Equal(new[] { m.cells_[1][0][1], m.cells_[1][0][0] }, m.cells_[1][0][1].aroundItemCarpets_);
+		}
+
+		[Fact]
 		public void RegisterQueueMovesUpAndCategoryLevelsUpAtItsExp()
 		{
 			NewGame();

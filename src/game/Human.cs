@@ -287,7 +287,8 @@ namespace game {
 					}
 				} else if (type == SCR_STATE) {
 					ChangeState(command[1]);
-					if (script_.Size() > 0) {
+					// ReturnFromShop in ChangeState replaces the script; its first command stays.
+					if (script_.Size() > 0 && GetFirstScript() == command) {
 						script_.RemoveElementAt(0);
 					}
 				} else if (type == SCR_REMOVE) {

@@ -139,8 +139,9 @@ public class SMap
 				carpets.AddElement(barber);
 				// Chairs whose right-hand top-layer neighbour has model 16 collect carpets
 				// scanning left to right and top to bottom; all others scan right to left and
-				// bottom to top. The chair's own tile stays at index 0 in either case.
-				if (this.cells_[1][barber.yi_][(barber.xi_)+1].GetModelId() == 16)
+				// bottom to top; a chair in the last column has no such neighbour. The chair's own
+				// tile stays at index 0 in either case.
+				if ((barber.xi_)+1 < this.cells_[1][barber.yi_].Length && this.cells_[1][barber.yi_][(barber.xi_)+1].GetModelId() == 16)
 				{
 					for (int tmpX=barber.xi_-1; tmpX<=barber.xi_+1; tmpX++)
 					for (int tmpY=barber.yi_-1; tmpY<=barber.yi_+1; tmpY++)
