@@ -212,17 +212,20 @@ namespace kairo.unity.form
 		}
 
 		/// <summary>
-		/// Restarts the frame record, calls the surface manager's BeginFrame(), then draws every
-		/// form from the bottom up.
+		/// Restarts the frame record, then draws every form from the bottom up; the surface
+		/// manager's BeginFrame() comes just before the top form, so only its touch areas take taps.
 		/// </summary>
 		public void DrawAllForms()
 		{
 			Canvas canvas = Canvas.GetInstance();
 			Graphics g = canvas.graphics_;
 			g.Reset();
-			canvas.GetSurfaceManager().BeginFrame();
 			foreach (FormBase f in forms_.ToArray())
+			{
+				if (f == GetTopForm())
+					canvas.GetSurfaceManager().BeginFrame();
 				f.Draw(g);
+			}
 		}
 
 		// One frame (Host, which runs none once the stack is empty): false when no form is left.

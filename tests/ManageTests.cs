@@ -187,6 +187,9 @@ namespace tests
 			Assert.Equal(SubForm.TYPE_EMPLOY, Type);
 			Key("touch 175 186");
 			Assert.Contains("(82,155) 是", Screen);
+			// the covered window's 雇佣 no longer answers the dialog
+			Key("touch 175 186");
+			Assert.Null(Ap.workers_[0][0]);
 			Key("touch 90 158");
 			Assert.NotNull(Ap.workers_[0][0]);
 		}

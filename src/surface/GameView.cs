@@ -1,7 +1,8 @@
 /*
  * The game's screen surface: its size, and the touch areas the forms register while they draw
  * (AddTouch). Areas are relative to the Graphics origin of the moment and live until the next
- * frame's drawing starts (BeginFrame). A tap goes to the last registered area that contains it;
+ * frame's drawing starts (BeginFrame, which comes just before the top form draws, so only the top
+ * form's areas take taps). A tap goes to the last registered area that contains it;
  * areas without a rectangle cover the whole screen, and the key-only areas (AddTouch(id, key, o))
  * take a tap only when no other area does.
  * What a tap does: kinds 1 and 4 and values of type 0x10000 click a key (bit 1 << code); a
