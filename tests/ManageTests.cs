@@ -238,6 +238,11 @@ namespace tests
 			Assert.Contains("现在正在该地区开店", Screen);
 			Key("right");
 			Assert.Contains(to.name_, Screen);
+			// the market research of the town shown bears its name
+			Key("soft1");
+			Assert.Equal(SubForm.TYPE_MARKET_RESEARCH, Type);
+			Assert.DoesNotContain(Ap.maps_[0].name_, Screen);
+			Key("soft2");
 			Key("fire");
 			Assert.Contains("支付后进行迁移", Screen);
 			Key("fire");

@@ -1341,7 +1341,7 @@ namespace form
             }
             else if (type_ == TYPE_MARKET_RESEARCH || type_ == TYPE_CATEGORY_INFO)
             {
-                game.TMap map = apdat_.maps_[apdat_.save_.ints[5]];
+                game.TMap map = apdat_.maps_[type_ == TYPE_MARKET_RESEARCH ? arg1_ : apdat_.save_.ints[5]];
                 int wheight = view_.GetGameHeight() - 240;
                 // DrawWindow returns layout data that DrawScroll uses for the market research
                 // list, which shows five categories at a time.
