@@ -66,18 +66,19 @@ namespace tests
 		public void FireAsksTalksAndEmptiesTheSlot()
 		{
 			NewGame();
-			Ap.EmployWorker(0, 0, Ap.characters_[1]);
-			Key("soft1", "fire", "fire");
+			// an outside worker, with the town drawn beneath the menus
+			Ap.EmployWorker(1, 0, Ap.characters_[1]);
+			Key("soft2", "soft1", "fire", "right", "fire");
 			Assert.Equal(SubForm.TYPE_STATUS, Type);
 			Key("fire");
 			Assert.Contains("解雇", Screen);
 			// no (the default) keeps the worker
 			Key("fire");
-			Assert.NotNull(Ap.workers_[0][0]);
+			Assert.NotNull(Ap.workers_[1][0]);
 			Key("fire", "left", "fire");
 			Assert.Contains("再见", string.Join("", Sub.textAry_));
 			CloseTalks();
-			Assert.Null(Ap.workers_[0][0]);
+			Assert.Null(Ap.workers_[1][0]);
 			Assert.Equal(SubForm.TYPE_STAFFS, Type);
 		}
 

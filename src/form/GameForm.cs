@@ -456,6 +456,9 @@ namespace form
 			for (int i = 0; i < staffPlanSlot_.Length; i++)
 			{
 				Human h = apdat_.workers_[1][staffPlanSlot_[i]];
+				// a worker dismissed in the menus above is gone until this form resumes
+				if (h == null)
+					continue;
 				apdat_.DrawMapWorker(g, h.mapX_ / 2, top + h.mapY_ / 2, h.resourceId_, 20, 0);
 			}
 			g.SetColor(Graphics.GetColorOfRGB(255, 255, 255));
@@ -468,6 +471,8 @@ namespace form
 			for (int i = 0; i < staffPlanSlot_.Length; i++)
 			{
 				Human h = apdat_.workers_[1][staffPlanSlot_[i]];
+				if (h == null)
+					continue;
 				PlanData plan = apdat_.planData_[h.plan_];
 				string text = h.name_ + " " + plan.GetName2(h.judgmentIndex_ == -1 ? -1 : map.treasureItems_[h.judgmentIndex_]) + "中";
 				if (plan.type_ == PlanData.TYPE_ORDER || plan.type_ == PlanData.TYPE_JUDGMENT)
