@@ -73,6 +73,16 @@ namespace tests
 			Assert.True(Ap.save_.ints[11] >= smile + c.serviceSmile_);
 			Assert.Equal(1, Ap.recordPackingCount_[1]);
 			Assert.Equal(Ap.fixedValues_[17], staff.exp_);
+			// the worker is dismissed and another hired while the next customer waits at the
+			// counter: the new worker serves it
+			Dismiss();
+			Assert.True(Play(() => Gone(c)));
+			c = NextCustomer();
+			Assert.True(Play(() => c.state_ == Human.STATE_SERVICE_BUY));
+			Ap.workers_[0][0] = null;
+			Ap.EmployWorker(0, 0, Ap.characters_[1]);
+			Assert.True(Play(() => Gone(c)));
+			Assert.True(c.serviceSmile_ > 0);
 		}
 
 		[Fact]

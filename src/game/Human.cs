@@ -835,6 +835,10 @@ namespace game {
 				Human staff = apdat_.SearchStaffFromServiceCounter(serviceCounter_);
 				if (staff == null) {
 					ReturnFromShop();
+				} else if (staff.state_ != STATE_SERVICE_EXEC) {
+					// A worker newly stood at the counter (hired in the slot, the shop extended)
+					// serves the waiting customer.
+					ChangeState(STATE_SERVICE_BUY);
 				}
 			} else {
 				if (script_.Size() == 0) {
