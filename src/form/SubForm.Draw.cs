@@ -67,8 +67,8 @@ namespace form
                 // 320 gives (320 − 240) / 2 = 40 px added to every y.
                 int plusHeight = (view_.GetGameHeight() - 240) / 2;
                 apdat_.DrawWindow(g, 210, 110, 0 + plusHeight, "信息");
-                apdat_.DrawBox(g, TYPE_WORKER_PLAN, 90 + plusHeight, 213, 148 + plusHeight);
-                TextLayout.Draw(g, text_, 26, 105 + plusHeight, 187, 32, Graphics.GetColorOfRGB(TYPE_REMOVAL, TYPE_CATEGORY_LEVELUP, 54), 6, TYPE_FIND_PLAN);
+                apdat_.DrawBox(g, 26, 90 + plusHeight, 213, 148 + plusHeight);
+                TextLayout.Draw(g, text_, 26, 105 + plusHeight, 187, 32, Graphics.GetColorOfRGB(37, 35, 54), 6, 34);
                 // The widest label sets one shared width for all highlights and hit boxes, so
                 // every button is the same size whatever its own text length.
                 int maxStrWidth = 0;
@@ -98,7 +98,7 @@ namespace form
                         // it is larger than the touch rectangle registered below.
                         g.FillRect(x - maxStrWidth / 2 - 5 - main.AppData.FILL_MARGIN_W, 154 - main.AppData.FILL_MARGIN_H + plusHeight, maxStrWidth + 10 + main.AppData.FILL_MARGIN_W * 2, 14 + main.AppData.FILL_MARGIN_H * 2);
                     }
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_REMOVAL, TYPE_CATEGORY_LEVELUP, 54));
+                    g.SetColor(Graphics.GetColorOfRGB(37, 35, 54));
                     g.DrawString(selectButtons_[j], x, 155 + plusHeight, 2);
                     // A single button registers AddTouch(2) with no rectangle and no value. With
                     // several buttons, each gets its own rectangle and the value 131072 | j, which
@@ -119,17 +119,17 @@ namespace form
                 // types 3, 4, 5 and TYPE_SAVE_MENU use variant 1. Each menu kind also adds the
                 // same extra touch built with TouchOption.Create(2).
                 DrawMenu(g, 0);
-                GameView.AddTouch(4, TYPE_RACK_SETUP, TouchOption.Create(2));
+                GameView.AddTouch(4, 22, TouchOption.Create(2));
             }
             else if (type_ == 3 || type_ == 4 || type_ == 5)
             {
                 DrawMenu(g, 1);
-                GameView.AddTouch(4, TYPE_RACK_SETUP, TouchOption.Create(2));
+                GameView.AddTouch(4, 22, TouchOption.Create(2));
             }
             else if (type_ == TYPE_SAVE_MENU)
             {
                 DrawMenu(g, 1);
-                GameView.AddTouch(4, TYPE_RACK_SETUP, TouchOption.Create(2));
+                GameView.AddTouch(4, 22, TouchOption.Create(2));
             }
             else if (type_ == 0)
             {
@@ -139,7 +139,7 @@ namespace form
                 data.Character human = apdat_.characters_[humanCharaIndex_];
                 int wheight = view_.GetGameHeight() - 240;
                 apdat_.DrawWindow(g, 204, 132, 0 + wheight / 2, "对话窗口");
-                apdat_.DrawBox(g, TYPE_WORKER_PLAN, 81 + wheight / 2, 213, 158 + wheight / 2);
+                apdat_.DrawBox(g, 26, 81 + wheight / 2, 213, 158 + wheight / 2);
                 apdat_.resCom_.seb[7].Draw(g, 170, 155 + wheight / 2, apdat_.resCom_.img);
                 // textLay_ is a prepared layout owned by the form. Its progress decides whether
                 // the advance marker below is shown.
@@ -150,7 +150,7 @@ namespace form
                 {
                     apdat_.resCom_.seb[8].Draw(g, 201, 151 + wheight / 2, apdat_.resCom_.img);
                 }
-                g.SetColor(Graphics.GetColorOfRGB(TYPE_CATEGORY_INFO, 61, TYPE_COMMODITY_INFO));
+                g.SetColor(Graphics.GetColorOfRGB(28, 61, 25));
                 g.DrawString(human.name_, 104, 166 + wheight / 2, 2);
                 // The defaults are clothes 0, pose 2 and location 0. A character with a positive
                 // cost, or one found among the hired workers, switches to clothes 2. A match in
@@ -206,7 +206,7 @@ namespace form
                 // −5 and −5 / 2 is −2, because C# truncates toward zero.
                 int wheight = view_.GetGameHeight() - 240 - 5;
                 apdat_.DrawWindow(g, 200, 170, wheight / 2, "事件");
-                apdat_.DrawBox(g, TYPE_WORKER_PLAN, 54 + wheight / 2, 212, 199 + wheight / 2);
+                apdat_.DrawBox(g, 26, 54 + wheight / 2, 212, 199 + wheight / 2);
                 // eventIds_ and eventTexts_ are parallel arrays, both indexed by page_. resEvents_
                 // is indexed by the event id, not by the page.
                 int eventId = eventIds_[page_];
@@ -224,7 +224,7 @@ namespace form
                 // The clip grows downward each frame, so the message text is revealed from the top
                 // line down.
                 g.SetClip(28, y + 94, 182, maxHeight);
-                TextLayout.Draw(g, eventTexts_[page_], 28, y + 94, 182, 49, Graphics.GetColorOfRGB(TYPE_REMOVAL, TYPE_CATEGORY_LEVELUP, 54), 4, 2);
+                TextLayout.Draw(g, eventTexts_[page_], 28, y + 94, 182, 49, Graphics.GetColorOfRGB(37, 35, 54), 4, 2);
                 // A second clip keeps the animated sprites inside the picture area above the text.
                 g.SetClip(30, y + 3, 178, 80);
                 int spac = 46;
@@ -275,9 +275,9 @@ namespace form
                     resEvents_[eventId].seb[1].DrawFrame(g, 29, y + 2, resEvents_[eventId].img, frame_ % resEvents_[eventId].seb[1].GetMaxFrame());
                 }
                 g.ClearClip();
-                // The advance marker appears only once frame_ reaches TYPE_STAFFS, even though the
+                // The advance marker appears only once frame_ reaches 17, even though the
                 // touch below is registered from the first frame.
-                if (frame_ >= TYPE_STAFFS)
+                if (frame_ >= 17)
                 {
                     apdat_.resCom_.seb[8].Draw(g, 203, y + 145, apdat_.resCom_.img);
                 }
@@ -287,42 +287,42 @@ namespace form
             {
                 // DrawWindow returns the box edges, which are read through the WNDRET_BOX_*
                 // indices. Every row position below is derived from those edges.
-                int[] ret = DrawWindow(g, 210, 150, "设定", 4, 4, TYPE_SAVE_MENU, 80, MyFormBase.WNDFLAG_BOX);
+                int[] ret = DrawWindow(g, 210, 150, "设定", 4, 4, 39, 80, MyFormBase.WNDFLAG_BOX);
                 int x = ret[MyFormBase.WNDRET_BOX_LEFT] + 10;
                 int y = ret[MyFormBase.WNDRET_BOX_TOP] + 10;
-                int itemHeight = TYPE_COMMODITY_ADD;
+                int itemHeight = 24;
                 int valX = x + 65;
-                int right = ret[MyFormBase.WNDRET_BOX_RIGHT] - MENU_DELETE;
+                int right = ret[MyFormBase.WNDRET_BOX_RIGHT] - 15;
                 // Each settings row has a label and a value area. The BGM and SE rows are sliders;
                 // every other row is a set of selectable option labels.
                 for (int i = 0; i < CONFIG_NAMES.Length; i++)
                 {
-                    int rightMargin = TYPE_WORKER_LEVELUP;
-                    // The row highlight is narrower for ordinary rows (TYPE_WORKER_LEVELUP) than
+                    int highlightWidth = 36;
+                    // The row highlight is narrower for ordinary rows (36) than
                     // for the two volume rows (54), but only when IsJapanese() is true. Otherwise
                     // a fixed width of 56 is used.
                     if (i == CONFIG_BGM || i == CONFIG_SE)
                     {
-                        rightMargin = 54;
+                        highlightWidth = 54;
                     }
                     if (select_ == i)
                     {
                         g.SetColor(159, 189, 255);
                         if (MyFormBase.IsJapanese())
                         {
-                            g.FillRect(x - 1, y - 1, rightMargin + 2, 14);
+                            g.FillRect(x - 1, y - 1, highlightWidth + 2, 14);
                         }
                         else
                         {
                             g.FillRect(x - 1, y - 1, (56), 14);
                         }
                     }
-                    int labelX = x + TYPE_FIND_RACK;
+                    int labelX = x + 30;
                     // The row-select touch starts at x = −120, so everything from the left edge up
                     // to labelX selects row i. The option and slider touches added later in the
                     // row cover the value area.
                     GameView.AddTouch(g, 6, - 120, y - 6, 120 + labelX, itemHeight, 131072 | i);
-                    g.SetColor(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK);
+                    g.SetColor(30, 30, 30);
                     g.DrawString(CONFIG_NAMES[i], x, y);
                     // The current setting is read back through GetTouchValue. For reversed rows,
                     // (val + 1) % 2 swaps 0 and 1, so the stored value and the highlighted option
@@ -334,17 +334,17 @@ namespace form
                     }
                     if (i == CONFIG_BGM || i == CONFIG_SE)
                     {
-                        g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                        g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                         g.DrawString(val, valX - 12, y, 4);
                         // Slider rows get three touch areas: a tap zone left of the value, a tap
                         // zone from right − 20 to the edge, and a drag area between them. The two
                         // tap zones differ only in their extended value.
-                        GameView.AddTouch(g, TYPE_ITEM_SELECT, labelX, y - 6, valX + 20 - labelX, itemHeight, 131072 | i, TouchOption.Create().ExtendValues(65552));
+                        GameView.AddTouch(g, 21, labelX, y - 6, valX + 20 - labelX, itemHeight, 131072 | i, TouchOption.Create().ExtendValues(65552));
                         GameView.AddTouch(g, 20, right - 20, y - 6, 240, itemHeight, 131072 | i, TouchOption.Create().ExtendValues(65554));
-                        // The drag range adds g's origin to valX + TYPE_COMMODITY_INFO, so it is
+                        // The drag range adds g's origin to valX + 25, so it is
                         // given in absolute coordinates while the other touches use g-relative
                         // ones. Its width is the span from that start to right − 50.
-                        GameView.AddTouch(g, TYPE_EMPLOY, valX + TYPE_COMMODITY_INFO, y - 6, right - valX - 50, itemHeight, CONFIG_VALUES[i], TouchOption.Drag(g.GetOriginX() + valX + TYPE_COMMODITY_INFO, g.GetOriginY(), right - valX - 50, 0, 6, 0).Flag(4).ExtendValues(131072 | i));
+                        GameView.AddTouch(g, 19, valX + 25, y - 6, right - valX - 50, itemHeight, CONFIG_VALUES[i], TouchOption.Drag(g.GetOriginX() + valX + 25, g.GetOriginY(), right - valX - 50, 0, 6, 0).Flag(4).ExtendValues(131072 | i));
                     }
                     else
                     {
@@ -361,26 +361,26 @@ namespace form
                             }
                             if (selected)
                             {
-                                // The option highlight is 48 px wide, or TYPE_COMMODITY_ADD for
+                                // The option highlight is 48 px wide, or 24 for
                                 // rows with three options, plus 6 px of padding, centred on the
                                 // cell's midpoint.
                                 int w = 48;
                                 if (CONFIG_VALUE_NAMES[i].Length == 3)
                                 {
-                                    w = TYPE_COMMODITY_ADD;
+                                    w = 24;
                                 }
                                 g.SetColor(159, 189, 255);
                                 g.FillRect(pos[0] + (pos[1] - pos[0]) / 2 - (w + 4) / 2 - 1, y - 1, w + 4 + 2, 14);
                             }
-                            g.SetColor(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK);
+                            g.SetColor(30, 30, 30);
                             g.DrawString(CONFIG_VALUE_NAMES[i][j], pos[0] + (pos[1] - pos[0]) / 2, y, 2);
                             // The packed touch value maps option j back to the stored value. For
                             // reversed rows it flips the same way as the read above, so option 0
                             // of such a row stores 1.
-                            int val_2 = j;
+                            int optionValue = j;
                             if (CONFIG_VALUE_REVERSE[i])
                             {
-                                val_2 = (val_2 + 1) % 2;
+                                optionValue = (optionValue + 1) % 2;
                             }
                             // The first option's touch reaches back to the label, so tapping the
                             // label picks option 0. The last option's touch extends 240 px to the
@@ -388,15 +388,15 @@ namespace form
                             // side.
                             if (j == 0)
                             {
-                                GameView.AddTouch(g, 6, labelX, y - 6, pos[1] + 2 - labelX, itemHeight, PackValue(CONFIG_VALUES[i], val_2), TouchOption.Create().ExtendValues(131072 | i));
+                                GameView.AddTouch(g, 6, labelX, y - 6, pos[1] + 2 - labelX, itemHeight, PackValue(CONFIG_VALUES[i], optionValue), TouchOption.Create().ExtendValues(131072 | i));
                             }
                             else if (j == CONFIG_VALUE_NAMES[i].Length - 1)
                             {
-                                GameView.AddTouch(g, 6, pos[0] - 2, y - 6, 240, itemHeight, PackValue(CONFIG_VALUES[i], val_2), TouchOption.Create().ExtendValues(131072 | i));
+                                GameView.AddTouch(g, 6, pos[0] - 2, y - 6, 240, itemHeight, PackValue(CONFIG_VALUES[i], optionValue), TouchOption.Create().ExtendValues(131072 | i));
                             }
                             else
                             {
-                                GameView.AddTouch(g, 6, pos[0] - 2, y - 6, pos[1] - pos[0] + 4, itemHeight, PackValue(CONFIG_VALUES[i], val_2), TouchOption.Create().ExtendValues(131072 | i));
+                                GameView.AddTouch(g, 6, pos[0] - 2, y - 6, pos[1] - pos[0] + 4, itemHeight, PackValue(CONFIG_VALUES[i], optionValue), TouchOption.Create().ExtendValues(131072 | i));
                             }
                         }
                     }
@@ -407,29 +407,29 @@ namespace form
                 y = MyFormBase.GetBoxFooterY(ret[MyFormBase.WNDRET_BOX_BOTTOM]);
                 if (select_ == CONFIG_QUALITY)
                 {
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
-                    g.DrawString("速度优先的话部分动画或", ret[MyFormBase.WNDRET_BOX_LEFT] + MENU_DELETE, y, TYPE_STAFFS);
-                    g.DrawString("显示将会被删除", ret[MyFormBase.WNDRET_BOX_LEFT] + MENU_DELETE, y + TYPE_STATUS, TYPE_STAFFS);
+                    g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
+                    g.DrawString("速度优先的话部分动画或", ret[MyFormBase.WNDRET_BOX_LEFT] + 15, y, 17);
+                    g.DrawString("显示将会被删除", ret[MyFormBase.WNDRET_BOX_LEFT] + 15, y + 18, 17);
                 }
                 else
                 {
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
-                    g.DrawString("设定游戏中的", ret[MyFormBase.WNDRET_BOX_LEFT] + MENU_DELETE, y, TYPE_STAFFS);
-                    g.DrawString("音量", ret[MyFormBase.WNDRET_BOX_LEFT] + MENU_DELETE, y + TYPE_STATUS, TYPE_STAFFS);
+                    g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
+                    g.DrawString("设定游戏中的", ret[MyFormBase.WNDRET_BOX_LEFT] + 15, y, 17);
+                    g.DrawString("音量", ret[MyFormBase.WNDRET_BOX_LEFT] + 15, y + 18, 17);
                 }
             }
             else if (type_ == 8)
             {
                 int wheight = view_.GetGameHeight() - 240 - 12;
-                int extW = TYPE_FIND_RACK;
+                int extW = 30;
                 // The page counter in the title is 1-based over apdat_.manualTexts_.Length. The
                 // last page index is used as a credits page, not as a text page.
                 apdat_.DrawWindow(g, 180 + extW, 180, 0 + wheight / 2, "玩法 " + (page_ + 1) + "/" + apdat_.manualTexts_.Length);
                 // The page arrows bob outward. frame_ % 20 / 5 steps through 0 to 3, moving each
                 // arrow 0–3 px away from the window every five frames.
-                GameView.AddTouch(g, 1, 44 - frame_ % 20 / 5 - extW / 2, originY + 7 + TYPE_FIND_RACK + wheight / 2, apdat_.resCom_.seb[9], 3, MENU_REPORT);
-                GameView.AddTouch(g, 1, 193 + frame_ % 20 / 5 + extW / 2, originY + 7 + TYPE_FIND_RACK + wheight / 2, apdat_.resCom_.seb[9], 1, TYPE_STATUS);
-                apdat_.DrawBox(g, TYPE_COMMODITY_ADD, 55 + wheight / 2, 215, 202 + wheight / 2);
+                GameView.AddTouch(g, 1, 44 - frame_ % 20 / 5 - extW / 2, originY + 7 + 30 + wheight / 2, apdat_.resCom_.seb[9], 3, 16);
+                GameView.AddTouch(g, 1, 193 + frame_ % 20 / 5 + extW / 2, originY + 7 + 30 + wheight / 2, apdat_.resCom_.seb[9], 1, 18);
+                apdat_.DrawBox(g, 24, 55 + wheight / 2, 215, 202 + wheight / 2);
                 // The last manual page draws the game title with looping animated figures. Every
                 // earlier page draws the paged text through textLay_.
                 if (page_ == apdat_.manualTexts_.Length - 1)
@@ -438,10 +438,10 @@ namespace form
                     g.DrawString("关于这个游戏", 120, 70 + wheight / 2, 2);
                     // frame2_ modulo each sprite's frame count loops the walking animations
                     // without ever going out of range.
-                    apdat_.DrawMapWorker(g, 70, 140 + wheight / 2, 6, TYPE_RACK_SETUP, frame2_ % apdat_.resMap_.seb[TYPE_RACK_SETUP].GetMaxFrame());
-                    apdat_.DrawMapWorker(g, 90, 130 + wheight / 2, 1, TYPE_RACK_SETUP, frame2_ % apdat_.resMap_.seb[TYPE_RACK_SETUP].GetMaxFrame());
-                    apdat_.DrawMapWorker(g, 150, 130 + wheight / 2, 4, TYPE_RACK_SETUP, frame2_ % apdat_.resMap_.seb[TYPE_RACK_SETUP].GetMaxFrame());
-                    apdat_.DrawMapWorker(g, 170, 140 + wheight / 2, 3, TYPE_RACK_SETUP, frame2_ % apdat_.resMap_.seb[TYPE_RACK_SETUP].GetMaxFrame());
+                    apdat_.DrawMapWorker(g, 70, 140 + wheight / 2, 6, 22, frame2_ % apdat_.resMap_.seb[22].GetMaxFrame());
+                    apdat_.DrawMapWorker(g, 90, 130 + wheight / 2, 1, 22, frame2_ % apdat_.resMap_.seb[22].GetMaxFrame());
+                    apdat_.DrawMapWorker(g, 150, 130 + wheight / 2, 4, 22, frame2_ % apdat_.resMap_.seb[22].GetMaxFrame());
+                    apdat_.DrawMapWorker(g, 170, 140 + wheight / 2, 3, 22, frame2_ % apdat_.resMap_.seb[22].GetMaxFrame());
                     apdat_.DrawHuman(g, 110, 140 + wheight / 2, 0, 12, frame_ % apdat_.resClerk_.seb[12].GetMaxFrame(), 1, 0, apdat_.player_, apdat_.player_.staffType_);
                     apdat_.resCom_.seb[48].DrawFrame(g, 130, 140 + wheight / 2, apdat_.resCom_.img, frame_ % apdat_.resCom_.seb[48].GetMaxFrame());
                     g.DrawString(apdat_.title_, 120, 160 + wheight / 2, 2);
@@ -463,24 +463,24 @@ namespace form
                 // only the plain close touch at the end is registered.
                 if (pagesNum_ > 1)
                 {
-                    GameView.AddTouch(g, 1, TYPE_FIND_PLAN - frame_ % 20 / 5, originY + wheight + TYPE_REMOVAL, apdat_.resCom_.seb[9], 3, MENU_REPORT);
-                    GameView.AddTouch(g, 1, 203 + frame_ % 20 / 5, originY + wheight + TYPE_REMOVAL, apdat_.resCom_.seb[9], 1, TYPE_STATUS);
+                    GameView.AddTouch(g, 1, 34 - frame_ % 20 / 5, originY + wheight + 37, apdat_.resCom_.seb[9], 3, 16);
+                    GameView.AddTouch(g, 1, 203 + frame_ % 20 / 5, originY + wheight + 37, apdat_.resCom_.seb[9], 1, 18);
                 }
-                int x = TYPE_MARKET_RESEARCH;
+                int x = 27;
                 int y = 73 + wheight;
                 int x2 = 213;
                 int y2 = 202 + wheight;
                 apdat_.DrawBox(g, x, y, x2, y2);
-                apdat_.resCom_.seb[TYPE_STAFFS].DrawFrame(g, x, y, apdat_.resCom_.img, 0);
-                apdat_.resCom_.seb[TYPE_STAFFS].DrawFrame(g, x + 160, y, apdat_.resCom_.img, 1);
+                apdat_.resCom_.seb[17].DrawFrame(g, x, y, apdat_.resCom_.img, 0);
+                apdat_.resCom_.seb[17].DrawFrame(g, x + 160, y, apdat_.resCom_.img, 1);
                 // save_.ints[2] and save_.ints[3] are 0-based and shown 1-based, so stored values
                 // 0 and 0 display as month 1, week 1.
                 string dateText = (apdat_.save_.ints[2] + 1) + "月 " + (apdat_.save_.ints[3] + 1) + "周";
-                g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
-                g.DrawString(dateText, x + 145, y - MENU_REPORT, 4);
+                g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
+                g.DrawString(dateText, x + 145, y - 16, 4);
                 // All pages share one textLay_. The third argument advances the starting offset by
-                // TYPE_STATUS × 6 for each page, so page 2 starts twice as far in as page 1.
-                textLay_.Draw(g, x + 14, y + 12, page_ * TYPE_STATUS * 6);
+                // 18 × 6 for each page, so page 2 starts twice as far in as page 1.
+                textLay_.Draw(g, x + 14, y + 12, page_ * 18 * 6);
                 GameView.AddTouch(2, TouchOption.Create(2));
             }
             else if (type_ == 11)
@@ -491,8 +491,8 @@ namespace form
                 int wheight = view_.GetGameHeight() - 240;
                 apdat_.DrawWindow(g, 228, 166, 11 + wheight / 2, "通关分数");
                 int top = 12 + wheight / 2;
-                apdat_.DrawBox(g, MENU_CONTINUE, top + 73, 223, top + 183);
-                g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                apdat_.DrawBox(g, 18, top + 73, 223, top + 183);
+                g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                 // Page letters count from 'A', so page_ 0 shows A and page_ 2 shows C.
                 DrawStringC(g, "计算通关分数 " + ((char)('A' + page_)), 120, top + 58);
                 int bln = 0;
@@ -516,7 +516,7 @@ namespace form
                         break;
                     }
                     g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-                    g.DrawString(edItems_[idx], 26, top + 76 + 6 + MENU_REPORT * bln);
+                    g.DrawString(edItems_[idx], 26, top + 76 + 6 + 16 * bln);
                     // An item with POINT_LINES equal to 2 puts its label on one line and its
                     // points on the next, so bln advances twice for that item.
                     if (POINT_LINES[idx] == 2)
@@ -524,7 +524,7 @@ namespace form
                         bln++;
                     }
                     g.SetColor(Graphics.GetColorOfRGB(0, 0, 60));
-                    DrawStringR(g, "= + " + main.AppData.CommaSeparate(edEffectPoints_[idx]) + "P", 214, top + 76 + 6 + MENU_REPORT * bln);
+                    DrawStringR(g, "= + " + main.AppData.CommaSeparate(edEffectPoints_[idx]) + "P", 214, top + 76 + 6 + 16 * bln);
                     bln++;
                 }
                 // The continue prompt appears once select_ equals POINT_PAGE[page_], one step past
@@ -546,22 +546,22 @@ namespace form
                 int posX = 50;
                 // page_ picks the tab (0 or 1) and also which worker list is shown. The same index
                 // selects the tab image frame and the place name.
-                apdat_.resCom_.seb[TYPE_EXTENSION].DrawFrame(g, posX, y, apdat_.resCom_.img, page_);
+                apdat_.resCom_.seb[41].DrawFrame(g, posX, y, apdat_.resCom_.img, page_);
                 g.SetColor(Graphics.GetColorOfRGB(83, 82, 1));
-                g.DrawString(game.Human.PLACE[0], posX + TYPE_WORKER_PLAN, y + 5);
+                g.DrawString(game.Human.PLACE[0], posX + 26, y + 5);
                 g.DrawString(game.Human.PLACE[1], posX + 104, y + 5);
                 // The two tab labels register the consecutive values 851968 and 851969, one for
                 // each tab.
-                GameView.AddTouch(g, TYPE_MAP_INFO, posX + TYPE_STATUS, y + 5, TYPE_WORKER_PLAN, 10, 851968);
-                GameView.AddTouch(g, TYPE_MAP_INFO, posX + 96, y + 5, TYPE_CATEGORY_INFO, 10, 851969);
+                GameView.AddTouch(g, 29, posX + 18, y + 5, 26, 10, 851968);
+                GameView.AddTouch(g, 29, posX + 96, y + 5, 28, 10, 851969);
                 for (int i = 0; i < apdat_.workers_[page_].Length; i++)
                 {
-                    // Rows are 60 px apart, each inside a 58 px box, starting TYPE_RACK_INFO below
+                    // Rows are 60 px apart, each inside a 58 px box, starting 23 below
                     // the tab strip.
-                    int iy = y + 60 * i + TYPE_RACK_INFO;
+                    int iy = y + 60 * i + 23;
                     int x = 12;
                     apdat_.DrawBox(g, x, iy, x + 214, iy + 58);
-                    apdat_.resCom_.seb[TYPE_REPORT].DrawFrame(g, x + 11, iy + 7, apdat_.resCom_.img, page_);
+                    apdat_.resCom_.seb[40].DrawFrame(g, x + 11, iy + 7, apdat_.resCom_.img, page_);
                     game.Human human = apdat_.workers_[page_][i];
                     // A filled slot shows the worker with stats. An empty slot shows a hire prompt
                     // for that place, and both register the same touch value 131072 | i.
@@ -572,14 +572,14 @@ namespace form
                         {
                             posId = 8;
                         }
-                        apdat_.DrawHuman(g, x + TYPE_EXTENSION, iy + 48, human.resourceId_, posId, 0, 2, human.gender_, human);
+                        apdat_.DrawHuman(g, x + 41, iy + 48, human.resourceId_, posId, 0, 2, human.gender_, human);
                         if (select_ == i)
                         {
                             g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
                             g.FillRect(x + 80, iy + 6, 132, 14);
                         }
-                        GameView.AddTouch(g, 2, x + TYPE_FIND_RACK, iy + TYPE_ITEM_SELECT, 152, 14, 131072 | i);
-                        g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                        GameView.AddTouch(g, 2, x + 30, iy + 21, 152, 14, 131072 | i);
+                        g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                         g.DrawString(human.name_, x + 81, iy + 7);
                         int[][] paras;
                         // Each paras entry is {icon frame, value}. The first tab has an empty
@@ -598,18 +598,18 @@ namespace form
                             {
                                 continue;
                             }
-                            apdat_.resCom_.seb[66].DrawFrame(g, x + 78 + j * 46, iy + TYPE_COMMODITY_ADD, apdat_.resCom_.img, paras[j][0]);
-                            g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
-                            g.DrawString(java.lang.JString.ValueOf(paras[j][1]), x + 78 + j * 46 + TYPE_SAVE_MENU, iy + TYPE_COMMODITY_ADD, 4);
+                            apdat_.resCom_.seb[66].DrawFrame(g, x + 78 + j * 46, iy + 24, apdat_.resCom_.img, paras[j][0]);
+                            g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
+                            g.DrawString(java.lang.JString.ValueOf(paras[j][1]), x + 78 + j * 46 + 39, iy + 24, 4);
                         }
                         // The cost icon and the monthly cost are drawn at fixed column offsets,
                         // separate from the stat loop.
-                        apdat_.resCom_.seb[66].DrawFrame(g, x + 78 + 46, iy + TYPE_REPORT, apdat_.resCom_.img, 4);
-                        g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
-                        g.DrawString((main.AppData.CommaSeparate(human.cost_) + "元"), x + 78 + 92 + TYPE_SAVE_MENU, iy + TYPE_SAVE_MENU, 4);
+                        apdat_.resCom_.seb[66].DrawFrame(g, x + 78 + 46, iy + 40, apdat_.resCom_.img, 4);
+                        g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
+                        g.DrawString((main.AppData.CommaSeparate(human.cost_) + "元"), x + 78 + 92 + 39, iy + 39, 4);
                         if (select_ == i)
                         {
-                            apdat_.resCom_.seb[0].Draw(g, x + 214, iy + MENU_DELETE, apdat_.resCom_.img);
+                            apdat_.resCom_.seb[0].Draw(g, x + 214, iy + 15, apdat_.resCom_.img);
                         }
                     }
                     else
@@ -617,14 +617,14 @@ namespace form
                         if (select_ == i)
                         {
                             g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
-                            g.FillRect(x + 80, iy + TYPE_RACK_SETUP, 132, 14);
+                            g.FillRect(x + 80, iy + 22, 132, 14);
                         }
-                        GameView.AddTouch(g, 2, x + TYPE_FIND_RACK, iy + TYPE_RACK_SETUP, 152, 14, 131072 | i);
-                        g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
-                        g.DrawString(game.Human.PLACE[page_] + "雇佣工作人员", x + 81, iy + TYPE_RACK_INFO);
+                        GameView.AddTouch(g, 2, x + 30, iy + 22, 152, 14, 131072 | i);
+                        g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
+                        g.DrawString(game.Human.PLACE[page_] + "雇佣工作人员", x + 81, iy + 23);
                         if (select_ == i)
                         {
-                            apdat_.resCom_.seb[0].Draw(g, x + 214, iy + TYPE_FIND_MAP, apdat_.resCom_.img);
+                            apdat_.resCom_.seb[0].Draw(g, x + 214, iy + 31, apdat_.resCom_.img);
                         }
                     }
                 }
@@ -634,7 +634,7 @@ namespace form
                 // Shared layout for worker status and hiring. The two modes differ in where the
                 // data comes from, in the bottom line (fire button vs contract price and hire
                 // button) and in the title.
-                int wheight = view_.GetGameHeight() - 240 - TYPE_FIND_RACK;
+                int wheight = view_.GetGameHeight() - 240 - 30;
                 String title = "";
                 if (type_ == TYPE_STATUS)
                 {
@@ -694,13 +694,13 @@ namespace form
                     exp = human.exp_;
                 }
                 apdat_.DrawWindow(g, 210, 170, originY + 11 + wheight / 2, title + " " + (page_ + 1) + "/" + characters_.Length + "");
-                apdat_.DrawBox(g, TYPE_RACK_INFO, originY + 101 + wheight / 2, 215, 194 + wheight / 2);
+                apdat_.DrawBox(g, 23, originY + 101 + wheight / 2, 215, 194 + wheight / 2);
                 // Page arrows appear only when characters_ holds more than one entry. They move
                 // page_, and with it the shown worker or candidate.
                 if (characters_.Length > 1)
                 {
-                    GameView.AddTouch(g, 1, TYPE_COMMODITY_ADD - frame_ % 20 / 5, originY + 11 + 7 + TYPE_CATEGORY_LEVELUP + wheight / 2, apdat_.resCom_.seb[9], 3, MENU_REPORT);
-                    GameView.AddTouch(g, 1, 213 + frame_ % 20 / 5, originY + 11 + 7 + TYPE_CATEGORY_LEVELUP + wheight / 2, apdat_.resCom_.seb[9], 1, TYPE_STATUS);
+                    GameView.AddTouch(g, 1, 24 - frame_ % 20 / 5, originY + 11 + 7 + 35 + wheight / 2, apdat_.resCom_.seb[9], 3, 16);
+                    GameView.AddTouch(g, 1, 213 + frame_ % 20 / 5, originY + 11 + 7 + 35 + wheight / 2, apdat_.resCom_.seb[9], 1, 18);
                 }
                 int y = originY - 3 + 8 + wheight / 2;
                 int posId = 2;
@@ -711,7 +711,7 @@ namespace form
                 // frame2_ modulo the clerk sprite's frame count loops the idle animation for the
                 // pose chosen by staffType_.
                 apdat_.DrawHuman(g, 50, y + 95, resourceId, posId, frame2_ % apdat_.resClerk_.seb[posId].GetMaxFrame(), type, gender, human, staffType_);
-                g.SetColor(Graphics.GetColorOfRGB(TYPE_REMOVAL, TYPE_CATEGORY_LEVELUP, 54));
+                g.SetColor(Graphics.GetColorOfRGB(37, 35, 54));
                 g.DrawString(name, 140, y + 67, 2);
                 g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
                 g.DrawString("月薪", 90, y + 83);
@@ -721,7 +721,7 @@ namespace form
                 {
                     costText = main.AppData.CommaSeparate(cost) + "元";
                 }
-                g.SetColor(Graphics.GetColorOfRGB(TYPE_REMOVAL, TYPE_CATEGORY_LEVELUP, 54));
+                g.SetColor(Graphics.GetColorOfRGB(37, 35, 54));
                 g.DrawString(costText, 180, y + 83, 4);
                 String[] paramNames = new String[]{"开拓", "回收", "包装", "魅力"};
                 // Bars are scaled to 1000: values[i] × 1000 / maxs[i]. For example, a stat of 45
@@ -731,18 +731,18 @@ namespace form
                 int i, yi, x;
                 for (i = 0; i < paramNames.Length; i++)
                 {
-                    yi = y + 110 + i * MENU_REPORT - 4;
-                    x = TYPE_CATEGORY_LEVELUP;
+                    yi = y + 110 + i * 16 - 4;
+                    x = 35;
                     g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
                     g.DrawString(paramNames[i], x, yi);
                     g.SetColor(Graphics.GetColorOfRGB(0, 0, 200));
                     g.DrawString(java.lang.JString.ValueOf(values[i]), x + 54, yi, 4);
-                    int type2 = 0;
-                    apdat_.resCom_.seb[44].DrawFrame(g, x + 60, yi + 1, apdat_.resCom_.img, type2);
-                    apdat_.DrawSeb(g, x + 61, yi + 2, apdat_.resCom_.seb[45], apdat_.resCom_.img, type2, values[i] * 1000 / maxs[i], 1000);
+                    int barFrame = 0;
+                    apdat_.resCom_.seb[44].DrawFrame(g, x + 60, yi + 1, apdat_.resCom_.img, barFrame);
+                    apdat_.DrawSeb(g, x + 61, yi + 2, apdat_.resCom_.seb[45], apdat_.resCom_.img, barFrame, values[i] * 1000 / maxs[i], 1000);
                 }
                 y += 171;
-                String exlain2 = null;
+                String orderText = null;
                 if (type_ == TYPE_EMPLOY)
                 {
                     TextLayout.Draw(g, character.introduction_, 120, y, Graphics.GetColorOfRGB(60, 100, 200), 2);
@@ -751,10 +751,10 @@ namespace form
                 {
                     g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
                     g.DrawString("指令", 35, y);
-                    exlain2 = null;
+                    orderText = null;
                     // Only workers with staffType_ 1 show their current order, and only when the
                     // order's plan type is non-zero.
-                    if (human.staffType_ == 1)
+                    if (human.staffType_ == game.Human.STAFFTYPE_OUTSIDE)
                     {
                         int itemNo = - 1;
                         // A judgmentIndex_ of −1 means no item, so GetName2 gets −1. Otherwise the
@@ -766,16 +766,16 @@ namespace form
                         }
                         if (apdat_.planData_[human.plan_].type_ != 0)
                         {
-                            exlain2 = apdat_.planData_[human.plan_].GetName2(itemNo) + "";
+                            orderText = apdat_.planData_[human.plan_].GetName2(itemNo) + "";
                         }
                     }
                     g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
-                    if (exlain2 != null)
+                    if (orderText != null)
                     {
-                        g.DrawString(exlain2, 70, y);
+                        g.DrawString(orderText, 70, y);
                     }
                 }
-                y += TYPE_RACK_SETUP;
+                y += 22;
                 if (type_ == TYPE_STATUS)
                 {
                     g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
@@ -820,51 +820,51 @@ namespace form
                 {
                     // The arrow y is derived from the window height: (240 − (107 + 48)) / 2 = 42,
                     // plus 7 and the centring offset.
-                    GameView.AddTouch(g, 1, TYPE_COMMODITY_ADD - frame_ % 20 / 5, originY + 7 + (240 - (107 + explainHeight)) / 2 + wheight / 2, apdat_.resCom_.seb[9], 3, MENU_REPORT);
-                    GameView.AddTouch(g, 1, 213 + frame_ % 20 / 5, originY + 7 + (240 - (107 + explainHeight)) / 2 + wheight / 2, apdat_.resCom_.seb[9], 1, TYPE_STATUS);
+                    GameView.AddTouch(g, 1, 24 - frame_ % 20 / 5, originY + 7 + (240 - (107 + explainHeight)) / 2 + wheight / 2, apdat_.resCom_.seb[9], 3, 16);
+                    GameView.AddTouch(g, 1, 213 + frame_ % 20 / 5, originY + 7 + (240 - (107 + explainHeight)) / 2 + wheight / 2, apdat_.resCom_.seb[9], 1, 18);
                 }
-                int x = originX + TYPE_STAFFS;
+                int x = originX + 17;
                 int y = originY + 154 - explainHeight / 2 + wheight / 2;
                 int width = 204;
-                int iconY = y - TYPE_WORKER_LEVELUP;
-                apdat_.DrawBox(g, x, iconY - TYPE_COMMODITY_INFO, x + 63, iconY + TYPE_FIND_CATEGORY);
+                int iconY = y - 36;
+                apdat_.DrawBox(g, x, iconY - 25, x + 63, iconY + 32);
                 // Clips the rack chip to a 53 × 53 area so large sprites stay inside their icon
                 // box.
-                g.SetClip(x + 5, iconY - TYPE_COMMODITY_INFO + 2, 53, 53);
+                g.SetClip(x + 5, iconY - 25 + 2, 53, 53);
                 apdat_.resSChip_.seb[apdat_.shopChipModels_[rackData.model_].seb_].DrawFrame(g, x + 12, iconY + 6, apdat_.resSChip_.img, rackData.frame_);
                 g.ClearClip();
-                iconY = iconY + 7 - TYPE_WORKER_PLAN;
-                g.SetColor(Graphics.GetColorOfRGB(TYPE_REMOVAL, TYPE_CATEGORY_LEVELUP, 54));
+                iconY = iconY + 7 - 26;
+                g.SetColor(Graphics.GetColorOfRGB(37, 35, 54));
                 // The name is centred in the space between x + 72 and x + width − 10.
                 g.DrawString(rackData.name_, x + 72 + (x + width - 10 - (x + 72)) / 2, iconY, 2);
-                iconY += MENU_REPORT;
+                iconY += 16;
                 if (type_ == TYPE_RACK_SETUP)
                 {
                     g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
                     g.DrawString("设置费", x + 72, iconY);
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_REMOVAL, TYPE_CATEGORY_LEVELUP, 54));
+                    g.SetColor(Graphics.GetColorOfRGB(37, 35, 54));
                     // The setup cost turns red when the money in save_.lngs[0] is below it.
                     if (apdat_.save_.lngs[0] < rackData.setupCost_)
                     {
                         g.SetColor(Graphics.GetColorOfRGB(255, 0, 0));
                     }
                     g.DrawString(main.AppData.CommaSeparate(rackData.setupCost_) + "元   ", x + width - 10, iconY, 4);
-                    iconY += MENU_REPORT;
+                    iconY += 16;
                 }
                 else
                 {
                     g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
                     g.DrawString("今年使用人数", x + 72, iconY);
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_REMOVAL, TYPE_CATEGORY_LEVELUP, 54));
+                    g.SetColor(Graphics.GetColorOfRGB(37, 35, 54));
                     g.DrawString(apdat_.racks_[rackIndex_][4] + "人   ", x + width - 10, iconY, 4);
-                    iconY += MENU_REPORT;
+                    iconY += 16;
                 }
                 g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
                 g.DrawString("维护费", x + 72, iconY);
-                g.SetColor(Graphics.GetColorOfRGB(TYPE_REMOVAL, TYPE_CATEGORY_LEVELUP, 54));
+                g.SetColor(Graphics.GetColorOfRGB(37, 35, 54));
                 // TextLayout markup switches colour partway through, so the amount and the
                 // per-month suffix get different colours.
-                TextLayout.Draw(g, main.AppData.CommaSeparate(rackData.maintenance_) + "元<co=3c64c8>/月", x + width - 10, iconY, Graphics.GetColorOfRGB(TYPE_REMOVAL, TYPE_CATEGORY_LEVELUP, 54), 4);
+                TextLayout.Draw(g, main.AppData.CommaSeparate(rackData.maintenance_) + "元<co=3c64c8>/月", x + width - 10, iconY, Graphics.GetColorOfRGB(37, 35, 54), 4);
                 int ypos = y + explainHeight;
                 if (explainHeight > 0)
                 {
@@ -875,20 +875,20 @@ namespace form
                 if (type_ == TYPE_RACK_SETUP)
                 {
                     g.SetColor(Graphics.GetColorOfRGB(175, 175, 255));
-                    g.FillRect(originX + 120 - TYPE_COMMODITY_ADD - 1 - 8, y - 1, 66, 14);
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_REMOVAL, TYPE_CATEGORY_LEVELUP, 54));
+                    g.FillRect(originX + 120 - 24 - 1 - 8, y - 1, 66, 14);
+                    g.SetColor(Graphics.GetColorOfRGB(37, 35, 54));
                     g.DrawString("设置", originX + 120, y, 2);
                     // Setup and removal register the same touch value 131073. What the touch does
                     // depends only on type_.
-                    GameView.AddTouch(g, 3, originX + 120 - TYPE_COMMODITY_ADD - 1, y - 1, 50, 14, 131073);
+                    GameView.AddTouch(g, 3, originX + 120 - 24 - 1, y - 1, 50, 14, 131073);
                 }
                 else
                 {
                     g.SetColor(Graphics.GetColorOfRGB(175, 175, 255));
-                    g.FillRect(originX + 120 - TYPE_COMMODITY_ADD - 1 - 8, y - 1, 66, 14);
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_REMOVAL, TYPE_CATEGORY_LEVELUP, 54));
+                    g.FillRect(originX + 120 - 24 - 1 - 8, y - 1, 66, 14);
+                    g.SetColor(Graphics.GetColorOfRGB(37, 35, 54));
                     g.DrawString("撤除", originX + 120, y, 2);
-                    GameView.AddTouch(g, 3, originX + 120 - TYPE_COMMODITY_ADD - 1, y - 1, 50, 14, 131073);
+                    GameView.AddTouch(g, 3, originX + 120 - 24 - 1, y - 1, 50, 14, 131073);
                 }
             }
             else if (type_ == TYPE_COMMODITY_ADD || type_ == TYPE_COMMODITY_INFO)
