@@ -924,17 +924,17 @@ namespace form
                 // The arrows show only when there is another page.
                 if (items_.Length > 1)
                 {
-                    GameView.AddTouch(g, 1, TYPE_COMMODITY_ADD - frame_ % 20 / 5, originY + 7 + TYPE_REMOVAL + wheight / 2, apdat_.resCom_.seb[9], 3, MENU_REPORT);
-                    GameView.AddTouch(g, 1, 213 + frame_ % 20 / 5, originY + 7 + TYPE_REMOVAL + wheight / 2, apdat_.resCom_.seb[9], 1, TYPE_STATUS);
+                    GameView.AddTouch(g, 1, 24 - frame_ % 20 / 5, originY + 7 + 37 + wheight / 2, apdat_.resCom_.seb[9], 3, 16);
+                    GameView.AddTouch(g, 1, 213 + frame_ % 20 / 5, originY + 7 + 37 + wheight / 2, apdat_.resCom_.seb[9], 1, 18);
                 }
-                int x = TYPE_COMMODITY_ADD;
+                int x = 24;
                 int y = originY + 78 + wheight / 2;
                 int width = 192;
                 int height = 105;
-                apdat_.DrawIcon(g, x + 6, y - MENU_REPORT, itemData.icon_);
+                apdat_.DrawIcon(g, x + 6, y - 16, itemData.icon_);
                 g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
-                g.DrawString(apdat_.categories_[itemData.category_].name_, x + TYPE_COMMODITY_INFO, y - MENU_REPORT);
-                g.DrawString(itemData.name_, x + 99, y - MENU_REPORT, 2);
+                g.DrawString(apdat_.categories_[itemData.category_].name_, x + 25, y - 16);
+                g.DrawString(itemData.name_, x + 99, y - 16, 2);
                 apdat_.DrawBox(g, x, y, x + width, y + height);
                 y += 7;
                 g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
@@ -948,17 +948,17 @@ namespace form
                 // using integer steps. For example, ratio 2 and popularity 10 give 6000 / 4 =
                 // 1500, then 1500 / 100 = 15.
                 int famous = (itemData.reviseRatio_ * 3 * map.popularity_[itemData.category_] * 100 / 4 / 100);
-                // A positive save_.ints[TYPE_STAFFS], together with save_.ints[MENU_REPORT]
+                // A positive save_.ints[17], together with save_.ints[16]
                 // matching this category, forces popularity to 100. The market research footer
                 // reads the same two save values.
-                if (apdat_.save_.ints[MENU_REPORT] == itemData.category_ && apdat_.save_.ints[TYPE_STAFFS] > 0)
+                if (apdat_.save_.ints[16] == itemData.category_ && apdat_.save_.ints[17] > 0)
                 {
                     famous = 100;
                 }
                 int famousType = 0;
-                // Values below TYPE_FIND_RACK count as low, values below 70 as normal, and
+                // Values below 30 count as low, values below 70 as normal, and
                 // everything else as high.
-                if (famous < TYPE_FIND_RACK)
+                if (famous < 30)
                 {
                     famousType = 0;
                 }
@@ -983,7 +983,7 @@ namespace form
                 }
                 g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
                 g.DrawString(title, x + 183, y, 4);
-                y += TYPE_EMPLOY;
+                y += 19;
                 g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
                 g.DrawString("购买", x + 8, y);
                 TextLayout.Draw(g, main.AppData.CommaSeparate(apdat_.GetBuyItemPrice(itemData.no_)) + "<co=000000>元", x + 88, y, Graphics.GetColorOfRGB(255, 0, 0), 4);
@@ -1027,7 +1027,7 @@ namespace form
                 }
                 g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
                 g.DrawString(packing_total + "%", x + 183, y, 4);
-                y += MENU_REPORT;
+                y += 16;
                 g.SetColor(Graphics.GetColorOfRGB(175, 175, 255));
                 g.DrawLine(x + 2, y, x + width - 3, y, 1);
                 y += 6;
@@ -1035,24 +1035,24 @@ namespace form
                 g.DrawString("一次最大进货量", x + 14, y);
                 g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
                 g.DrawString(apdat_.GetPurchaseMax(itemData.no_) + "个", x + 173, y, 4);
-                y += MENU_REPORT;
+                y += 16;
                 g.SetColor(Graphics.GetColorOfRGB(175, 175, 255));
                 g.DrawLine(x + 2, y, x + width - 3, y, 1);
                 y += 6;
-                int valueColor = Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK);
+                int valueColor = Graphics.GetColorOfRGB(30, 30, 30);
                 g.SetColor(valueColor);
                 if (type_ != TYPE_COMMODITY_ADD)
                 {
                     g.DrawString("到库存数", 31, y);
                     g.DrawString("个为止", 140, y);
                     DrawInputValue(g, 118, y, value1_, false, select_ == i, valueColor, 3);
-                    GameView.AddTouch(g, TYPE_FIND_RACK, 72, y + 2 - 8 - 4, TYPE_CATEGORY_LEVELUP, TYPE_CATEGORY_LEVELUP, 983041, TouchOption.Create().Margin(50, 0, TYPE_FIND_RACK, 0));
-                    GameView.AddTouch(g, TYPE_FIND_MAP, 110, y + 2 - 8 - 4, TYPE_CATEGORY_LEVELUP, TYPE_CATEGORY_LEVELUP, 1048577, TouchOption.Create().Margin(0, 50, TYPE_FIND_RACK, 0));
+                    GameView.AddTouch(g, 30, 72, y + 2 - 8 - 4, 35, 35, 983041, TouchOption.Create().Margin(50, 0, 30, 0));
+                    GameView.AddTouch(g, 31, 110, y + 2 - 8 - 4, 35, 35, 1048577, TouchOption.Create().Margin(0, 50, 30, 0));
                     // Holding either button raises pushTime every frame. Only after more than 10
                     // frames does each frame change every slot whose item matches by ±5, clamped
                     // to 1..999. The int[] taken from slots_ is changed in place, so the quantity
                     // changes while Draw runs.
-                    if (view_.CheckTouch(TYPE_FIND_RACK))
+                    if (view_.CheckTouch(30))
                     {
                         pushTime++;
                         for (int j = 0; j < apdat_.slots_.Size(); j++)
@@ -1071,7 +1071,7 @@ namespace form
                             }
                         }
                     }
-                    else if (view_.CheckTouch(TYPE_FIND_MAP))
+                    else if (view_.CheckTouch(31))
                     {
                         pushTime++;
                         for (int j = 0; j < apdat_.slots_.Size(); j++)
@@ -1096,16 +1096,16 @@ namespace form
                         // 10 frames before quantities change.
                         pushTime = 0;
                     }
-                    y += MENU_REPORT;
+                    y += 16;
                     g.DrawString("可以一直进货", 31, y);
                 }
                 else
                 {
                     g.DrawString(("到库存数" + value1_ + "个为止"), 45, y);
-                    y += MENU_REPORT;
+                    y += 16;
                     g.DrawString("可以一直进货", 45, y);
                 }
-                y += TYPE_RACK_SETUP;
+                y += 22;
                 if (type_ == TYPE_COMMODITY_INFO)
                 {
                     g.DrawString("库存", x + 10, y);
@@ -1155,7 +1155,7 @@ namespace form
                     bln = bln * rates[map.purchaseAffinity_[itemData.category_]] * (100 + apdat_.revisePurchase_[itemData.category_]) / 100 / 100;
                     // Percentages are printed as whole part and remainder, so rate 150 shows 1.50
                     // and rate 75 shows 0.75.
-                    TextLayout.Draw(g, ("个数=<co=00ffff>" + bln + "</co>:b(<co=ff0000>" + prevValue + "</co>)×相性(<co=ff0000>" + (rates[map.purchaseAffinity_[itemData.category_]] / 100) + ".") + ((rates[map.purchaseAffinity_[itemData.category_]] % 100)) + ("</co>)×称号(<co=ff0000>" + ((100 + apdat_.revisePurchase_[itemData.category_]) / 100) + ".") + (((100 + apdat_.revisePurchase_[itemData.category_]) % 100)) + "</co>)", 10, (ypos + TYPE_CATEGORY_INFO), Graphics.GetColorOfRGB(255, 255, 255), 0);
+                    TextLayout.Draw(g, ("个数=<co=00ffff>" + bln + "</co>:b(<co=ff0000>" + prevValue + "</co>)×相性(<co=ff0000>" + (rates[map.purchaseAffinity_[itemData.category_]] / 100) + ".") + ((rates[map.purchaseAffinity_[itemData.category_]] % 100)) + ("</co>)×称号(<co=ff0000>" + ((100 + apdat_.revisePurchase_[itemData.category_]) / 100) + ".") + (((100 + apdat_.revisePurchase_[itemData.category_]) % 100)) + "</co>)", 10, (ypos + 28), Graphics.GetColorOfRGB(255, 255, 255), 0);
                 }
             }
             else if (type_ == TYPE_WORKER_PLAN)
@@ -1163,11 +1163,11 @@ namespace form
                 int wheight = view_.GetGameHeight() - 240;
                 // DrawWindow returns layout data that DrawScroll uses below to place the scroll
                 // bar for the plans_ list.
-                int[] texts = DrawWindow(g, 236, 170, "给予指令", 14, 46, TYPE_COMMODITY_INFO, 8, 0);
+                int[] texts = DrawWindow(g, 236, 170, "给予指令", 14, 46, 25, 8, 0);
                 if (GameForm.staffPlanSlot_.Length > 1)
                 {
-                    GameView.AddTouch(g, 1, TYPE_COMMODITY_ADD - frame_ % 20 / 5, originY + 7 + TYPE_REMOVAL + wheight / 2, apdat_.resCom_.seb[9], 3, MENU_REPORT);
-                    GameView.AddTouch(g, 1, 213 + frame_ % 20 / 5, originY + 7 + TYPE_REMOVAL + wheight / 2, apdat_.resCom_.seb[9], 1, TYPE_STATUS);
+                    GameView.AddTouch(g, 1, 24 - frame_ % 20 / 5, originY + 7 + 37 + wheight / 2, apdat_.resCom_.seb[9], 3, 16);
+                    GameView.AddTouch(g, 1, 213 + frame_ % 20 / 5, originY + 7 + 37 + wheight / 2, apdat_.resCom_.seb[9], 1, 18);
                 }
                 game.TMap map = apdat_.maps_[apdat_.save_.ints[5]];
                 // The worker comes from workers_[1] at GameForm.staffPlanSlot_[page_]. humanIndex_
@@ -1190,10 +1190,10 @@ namespace form
                 // The plan list shows five rows starting at scrollValue_. Row touches carry 131072
                 // | i, and the same base value goes to DrawScroll.
                 DrawScroll(g, texts, plans_.Length, 5, 0, 131072);
-                apdat_.DrawHuman(g, x + TYPE_STATUS, y - 4, human_.resourceId_, 8, 0, 2, human_.gender_, human_);
-                g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                apdat_.DrawHuman(g, x + 18, y - 4, human_.resourceId_, 8, 0, 2, human_.gender_, human_);
+                g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                 String name = human_.name_;
-                g.DrawString(name, 75, y - TYPE_FIND_CATEGORY);
+                g.DrawString(name, 75, y - 32);
                 int itemNo = - 1;
                 if (human_.judgmentIndex_ != - 1)
                 {
@@ -1201,7 +1201,7 @@ namespace form
                 }
                 if (apdat_.planData_[human_.plan_].type_ != 0)
                 {
-                    g.DrawString((apdat_.planData_[human_.plan_].GetName2(itemNo) + ""), 75, y - TYPE_FIND_CATEGORY + MENU_REPORT);
+                    g.DrawString((apdat_.planData_[human_.plan_].GetName2(itemNo) + ""), 75, y - 32 + 16);
                 }
                 if (curPlanData.type_ == 2 || curPlanData.type_ == 1)
                 {
@@ -1209,11 +1209,11 @@ namespace form
                     // planRestTime_ 50 gives 75 %. For plan types 1 and 2, planMaxTime_ must be
                     // non-zero or the division throws.
                     int leftPercent = ((human_.planMaxTime_ - human_.planRestTime_) * 100 / human_.planMaxTime_);
-                    apdat_.resCom_.seb[53].DrawFrame(g, x + width - TYPE_FIND_RACK, y - 6 - MENU_REPORT, apdat_.resCom_.img, 0);
+                    apdat_.resCom_.seb[53].DrawFrame(g, x + width - 30, y - 6 - 16, apdat_.resCom_.img, 0);
                     // The bar fill is given in thousandths, so 75 % becomes 750 of 1000.
-                    apdat_.DrawSeb(g, x + width - TYPE_CATEGORY_INFO, y - 20, apdat_.resCom_.seb[53], apdat_.resCom_.img, 1, leftPercent * 10, 1000);
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
-                    g.DrawString((leftPercent + "%"), x + width - 6, y - TYPE_EMPLOY - MENU_REPORT, 4);
+                    apdat_.DrawSeb(g, x + width - 28, y - 20, apdat_.resCom_.seb[53], apdat_.resCom_.img, 1, leftPercent * 10, 1000);
+                    g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
+                    g.DrawString((leftPercent + "%"), x + width - 6, y - 19 - 16, 4);
                 }
                 int texty = y + height2;
                 y += 7;
@@ -1235,7 +1235,7 @@ namespace form
                         g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
                         g.FillRect(x + 5, y - 1, width - 10, 14);
                     }
-                    GameView.AddTouch(g, 3, 20, y + 3, view_.GetGameWidth() - 45, 5, 131072 | i, TouchOption.Create(TYPE_EMPLOY));
+                    GameView.AddTouch(g, 3, 20, y + 3, view_.GetGameWidth() - 45, 5, 131072 | i, TouchOption.Create(19));
                     if (plan.type_ == 2)
                     {
                         g.DrawImage(apdat_.resCom_.img[70], x + 14, y + 1);
@@ -1247,7 +1247,7 @@ namespace form
                     {
                         itemKey = apdat_.maps_[apdat_.save_.ints[5]].treasureItems_[itemKey];
                     }
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                    g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                     g.DrawString(plan.GetName(itemKey), x + 10 + 20, y);
                     // Smile cost: starts at the plan's base cost; type 1 plans are scaled by
                     // map.orderSmileRatio_ percent; item rows are overridden by treasureJudgSmile_
@@ -1269,7 +1269,7 @@ namespace form
                     }
                     else
                     {
-                        g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                        g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                     }
                     // The right-hand column follows a fixed priority: a running marker, then the
                     // type 3 icon, then free, then the price in money, then the smile cost. Only
@@ -1281,7 +1281,7 @@ namespace form
                     }
                     else if (plan.type_ == 3)
                     {
-                        apdat_.resCom_.seb[TYPE_FIND_CATEGORY].DrawFrame(g, x + width - TYPE_WORKER_PLAN, y - 1, apdat_.resCom_.img, 0);
+                        apdat_.resCom_.seb[32].DrawFrame(g, x + width - 26, y - 1, apdat_.resCom_.img, 0);
                     }
                     else if (plan.price_ == 0 && smile == 0)
                     {
@@ -1307,20 +1307,20 @@ namespace form
                         if (plans_[i][2] != - 1)
                         {
                             game.Human worker = apdat_.workers_[1][plans_[i][2]];
-                            apdat_.DrawHuman(g, x + width - TYPE_FIND_RACK, y - 2, worker.resourceId_, 9, 2, 2, worker.gender_, worker, worker.staffType_);
+                            apdat_.DrawHuman(g, x + width - 30, y - 2, worker.resourceId_, 9, 2, 2, worker.gender_, worker, worker.staffType_);
                         }
                         else
                         {
-                            apdat_.resCom_.seb[TYPE_FIND_CATEGORY].DrawFrame(g, x + width - 75 + TYPE_FIND_RACK, y - 1, apdat_.resCom_.img, 0);
+                            apdat_.resCom_.seb[32].DrawFrame(g, x + width - 75 + 30, y - 1, apdat_.resCom_.img, 0);
                             // The smile number is drawn in a different number style when the
                             // player cannot afford it.
                             if (apdat_.save_.ints[11] < smile)
                             {
-                                apdat_.DrawNumImage(g, 77, java.lang.JString.ValueOf(smile), x + width - TYPE_REPORT + TYPE_FIND_RACK, y + 1, 0, 4);
+                                apdat_.DrawNumImage(g, 77, java.lang.JString.ValueOf(smile), x + width - 40 + 30, y + 1, 0, 4);
                             }
                             else
                             {
-                                apdat_.DrawNumImage(g, TYPE_FIND_PLAN, java.lang.JString.ValueOf(smile), x + width - TYPE_REPORT + TYPE_FIND_RACK, y + 1, 0, 4);
+                                apdat_.DrawNumImage(g, 34, java.lang.JString.ValueOf(smile), x + width - 40 + 30, y + 1, 0, 4);
                             }
                         }
                     }
@@ -1328,7 +1328,7 @@ namespace form
                     {
                         apdat_.resCom_.seb[1].Draw(g, x, y + 6, apdat_.resCom_.img);
                     }
-                    y += MENU_REPORT;
+                    y += 16;
                 }
                 y = texty + 4;
                 // The explanation below the box follows the highlighted plan, and it is drawn only
@@ -1345,14 +1345,14 @@ namespace form
                 int wheight = view_.GetGameHeight() - 240;
                 // DrawWindow returns layout data that DrawScroll uses for the market research
                 // list, which shows five categories at a time.
-                int[] texts = DrawWindow(g, 218, 153, map.name_, 10, TYPE_FIND_CATEGORY, TYPE_STATUS, 8, 0);
-                int x = originX + TYPE_RACK_SETUP;
+                int[] texts = DrawWindow(g, 218, 153, map.name_, 10, 32, 18, 8, 0);
+                int x = originX + 22;
                 int y = originY + 90 + wheight / 2;
                 int width = 196;
                 int height = 90;
                 apdat_.DrawBox(g, x, y, x + width, y + height);
                 DrawScroll(g, texts, marketResearch_.Length, 5, 0, 131072);
-                apdat_.resCom_.seb[63].Draw(g, x + 46, y - TYPE_COMMODITY_ADD, apdat_.resCom_.img);
+                apdat_.resCom_.seb[63].Draw(g, x + 46, y - 24, apdat_.resCom_.img);
                 int rowX = x + 20;
                 int rowY = y + 7;
                 for (int i = scrollValue_; i < scrollValue_ + 5; i++)
@@ -1367,12 +1367,12 @@ namespace form
                     if (select_ == i)
                     {
                         g.SetColor(Graphics.GetColorOfRGB(175, 175, 255));
-                        g.FillRect(rowX + TYPE_FIND_RACK - 1 - 4, rowY - 1, 34, 14);
+                        g.FillRect(rowX + 30 - 1 - 4, rowY - 1, 34, 14);
                     }
                     GameView.AddTouch(g, 2, rowX - 1, rowY - 1 + 3, width - 50, 8, 131072 | i, TouchOption.Create(2));
                     apdat_.DrawIcon(g, rowX + 10, rowY, apdat_.categories_[categoryNo].icon_);
                     g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
-                    g.DrawString(apdat_.categories_[categoryNo].name_, rowX + TYPE_FIND_RACK, rowY);
+                    g.DrawString(apdat_.categories_[categoryNo].name_, rowX + 30, rowY);
                     // Pips with index ≤ level are lit, and an extra marker sits on the pip equal
                     // to the level. For example, level 2 lights pips 0, 1 and 2 and puts the
                     // marker on pip 2.
@@ -1393,14 +1393,14 @@ namespace form
                     {
                         apdat_.resCom_.seb[1].Draw(g, rowX - 5, rowY + 6, apdat_.resCom_.img);
                     }
-                    rowY += MENU_REPORT;
+                    rowY += 16;
                 }
                 String text = "数值越高越有人气";
-                // The footer names the popular category when save_.ints[TYPE_STAFFS] is positive.
+                // The footer names the popular category when save_.ints[17] is positive.
                 // A category value of −1 shows the text for every category.
-                if (apdat_.save_.ints[TYPE_STAFFS] > 0)
+                if (apdat_.save_.ints[17] > 0)
                 {
-                    int category = apdat_.save_.ints[MENU_REPORT];
+                    int category = apdat_.save_.ints[16];
                     if (category == - 1)
                     {
                         text = "所有的人气都很高";
@@ -1410,7 +1410,7 @@ namespace form
                         text = apdat_.categories_[category].name_ + "的人气很高";
                     }
                 }
-                g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                 g.DrawString(text, 120, y + height + 2, 2);
             }
             else if (type_ == TYPE_MAP_INFO || type_ == TYPE_REMOVAL)
@@ -1431,39 +1431,39 @@ namespace form
                 }
                 if (type_ == TYPE_REMOVAL && removalTowns_.Length > 1)
                 {
-                    GameView.AddTouch(g, 1, TYPE_COMMODITY_ADD - frame_ % 20 / 5, originY + 7 + TYPE_SAVE_MENU + wheight / 2, apdat_.resCom_.seb[9], 3, MENU_REPORT);
-                    GameView.AddTouch(g, 1, 213 + frame_ % 20 / 5, originY + 7 + TYPE_SAVE_MENU + wheight / 2, apdat_.resCom_.seb[9], 1, TYPE_STATUS);
+                    GameView.AddTouch(g, 1, 24 - frame_ % 20 / 5, originY + 7 + 39 + wheight / 2, apdat_.resCom_.seb[9], 3, 16);
+                    GameView.AddTouch(g, 1, 213 + frame_ % 20 / 5, originY + 7 + 39 + wheight / 2, apdat_.resCom_.seb[9], 1, 18);
                 }
-                int x = TYPE_EMPLOY;
+                int x = 19;
                 int y = 63 + wheight / 2;
                 int width = 200;
                 int height = 115;
                 apdat_.DrawBox(g, x, y, x + width, y + height);
                 int ypos = y + 11;
-                apdat_.DrawTownMapChip(g, map.preview_, x + 45 - 20, ypos - 10 + TYPE_REPORT, false);
+                apdat_.DrawTownMapChip(g, map.preview_, x + 45 - 20, ypos - 10 + 40, false);
                 g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
                 g.DrawString(map.name_, x + 132, ypos, 2);
-                apdat_.resCom_.seb[50].DrawFrame(g, x + 89, y + TYPE_REPORT, apdat_.resCom_.img, 0);
+                apdat_.resCom_.seb[50].DrawFrame(g, x + 89, y + 40, apdat_.resCom_.img, 0);
                 apdat_.resCom_.seb[51].DrawFrame(g, x + 122, y + 42, apdat_.resCom_.img, 0);
                 // Bars take 0..100 ratios and scale them by 10 onto the 1000 range used by
                 // DrawSeb.
                 apdat_.DrawSeb(g, x + 122 + 1, y + 42 + 1, apdat_.resCom_.seb[51], apdat_.resCom_.img, 1, map.GetAchievementRatio() * 10, 1000);
-                apdat_.DrawNumImage(g, TYPE_FIND_PLAN, java.lang.JString.ValueOf(map.GetAchievementRatio()), x + 196, y + 42, 0, 4);
+                apdat_.DrawNumImage(g, 34, java.lang.JString.ValueOf(map.GetAchievementRatio()), x + 196, y + 42, 0, 4);
                 apdat_.resCom_.seb[50].DrawFrame(g, x + 89, y + 53, apdat_.resCom_.img, 1);
                 apdat_.resCom_.seb[51].DrawFrame(g, x + 122, y + 55, apdat_.resCom_.img, 2);
                 apdat_.DrawSeb(g, x + 122 + 1, y + 55 + 1, apdat_.resCom_.seb[51], apdat_.resCom_.img, 3, map.GetFamous() * 10, 1000);
-                apdat_.DrawNumImage(g, TYPE_FIND_PLAN, java.lang.JString.ValueOf(map.GetFamous()), x + 196, y + 55, 0, 4);
+                apdat_.DrawNumImage(g, 34, java.lang.JString.ValueOf(map.GetFamous()), x + 196, y + 55, 0, 4);
                 ypos = ypos + 71;
                 TextLayout.Draw(g, map.explain_, x + 10, ypos, width - 8, 30, Graphics.GetColorOfRGB(0, 0, 0), 4, 0);
-                ypos = ypos + TYPE_TITLE_BOOK;
+                ypos = ypos + 38;
                 // removalTowns_[page_] is read in both modes, so removalTowns_ must hold at least
                 // page_ + 1 entries even for the info window.
-                bool moveReserved = apdat_.save_.ints[TYPE_RACK_INFO] == 1;
+                bool moveReserved = apdat_.save_.ints[23] == 1;
                 // When a move to this town is already booked, the booking notice replaces the cost
                 // and button, so no move touch is registered.
-                if (moveReserved && apdat_.save_.ints[TYPE_FIND_ITEM] == removalTowns_[page_])
+                if (moveReserved && apdat_.save_.ints[33] == removalTowns_[page_])
                 {
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_MARKET_RESEARCH, 81, 255));
+                    g.SetColor(Graphics.GetColorOfRGB(27, 81, 255));
                     g.DrawString("计划搬到这个地区", 120, ypos, 2);
                 }
                 else
@@ -1481,7 +1481,7 @@ namespace form
                             g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
                         }
                         g.DrawString(java.lang.JString.ValueOf(map.removalSmile_), x + 50, ypos, 4);
-                        apdat_.resCom_.seb[TYPE_FIND_CATEGORY].Draw(g, x + 54, ypos - 1, apdat_.resCom_.img);
+                        apdat_.resCom_.seb[32].Draw(g, x + 54, ypos - 1, apdat_.resCom_.img);
                         g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
                         if (apdat_.save_.lngs[0] < map.removalPrice_)
                         {
@@ -1490,13 +1490,13 @@ namespace form
                         g.DrawString((main.AppData.CommaSeparate(map.removalPrice_) + "元"), x + 140, ypos, 4);
                         g.SetColor(Graphics.GetColorOfRGB(175, 175, 255));
                         g.FillRect(162, ypos - 1, (56), 14);
-                        g.SetColor(Graphics.GetColorOfRGB(TYPE_REMOVAL, TYPE_CATEGORY_LEVELUP, 54));
+                        g.SetColor(Graphics.GetColorOfRGB(37, 35, 54));
                         g.DrawString("迁移", 190, ypos, 2);
                         GameView.AddTouch(g, 2, 165, ypos - 1, 50, 14, 131073);
                     }
                     else
                     {
-                        g.SetColor(Graphics.GetColorOfRGB(TYPE_MARKET_RESEARCH, 81, 255));
+                        g.SetColor(Graphics.GetColorOfRGB(27, 81, 255));
                         g.DrawString("现在正在该地区开店", 120, ypos, 2);
                     }
                 }
@@ -1504,7 +1504,7 @@ namespace form
             else if (type_ == TYPE_FIND_MAP || type_ == TYPE_FIND_RACK || type_ == TYPE_FIND_CATEGORY || type_ == TYPE_FIND_ITEM || type_ == TYPE_FIND_PLAN || type_ == TYPE_CATEGORY_LEVELUP || type_ == TYPE_WORKER_LEVELUP)
             {
                 int wheight = view_.GetGameHeight() - 240;
-                int x = TYPE_EMPLOY;
+                int x = 19;
                 int y = originY + 68 + wheight / 2;
                 int width = 200;
                 int height = 110;
@@ -1561,9 +1561,9 @@ namespace form
                 {
                     data.RackData rackData = apdat_.rackData_[arg1_];
                     data.SChipModel model = apdat_.shopChipModels_[rackData.model_];
-                    apdat_.resCom_.seb[76].Draw(g, x + 20, y + TYPE_COMMODITY_ADD, apdat_.resCom_.img, 0);
+                    apdat_.resCom_.seb[76].Draw(g, x + 20, y + 24, apdat_.resCom_.img, 0);
                     apdat_.resSChip_.seb[model.seb_].DrawFrame(g, 100, y + 50, apdat_.resSChip_.img, 0);
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                    g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                     g.DrawString("恭喜！", 120, y + 10, 2);
                     debugH = 48;
                     g.SetClip(x, y + 76 - 10, width, effFrame_);
@@ -1577,11 +1577,11 @@ namespace form
                     // The icon and the name are centred as one unit: the name width plus 18 px for
                     // the icon slot, centred on x = 120.
                     int categoryNameWidth = font.StringWidth(category.name_) + 12 + 6;
-                    apdat_.resCom_.seb[76].Draw(g, x + 20, y + TYPE_COMMODITY_ADD, apdat_.resCom_.img, 0);
+                    apdat_.resCom_.seb[76].Draw(g, x + 20, y + 24, apdat_.resCom_.img, 0);
                     apdat_.DrawIcon(g, 120 - categoryNameWidth / 2, y + 45, category.icon_);
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                    g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                     g.DrawString(category.name_, 120 - categoryNameWidth / 2 + 12 + 6, y + 45);
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                    g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                     g.DrawString("恭喜！", 120, y + 10, 2);
                     debugH = 48;
                     g.SetClip(x, y + 76 - 10, width, effFrame_);
@@ -1593,8 +1593,8 @@ namespace form
                 {
                     data.Item item = apdat_.itemData_[arg1_];
                     int itemNameWidth = font.StringWidth(item.name_) + 12 + 6;
-                    apdat_.resCom_.seb[76].Draw(g, x + 20, y + TYPE_COMMODITY_ADD, apdat_.resCom_.img, 0);
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                    apdat_.resCom_.seb[76].Draw(g, x + 20, y + 24, apdat_.resCom_.img, 0);
+                    g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                     g.DrawString("恭喜！", 120, y + 10, 2);
                     debugH = 79;
                     // In the item case the clip is set before the icon and the name, so they are
@@ -1602,7 +1602,7 @@ namespace form
                     // is drawn before the clip and stays fully visible.
                     g.SetClip(x, y + 45 - 10, width, effFrame_);
                     apdat_.DrawIcon(g, 120 - itemNameWidth / 2, y + 45, item.icon_);
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                    g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                     g.DrawString(item.name_, 120 - itemNameWidth / 2 + 12 + 6, y + 45);
                     debugText = "新的" + item.name_ + "\n可以交易了！";
                     ypos = y + 76;
@@ -1617,24 +1617,24 @@ namespace form
                     {
                         debugH = 84;
                         g.SetClip(x, y + 14 - 10, width, effFrame_);
-                        g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                        g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                         g.DrawString(apdat_.categories_[arg1_].name_ + "的级别提升一级", 120, y + 14, 2);
                         int nameX = font.StringWidth(apdat_.categories_[arg1_].name_);
                         // Total row width = icon slot + name + 7 px + 14 px per star, centred on
                         // 120. For example, a 40 px name at level 3 with a 12 px icon slot gives
                         // 12 + 40 + 7 + 42 = 101, so it starts at 70.
-                        int extW = TYPE_RACK_SETUP + nameX + 7 + apdat_.categoryLevel_[arg1_] * 14;
+                        int extW = 22 + nameX + 7 + apdat_.categoryLevel_[arg1_] * 14;
                         int px = 120 - extW / 2;
-                        apdat_.DrawIcon(g, px, y + TYPE_FIND_ITEM, apdat_.categories_[arg1_].icon_);
-                        px += TYPE_RACK_SETUP;
-                        g.DrawString(apdat_.categories_[arg1_].name_, px, y + TYPE_FIND_ITEM);
+                        apdat_.DrawIcon(g, px, y + 33, apdat_.categories_[arg1_].icon_);
+                        px += 22;
+                        g.DrawString(apdat_.categories_[arg1_].name_, px, y + 33);
                         px += nameX + 7;
                         for (int i = 0; i < apdat_.categoryLevel_[arg1_]; i++)
                         {
-                            apdat_.resCom_.seb[TYPE_WORKER_LEVELUP].DrawFrame(g, px, y + TYPE_FIND_ITEM, apdat_.resCom_.img, 0);
+                            apdat_.resCom_.seb[36].DrawFrame(g, px, y + 33, apdat_.resCom_.img, 0);
                             px += 14;
                         }
-                        g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                        g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                         g.DrawString("", x + 113, y + 52);
                     }
                     else
@@ -1642,17 +1642,17 @@ namespace form
                         debugH = 80;
                         g.SetClip(x, y + 14 - 10, width, effFrame_);
                         apdat_.DrawIcon(g, x + 55, y + 14, apdat_.categories_[arg1_].icon_);
-                        g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                        g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                         g.DrawString(apdat_.categories_[arg1_].name_ + " 的全商品", x + 73, y + 14);
                         g.SetColor(Graphics.GetColorOfRGB(67, 107, 209));
-                        g.DrawString("贩卖价格 " + apdat_.categories_[arg1_].rankupPrice_[apdat_.categoryLevel_[arg1_] - 2] + "%提升!!", x + TYPE_REPORT, y + TYPE_FIND_CATEGORY);
-                        g.DrawString(("一次最大进货量增加!!"), x + TYPE_FIND_PLAN, y + 48);
+                        g.DrawString("贩卖价格 " + apdat_.categories_[arg1_].rankupPrice_[apdat_.categoryLevel_[arg1_] - 2] + "%提升!!", x + 40, y + 32);
+                        g.DrawString(("一次最大进货量增加!!"), x + 34, y + 48);
                     }
                     debugPos = new int[]{x + 87, y + 102, x + 114, y + 102};
                 }
                 if ((debugText != null))
                 {
-                    TextLayout.Draw(g, debugText, x, ypos, width, 30, Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK), 4, 2);
+                    TextLayout.Draw(g, debugText, x, ypos, width, 30, Graphics.GetColorOfRGB(30, 30, 30), 4, 2);
                 }
                 // The clip is cleared before the celebration sprites are drawn, so they always
                 // show in full.
@@ -1671,7 +1671,7 @@ namespace form
                 {
                     g.SetColor(Graphics.GetColorOfRGB(175, 175, 255));
                     g.FillRect(102, y + height + 3 - 1, 37, 14);
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_REMOVAL, TYPE_CATEGORY_LEVELUP, 54));
+                    g.SetColor(Graphics.GetColorOfRGB(37, 35, 54));
                     if ((type_ == TYPE_CATEGORY_LEVELUP && page_ == 0))
                     {
                         g.DrawString("继续", 120, y + height + 3, 2);
@@ -1689,10 +1689,10 @@ namespace form
                 apdat_.DrawWindow(g, 218, 157, originY + wheight / 2, "称号辞典 " + (page_ + 1) + "/" + titles_.Length + "");
                 if (titles_.Length > 1)
                 {
-                    GameView.AddTouch(g, 1, TYPE_COMMODITY_ADD - frame_ % 20 / 5, originY + 7 + TYPE_EXTENSION + wheight / 2, apdat_.resCom_.seb[9], 3, MENU_REPORT);
-                    GameView.AddTouch(g, 1, 213 + frame_ % 20 / 5, originY + 7 + TYPE_EXTENSION + wheight / 2, apdat_.resCom_.seb[9], 1, TYPE_STATUS);
+                    GameView.AddTouch(g, 1, 24 - frame_ % 20 / 5, originY + 7 + 41 + wheight / 2, apdat_.resCom_.seb[9], 3, 16);
+                    GameView.AddTouch(g, 1, 213 + frame_ % 20 / 5, originY + 7 + 41 + wheight / 2, apdat_.resCom_.seb[9], 1, 18);
                 }
-                int x = TYPE_EMPLOY;
+                int x = 19;
                 int y = 102 + wheight / 2;
                 int width = 200;
                 int height = 78;
@@ -1707,37 +1707,37 @@ namespace form
                 // from save_.ints[2]. mwk[0] and mwk[1] are its first and last months.
                 int[] mwk = apdat_.GetSeasonMonth(apdat_.GetSeason(apdat_.save_.ints[2]));
                 g.SetColor(255, 255, 255);
-                g.DrawStringBold(titleData.name_, 120, y - TYPE_FIND_CATEGORY - 2, Graphics.GetColorOfRGB(0, 0, 0), 2);
+                g.DrawStringBold(titleData.name_, 120, y - 32 - 2, Graphics.GetColorOfRGB(0, 0, 0), 2);
                 g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
                 if (achieved)
                 {
-                    g.DrawString("这个称号已经有了", 120, y - MENU_REPORT, 2);
-                    apdat_.resCom_.seb[56].DrawFrame(g, x + width - TYPE_FIND_PLAN, y - TYPE_REMOVAL, apdat_.resCom_.img, 1);
+                    g.DrawString("这个称号已经有了", 120, y - 16, 2);
+                    apdat_.resCom_.seb[56].DrawFrame(g, x + width - 34, y - 37, apdat_.resCom_.img, 1);
                 }
                 else
                 {
                     String text2 = "统计期间";
                     g.SetColor(0, 0, 0);
-                    g.DrawString(text2, x + 3, y - TYPE_FIND_CATEGORY + MENU_DELETE);
+                    g.DrawString(text2, x + 3, y - 32 + 15);
                     g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
-                    g.DrawString(StringUtil.Replace("<0>月1周", mwk[0].ToString()), x + 120, y - TYPE_FIND_CATEGORY + MENU_DELETE, 4);
-                    g.DrawString("～", x + 130, y - TYPE_FIND_CATEGORY + MENU_DELETE);
-                    g.DrawString(StringUtil.Replace("<0>月1周", mwk[1].ToString()), x + 153, y - TYPE_FIND_CATEGORY + MENU_DELETE, 1);
+                    g.DrawString(StringUtil.Replace("<0>月1周", mwk[0].ToString()), x + 120, y - 32 + 15, 4);
+                    g.DrawString("～", x + 130, y - 32 + 15);
+                    g.DrawString(StringUtil.Replace("<0>月1周", mwk[1].ToString()), x + 153, y - 32 + 15, 1);
                     // Level 0 or below shows a badge for a title not yet earned; any other level
                     // shows Lv (level_ − 1).
                     if (level <= 0)
                     {
                         g.SetColor(Graphics.GetColorOfRGB(255, 181, 0));
-                        g.FillRect(x + 3 - 1, y - TYPE_FIND_CATEGORY - 4 - 1, 42, 18);
+                        g.FillRect(x + 3 - 1, y - 32 - 4 - 1, 42, 18);
                         g.SetColor(Graphics.GetColorOfRGB(255, 243, 60));
-                        g.FillRect(x + 3, y - TYPE_FIND_CATEGORY - 4, 40, 16);
+                        g.FillRect(x + 3, y - 32 - 4, 40, 16);
                         g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
-                        g.DrawString("未习得", x + 5, y - TYPE_FIND_CATEGORY - 2);
+                        g.DrawString("未习得", x + 5, y - 32 - 2);
                     }
                     else
                     {
-                        g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
-                        g.DrawString(("Lv" + (titleData.level_ - 1) + ""), x + 5, y - TYPE_FIND_CATEGORY - 2);
+                        g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
+                        g.DrawString(("Lv" + (titleData.level_ - 1) + ""), x + 5, y - 32 - 2);
                     }
                 }
                 apdat_.DrawBox(g, x, y, x + width, y + height);
@@ -1745,11 +1745,11 @@ namespace form
                 if (achieved)
                 {
                     ypos = y - 3;
-                    apdat_.resCom_.seb[57].DrawFrame(g, x + TYPE_FIND_MAP, ypos + TYPE_REPORT, apdat_.resCom_.img, frame2_ % apdat_.resCom_.seb[57].GetMaxFrame());
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
-                    g.DrawString("恭喜", x + 133, ypos + TYPE_EMPLOY, 2);
-                    apdat_.resCom_.seb[56].DrawFrame(g, x + 133 - TYPE_REPORT - 12, ypos + TYPE_EMPLOY, apdat_.resCom_.img, 0);
-                    apdat_.resCom_.seb[56].DrawFrame(g, x + 133 + TYPE_REPORT, ypos + TYPE_EMPLOY, apdat_.resCom_.img, 0);
+                    apdat_.resCom_.seb[57].DrawFrame(g, x + 31, ypos + 40, apdat_.resCom_.img, frame2_ % apdat_.resCom_.seb[57].GetMaxFrame());
+                    g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
+                    g.DrawString("恭喜", x + 133, ypos + 19, 2);
+                    apdat_.resCom_.seb[56].DrawFrame(g, x + 133 - 40 - 12, ypos + 19, apdat_.resCom_.img, 0);
+                    apdat_.resCom_.seb[56].DrawFrame(g, x + 133 + 40, ypos + 19, apdat_.resCom_.img, 0);
                     // titleMasterDay_ packs a 0-based date as year × 1000 + month × 10 + week. For
                     // example, 1023 displays as year 2, month 3, week 4.
                     int days = apdat_.titleMasterDay_[titleId];
@@ -1757,15 +1757,15 @@ namespace form
                     int month = days / 10 % 100 + 1;
                     int week = days % 10 + 1;
                     g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-                    g.DrawString("大师日", x + 149, ypos + TYPE_CATEGORY_LEVELUP, 4);
+                    g.DrawString("大师日", x + 149, ypos + 35, 4);
                     g.DrawString((year + "年 " + month + "月 " + week + "周"), x + 166, ypos + 51, 4);
                 }
                 else
                 {
                     g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-                    g.DrawString("条件", x + TYPE_FIND_RACK, ypos);
+                    g.DrawString("条件", x + 30, ypos);
                     g.DrawString("还有", x + 182, ypos, 4);
-                    ypos += MENU_REPORT;
+                    ypos += 16;
                     // Each term is {kind, ...}. Kinds 0 and 1 use term[1] as an item or category
                     // and term[2] as the target; kinds 2 to 4 use term[1] as the target. The
                     // remaining amount is the target minus progress, floored at 0, and 0 shows as
@@ -1829,10 +1829,10 @@ namespace form
                         }
                         if (icon != - 1)
                         {
-                            apdat_.DrawIcon(g, x + TYPE_FIND_RACK - TYPE_STATUS, ypos, icon);
+                            apdat_.DrawIcon(g, x + 30 - 18, ypos, icon);
                         }
-                        g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
-                        g.DrawString(nameText, x + TYPE_FIND_RACK, ypos);
+                        g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
+                        g.DrawString(nameText, x + 30, ypos);
                         g.DrawString((value1 + "" + unit), x + 142, ypos, 4);
                         if (sftx > 0)
                         {
@@ -1844,7 +1844,7 @@ namespace form
                             g.SetColor(Graphics.GetColorOfRGB(0, 0, 200));
                             g.DrawString("达成", x + 184, ypos, 4);
                         }
-                        ypos += MENU_REPORT;
+                        ypos += 16;
                     }
                 }
                 ypos = y + height + 3;
@@ -1855,29 +1855,29 @@ namespace form
                     g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
                     g.DrawString("奖励", x - 4, ypos);
                     titleData = apdat_.titles_[titleId][0];
-                    TextLayout.Draw(g, titleData.explain_, x + TYPE_COMMODITY_ADD + TYPE_WORKER_LEVELUP, ypos, Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK), 0);
+                    TextLayout.Draw(g, titleData.explain_, x + 24 + 36, ypos, Graphics.GetColorOfRGB(30, 30, 30), 0);
                 }
                 else
                 {
                     g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
                     g.DrawString("现状的效果", x - 4, ypos);
                     titleData = apdat_.titles_[titleId][main.AppData.Clamp(level - 1, 0, apdat_.titles_[titleId].Length - 1)];
-                    TextLayout.Draw(g, titleData.explain_, x + TYPE_COMMODITY_ADD + TYPE_WORKER_LEVELUP, ypos, Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK), 0);
+                    TextLayout.Draw(g, titleData.explain_, x + 24 + 36, ypos, Graphics.GetColorOfRGB(30, 30, 30), 0);
                 }
             }
             else if (type_ == TYPE_REPORT)
             {
                 int wheight = view_.GetGameHeight() - 240 - 12;
                 apdat_.DrawWindow(g, 224, 183, originY + wheight / 2, "经营报告书 " + (page_ + 1) + "/3");
-                GameView.AddTouch(g, 1, TYPE_COMMODITY_ADD - frame_ % 20 / 5, 54 + wheight / 2 - TYPE_STAFFS, apdat_.resCom_.seb[9], 3, MENU_REPORT);
-                GameView.AddTouch(g, 1, 213 + frame_ % 20 / 5, 54 + wheight / 2 - TYPE_STAFFS, apdat_.resCom_.seb[9], 1, TYPE_STATUS);
-                int x = TYPE_STAFFS;
+                GameView.AddTouch(g, 1, 24 - frame_ % 20 / 5, 54 + wheight / 2 - 17, apdat_.resCom_.seb[9], 3, 16);
+                GameView.AddTouch(g, 1, 213 + frame_ % 20 / 5, 54 + wheight / 2 - 17, apdat_.resCom_.seb[9], 1, 18);
+                int x = 17;
                 int y = 67 + wheight / 2;
                 int width = 207;
                 int height = 120;
                 g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
                 String[] texts = new String[]{"周间", "月间", "年间"};
-                g.DrawString(texts[page_], x + TYPE_RACK_SETUP, y - 14);
+                g.DrawString(texts[page_], x + 22, y - 14);
                 g.DrawString("收入", x + 78, y - 14);
                 g.DrawString("支出", x + 156, y - 14);
                 apdat_.DrawBox(g, x, y, x + width, y + height);
@@ -1889,7 +1889,7 @@ namespace form
                 long[][] recordReports = apdat_.recordReports_[page_];
                 for (int i = 0; i <= 6; i++)
                 {
-                    int ypos = y + 9 + i * MENU_REPORT;
+                    int ypos = y + 9 + i * 16;
                     String text = null;
                     long value1 = 0;
                     long value2 = 0;
@@ -1916,22 +1916,22 @@ namespace form
                     // entries.
                     if (kairo.unity.util.BitUtil.Check(main.AppData.REPORTFLAGS[i], 1))
                     {
-                        g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, 230));
+                        g.SetColor(Graphics.GetColorOfRGB(30, 30, 230));
                         g.DrawString(("\\" + main.AppData.CommaSeparate(value1)), x + 114, ypos, 4);
                     }
                     if (kairo.unity.util.BitUtil.Check(main.AppData.REPORTFLAGS[i], 2))
                     {
-                        g.SetColor(Graphics.GetColorOfRGB(230, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                        g.SetColor(Graphics.GetColorOfRGB(230, 30, 30));
                         g.DrawString(("\\" + main.AppData.CommaSeparate(value2)), x + 197, ypos, 4);
                     }
                     g.SetColor(Graphics.GetColorOfRGB(240, 240, 255));
-                    g.DrawLine(x + TYPE_COMMODITY_ADD, ypos + 12, x + width - 6, ypos + 12, 1);
+                    g.DrawLine(x + 24, ypos + 12, x + width - 6, ypos + 12, 1);
                 }
-                apdat_.resCom_.seb[TYPE_FIND_CATEGORY].Draw(g, x + TYPE_EMPLOY, y + 123, apdat_.resCom_.img);
-                g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, 230));
+                apdat_.resCom_.seb[32].Draw(g, x + 19, y + 123, apdat_.resCom_.img);
+                g.SetColor(Graphics.GetColorOfRGB(30, 30, 230));
                 g.DrawString(java.lang.JString.ValueOf(recordReports[0][7]), x + 84, y + 126, 4);
                 g.DrawString(java.lang.JString.ValueOf(recordReports[0][6]), x + 184, y + 126, 4);
-                g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                 g.DrawString("客人", x + 109, y + 126);
                 g.DrawString("人", x + 187, y + 126);
             }
@@ -1940,7 +1940,7 @@ namespace form
                 String title = "扩建";
                 int wheight = view_.GetGameHeight() - 240;
                 apdat_.DrawWindow(g, 210, 121, originY + wheight / 2, title);
-                int x = TYPE_RACK_SETUP;
+                int x = 22;
                 int y = 84 + wheight / 2;
                 int width = 194;
                 int height = 79;
@@ -1948,15 +1948,15 @@ namespace form
                 // save_.ints[14] is the current shop level. It picks sprite frame level − 1 and
                 // indexes the three-entry areas array, so it must be between 1 and 2 here.
                 apdat_.resCom_.seb[67].DrawFrame(g, x + 6, y + 9, apdat_.resCom_.img, apdat_.save_.ints[14] - 1);
-                g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                 g.DrawString(apdat_.GetShopLevelName(apdat_.save_.ints[14] + 1) + "的增建", x + 93, y + 10);
                 int ypos = y + 42;
-                int[] areas = new int[]{9, 14, TYPE_RACK_INFO};
+                int[] areas = new int[]{9, 14, 23};
                 g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
                 g.DrawString("设置空间", x + 84, ypos);
-                g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                 g.DrawString(areas[apdat_.save_.ints[14]] + "个地方", x + 184, ypos, 4);
-                ypos += MENU_REPORT;
+                ypos += 16;
                 // The extension costs 1,200,000, or 3,000,000 when the shop level is 2, and turns
                 // red when the money in save_.lngs[0] is below it.
                 int price = 1200000;
@@ -1966,7 +1966,7 @@ namespace form
                 }
                 g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
                 g.DrawString("费用", x + 84, ypos);
-                g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                 if (apdat_.save_.lngs[0] < price)
                 {
                     g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
@@ -1975,16 +1975,16 @@ namespace form
                 ypos = y + height + 2;
                 // When this save flag is 1, a notice replaces the extension button, so no touch
                 // area is registered.
-                if (apdat_.save_.ints[TYPE_COMMODITY_ADD] == 1)
+                if (apdat_.save_.ints[24] == 1)
                 {
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                    g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                     g.DrawString("已向同业者订购", 120, ypos, 2);
                 }
                 else
                 {
                     g.SetColor(Graphics.GetColorOfRGB(175, 175, 255));
                     g.FillRect(91, ypos - 1, 58, 14);
-                    g.SetColor(Graphics.GetColorOfRGB(TYPE_FIND_RACK, TYPE_FIND_RACK, TYPE_FIND_RACK));
+                    g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                     g.DrawString("增建", 120, ypos, 2);
                     GameView.AddTouch(g, 2, 91, ypos - 1, 58, 14, 131073);
                     apdat_.resCom_.seb[0].Draw(g, 158, ypos + 4, apdat_.resCom_.img);
