@@ -1163,7 +1163,7 @@ namespace form
                 int wheight = view_.GetGameHeight() - 240;
                 // DrawWindow returns layout data that DrawScroll uses below to place the scroll
                 // bar for the plans_ list.
-                int[] texts = DrawWindow(g, 236, 170, "给予指令", 14, 46, 25, 8, 0);
+                int[] wnd = DrawWindow(g, 236, 170, "给予指令", 14, 46, 25, 8, 0);
                 if (GameForm.staffPlanSlot_.Length > 1)
                 {
                     GameView.AddTouch(g, 1, 24 - frame_ % 20 / 5, originY + 7 + 37 + wheight / 2, apdat_.resCom_.seb[9], 3, 16);
@@ -1189,7 +1189,7 @@ namespace form
                 apdat_.DrawBox(g, x, y, x + width, y + height2);
                 // The plan list shows five rows starting at scrollValue_. Row touches carry 131072
                 // | i, and the same base value goes to DrawScroll.
-                DrawScroll(g, texts, plans_.Length, 5, 0, 131072);
+                DrawScroll(g, wnd, plans_.Length, 5, 0, 131072);
                 apdat_.DrawHuman(g, x + 18, y - 4, human_.resourceId_, 8, 0, 2, human_.gender_, human_);
                 g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                 String name = human_.name_;
@@ -1345,13 +1345,13 @@ namespace form
                 int wheight = view_.GetGameHeight() - 240;
                 // DrawWindow returns layout data that DrawScroll uses for the market research
                 // list, which shows five categories at a time.
-                int[] texts = DrawWindow(g, 218, 153, map.name_, 10, 32, 18, 8, 0);
+                int[] wnd = DrawWindow(g, 218, 153, map.name_, 10, 32, 18, 8, 0);
                 int x = originX + 22;
                 int y = originY + 90 + wheight / 2;
                 int width = 196;
                 int height = 90;
                 apdat_.DrawBox(g, x, y, x + width, y + height);
-                DrawScroll(g, texts, marketResearch_.Length, 5, 0, 131072);
+                DrawScroll(g, wnd, marketResearch_.Length, 5, 0, 131072);
                 apdat_.resCom_.seb[63].Draw(g, x + 46, y - 24, apdat_.resCom_.img);
                 int rowX = x + 20;
                 int rowY = y + 7;
@@ -1619,16 +1619,16 @@ namespace form
                         g.SetClip(x, y + 14 - 10, width, effFrame_);
                         g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                         g.DrawString(apdat_.categories_[arg1_].name_ + "的级别提升一级", 120, y + 14, 2);
-                        int nameX = font.StringWidth(apdat_.categories_[arg1_].name_);
+                        int nameWidth = font.StringWidth(apdat_.categories_[arg1_].name_);
                         // Total row width = icon slot + name + 7 px + 14 px per star, centred on
                         // 120. For example, a 40 px name at level 3 with a 12 px icon slot gives
                         // 12 + 40 + 7 + 42 = 101, so it starts at 70.
-                        int extW = 22 + nameX + 7 + apdat_.categoryLevel_[arg1_] * 14;
+                        int extW = 22 + nameWidth + 7 + apdat_.categoryLevel_[arg1_] * 14;
                         int px = 120 - extW / 2;
                         apdat_.DrawIcon(g, px, y + 33, apdat_.categories_[arg1_].icon_);
                         px += 22;
                         g.DrawString(apdat_.categories_[arg1_].name_, px, y + 33);
-                        px += nameX + 7;
+                        px += nameWidth + 7;
                         for (int i = 0; i < apdat_.categoryLevel_[arg1_]; i++)
                         {
                             apdat_.resCom_.seb[36].DrawFrame(g, px, y + 33, apdat_.resCom_.img, 0);
@@ -1704,8 +1704,8 @@ namespace form
                 data.TitleData titleData = apdat_.titles_[titleId][main.AppData.Clamp(level, 0, apdat_.titles_[titleId].Length - 1)];
                 bool achieved = level == titleData.level_;
                 // The counting period shown for unheld titles is the season of the current month,
-                // from save_.ints[2]. mwk[0] and mwk[1] are its first and last months.
-                int[] mwk = apdat_.GetSeasonMonth(apdat_.GetSeason(apdat_.save_.ints[2]));
+                // from save_.ints[2]. months[0] and months[1] are its first and last months.
+                int[] months = apdat_.GetSeasonMonth(apdat_.GetSeason(apdat_.save_.ints[2]));
                 g.SetColor(255, 255, 255);
                 g.DrawStringBold(titleData.name_, 120, y - 32 - 2, Graphics.GetColorOfRGB(0, 0, 0), 2);
                 g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
@@ -1720,9 +1720,9 @@ namespace form
                     g.SetColor(0, 0, 0);
                     g.DrawString(text2, x + 3, y - 32 + 15);
                     g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
-                    g.DrawString(StringUtil.Replace("<0>月1周", mwk[0].ToString()), x + 120, y - 32 + 15, 4);
+                    g.DrawString(StringUtil.Replace("<0>月1周", months[0].ToString()), x + 120, y - 32 + 15, 4);
                     g.DrawString("～", x + 130, y - 32 + 15);
-                    g.DrawString(StringUtil.Replace("<0>月1周", mwk[1].ToString()), x + 153, y - 32 + 15, 1);
+                    g.DrawString(StringUtil.Replace("<0>月1周", months[1].ToString()), x + 153, y - 32 + 15, 1);
                     // Level 0 or below shows a badge for a title not yet earned; any other level
                     // shows Lv (level_ − 1).
                     if (level <= 0)
