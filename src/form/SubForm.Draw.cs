@@ -1199,11 +1199,11 @@ namespace form
                 {
                     itemNo = apdat_.maps_[apdat_.save_.ints[5]].treasureItems_[human_.judgmentIndex_];
                 }
-                if (apdat_.planData_[human_.plan_].type_ != 0)
+                if (apdat_.planData_[human_.plan_].type_ != data.PlanData.TYPE_BASE)
                 {
                     g.DrawString((apdat_.planData_[human_.plan_].GetName2(itemNo) + ""), 75, y - 32 + 16);
                 }
-                if (curPlanData.type_ == 2 || curPlanData.type_ == 1)
+                if (curPlanData.type_ == data.PlanData.TYPE_JUDGMENT || curPlanData.type_ == data.PlanData.TYPE_ORDER)
                 {
                     // Progress = elapsed / max × 100. For example, planMaxTime_ 200 with
                     // planRestTime_ 50 gives 75 %. For plan types 1 and 2, planMaxTime_ must be
@@ -1229,14 +1229,14 @@ namespace form
                     // A row counts as running when its plan is the worker's current plan. For type
                     // 2 plans it must also target this worker: plans_[i][2] must equal
                     // humanIndex_.
-                    bool selecting = plan == curPlanData && (plan.type_ != 2 || plans_[i][2] == humanIndex_);
+                    bool selecting = plan == curPlanData && (plan.type_ != data.PlanData.TYPE_JUDGMENT || plans_[i][2] == humanIndex_);
                     if (select_ == i)
                     {
                         g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
                         g.FillRect(x + 5, y - 1, width - 10, 14);
                     }
                     GameView.AddTouch(g, 3, 20, y + 3, view_.GetGameWidth() - 45, 5, 131072 | i, TouchOption.Create(19));
-                    if (plan.type_ == 2)
+                    if (plan.type_ == data.PlanData.TYPE_JUDGMENT)
                     {
                         g.DrawImage(apdat_.resCom_.img[70], x + 14, y + 1);
                     }
@@ -1253,7 +1253,7 @@ namespace form
                     // map.orderSmileRatio_ percent; item rows are overridden by treasureJudgSmile_
                     // looked up with the raw index plans_[i][1].
                     int smile = plan.smile_;
-                    if (plan.type_ == 1)
+                    if (plan.type_ == data.PlanData.TYPE_ORDER)
                     {
                         smile = smile * map.orderSmileRatio_ / 100;
                     }
@@ -1279,7 +1279,7 @@ namespace form
                         g.SetColor(Graphics.GetColorOfRGB(255, 2, 2));
                         g.DrawString("执行中", x + width - 5, y, 4);
                     }
-                    else if (plan.type_ == 3)
+                    else if (plan.type_ == data.PlanData.TYPE_SYSTEM)
                     {
                         apdat_.resCom_.seb[32].DrawFrame(g, x + width - 26, y - 1, apdat_.resCom_.img, 0);
                     }
@@ -1778,7 +1778,7 @@ namespace form
                         int sftx = 0;
                         String unit = "";
                         int icon = - 1;
-                        if (term[0] == 0)
+                        if (term[0] == data.TitleData.TERM_ITEM)
                         {
                             nameText = apdat_.itemData_[term[1]].name_;
                             icon = apdat_.itemData_[term[1]].icon_;
@@ -1788,7 +1788,7 @@ namespace form
                             sftx = main.AppData.ClampMin(value1 - apdat_.seasonSaleItem_[term[1]], 0);
                             unit = "个";
                         }
-                        if (term[0] == 1)
+                        if (term[0] == data.TitleData.TERM_CATEGORY)
                         {
                             nameText = apdat_.categories_[term[1]].name_ + "种类";
                             icon = apdat_.categories_[term[1]].icon_;
@@ -1806,21 +1806,21 @@ namespace form
                             sftx = main.AppData.ClampMin(sftx, 0);
                             unit = "个";
                         }
-                        if (term[0] == 2)
+                        if (term[0] == data.TitleData.TERM_SERVICE)
                         {
                             nameText = "服务柜台";
                             value1 = term[1];
                             sftx = main.AppData.ClampMin(value1 - apdat_.seasonComeService_, 0);
                             unit = "人";
                         }
-                        if (term[0] == 3)
+                        if (term[0] == data.TitleData.TERM_SHOP)
                         {
                             nameText = "客流量";
                             value1 = term[1];
                             sftx = main.AppData.ClampMin(value1 - apdat_.seasonComeShop_, 0);
                             unit = "人";
                         }
-                        if (term[0] == 4)
+                        if (term[0] == data.TitleData.TERM_STOCK)
                         {
                             nameText = "库存数";
                             value1 = term[1];
