@@ -1775,7 +1775,7 @@ namespace form
                         int[] term = titleData.terms_[j];
                         String nameText = "";
                         int value1 = 0;
-                        int sftx = 0;
+                        int remain = 0;
                         String unit = "";
                         int icon = - 1;
                         if (term[0] == data.TitleData.TERM_ITEM)
@@ -1785,7 +1785,7 @@ namespace form
                             value1 = term[2];
                             // Example: a target of 50 with 30 of the item sold this season leaves
                             // 20, drawn in red.
-                            sftx = main.AppData.ClampMin(value1 - apdat_.seasonSaleItem_[term[1]], 0);
+                            remain = main.AppData.ClampMin(value1 - apdat_.seasonSaleItem_[term[1]], 0);
                             unit = "个";
                         }
                         if (term[0] == data.TitleData.TERM_CATEGORY)
@@ -1793,38 +1793,38 @@ namespace form
                             nameText = apdat_.categories_[term[1]].name_ + "种类";
                             icon = apdat_.categories_[term[1]].icon_;
                             value1 = term[2];
-                            sftx = value1;
+                            remain = value1;
                             // The category total sums seasonSaleItem_ over items of that category,
                             // so itemData_ needs at least as many entries as seasonSaleItem_.
                             for (int k = 0; k < apdat_.seasonSaleItem_.Length; k++)
                             {
                                 if (apdat_.itemData_[k].category_ == term[1])
                                 {
-                                    sftx -= apdat_.seasonSaleItem_[k];
+                                    remain -= apdat_.seasonSaleItem_[k];
                                 }
                             }
-                            sftx = main.AppData.ClampMin(sftx, 0);
+                            remain = main.AppData.ClampMin(remain, 0);
                             unit = "个";
                         }
                         if (term[0] == data.TitleData.TERM_SERVICE)
                         {
                             nameText = "服务柜台";
                             value1 = term[1];
-                            sftx = main.AppData.ClampMin(value1 - apdat_.seasonComeService_, 0);
+                            remain = main.AppData.ClampMin(value1 - apdat_.seasonComeService_, 0);
                             unit = "人";
                         }
                         if (term[0] == data.TitleData.TERM_SHOP)
                         {
                             nameText = "客流量";
                             value1 = term[1];
-                            sftx = main.AppData.ClampMin(value1 - apdat_.seasonComeShop_, 0);
+                            remain = main.AppData.ClampMin(value1 - apdat_.seasonComeShop_, 0);
                             unit = "人";
                         }
                         if (term[0] == data.TitleData.TERM_STOCK)
                         {
                             nameText = "库存数";
                             value1 = term[1];
-                            sftx = main.AppData.ClampMin(value1 - apdat_.GetStockTotal(), 0);
+                            remain = main.AppData.ClampMin(value1 - apdat_.GetStockTotal(), 0);
                             unit = "个";
                         }
                         if (icon != - 1)
@@ -1834,10 +1834,10 @@ namespace form
                         g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                         g.DrawString(nameText, x + 30, ypos);
                         g.DrawString((value1 + "" + unit), x + 142, ypos, 4);
-                        if (sftx > 0)
+                        if (remain > 0)
                         {
                             g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
-                            g.DrawString((sftx + "" + unit), x + 184, ypos, 4);
+                            g.DrawString((remain + "" + unit), x + 184, ypos, 4);
                         }
                         else
                         {
