@@ -65,14 +65,14 @@ namespace form
 
 			// form select
 			if ( type_ == 1 || type_ == 14 ) {
-				// Keys 262144 and 65536 step through selectButtons_ and wrap at both ends. Adding
+				// Keys K_RIGHT and K_LEFT step through selectButtons_ and wrap at both ends. Adding
 				// Length before the modulo keeps the index non-negative: going back from 0 with
 				// three buttons gives (0 - 1 + 3) % 3 = 2.
-				if ( canvas_.CheckKeyRepeat( 262144 ) ) {
+				if ( canvas_.CheckKeyRepeat( Canvas.K_RIGHT ) ) {
 					select_ = ( select_ + 1 ) % selectButtons_.Length;
-				} else if ( canvas_.CheckKeyRepeat( 65536 ) ) {
+				} else if ( canvas_.CheckKeyRepeat( Canvas.K_LEFT ) ) {
 					select_ = ( select_ - 1 + selectButtons_.Length ) % selectButtons_.Length;
-				} else if ( canvas_.CheckKeyPulse( 1048576 ) || ( Config.DEBUG_CMD && canvas_.CheckKeyState( 64 ) ) ) {
+				} else if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) || ( Config.DEBUG_CMD && canvas_.CheckKeyState( 64 ) ) ) {
 					// Confirming stores the chosen button index in result_, so the caller can read
 					// it after this form is popped. The debug key counts as confirm only when
 					// Config.DEBUG_CMD is on.
@@ -108,7 +108,7 @@ namespace form
 					return false;
 				}
 				// x2 is the horizontal offset for sub-menus opened beside this menu. Their
-				// vertical position comes from the selected row as originY + TYPE_COMMODITY_INFO *
+				// vertical position comes from the selected row as originY + 25 *
 				// select_ + 1.
 				int x2 = 63;
 				// FrameMenu returns null while nothing is chosen. Otherwise it returns an array
@@ -120,7 +120,7 @@ namespace form
 					int ref_value = values[1];
 					// メニュー項目で場所を選択した場合
 					if ( id == 9 ) {
-						SubForm f = MakeSubMenu( 3, originX + x2, originY + TYPE_COMMODITY_INFO * select_ + 1, select_ );
+						SubForm f = MakeSubMenu( 3, originX + x2, originY + 25 * select_ + 1, select_ );
 						return( base.Push( f ) );
 					}
 					// スタッフ状態を選択した場合
@@ -132,12 +132,12 @@ namespace form
 					}
 					// メニュー項目ですべての情報を選択した場合
 					else if ( id == 7 ) {
-						SubForm f = MakeSubMenu( 4, originX + x2, originY + TYPE_COMMODITY_INFO * select_ + 1, select_ );
+						SubForm f = MakeSubMenu( 4, originX + x2, originY + 25 * select_ + 1, select_ );
 						return( base.Push( f ) );
 					}
 					// メニュー項目で作業管理を選択した場合
 					else if ( id == 0 ) {
-						SubForm f = MakeSubMenu( 5, originX + x2, originY + TYPE_COMMODITY_INFO * select_ + 1, select_ );
+						SubForm f = MakeSubMenu( 5, originX + x2, originY + 25 * select_ + 1, select_ );
 						return( base.Push( f ) );
 					}
 					// ゲーム画面に戻る
@@ -156,22 +156,22 @@ namespace form
 			else if ( type_ == 3 ) {
 				// On a yes, this path charges the extension price: 3000000 when save_.ints[14] is
 				// 2 and 1200000 otherwise. It logs the cost as a report, sets the
-				// pending-extension flag in save_.ints[TYPE_COMMODITY_ADD] and fires the
-				// TYPE_EMPLOY event before popping.
+				// pending-extension flag in save_.ints[24] and fires the
+				// event 19 before popping.
 				if ( dialog_ != null ) {
 					if ( dialog_.result_ == 0 ) {
 						int price = apdat_.save_.ints[ 14 ] == 2 ? 3000000 : 1200000;
 						apdat_.AddReport( 1, 5, price );
 						apdat_.SubMoney( price );
 						// 増設工事
-						apdat_.save_.ints[ TYPE_COMMODITY_ADD ] = 1;
-						apdat_.ExecEvent( TYPE_EMPLOY, null );
+						apdat_.save_.ints[ 24 ] = 1;
+						apdat_.ExecEvent( 19, null );
 						return( base.Pop() );
 					}
 					dialog_ = null;
 				}
 				// ソフトラベル
-				if ( apdat_.IsPushSoftLabel( TYPE_EMPLOY ) ) {
+				if ( apdat_.IsPushSoftLabel( 19 ) ) {
 					Canvas.OpenBrowser( Config.URL_SITE );
 				}
 				int[] values = FrameMenu();
@@ -224,7 +224,7 @@ namespace form
 			// サブメニュー：すべての情報
 			else if ( type_ == 4 ) {
 				// ソフトラベル
-				if ( apdat_.IsPushSoftLabel( TYPE_EMPLOY ) ) {
+				if ( apdat_.IsPushSoftLabel( 19 ) ) {
 					Canvas.OpenBrowser( Config.URL_SITE );
 				}
 				int[] values = FrameMenu();
@@ -266,7 +266,7 @@ namespace form
 					dialog_ = null;
 				}
 				// ソフトラベル
-				if ( apdat_.IsPushSoftLabel( TYPE_EMPLOY ) ) {
+				if ( apdat_.IsPushSoftLabel( 19 ) ) {
 					Canvas.OpenBrowser( Config.URL_SITE );
 				}
 
@@ -307,7 +307,7 @@ namespace form
 					return( apdat_.RemoveAllMenuForms() );
 				}
 				// ソフトラベル
-				else if ( apdat_.IsPushSoftLabel( TYPE_EMPLOY ) ) {
+				else if ( apdat_.IsPushSoftLabel( 19 ) ) {
 					// Reached only when FrameMenu returned null and this soft label was pressed.
 					// The dialog gets value1_ = 1 before it is pushed on the manager.
 					dialog_ = MakeDialog( "结束游戏\n连接开罗公园", "是\t否" );
@@ -368,7 +368,7 @@ namespace form
 				// Confirm first completes text that is still being typed out. Only when the layout
 				// has reached its end does it advance to the next entry of textAry_; after the
 				// last entry the form pops.
-				if ( canvas_.CheckKeyPulse( 1048576 ) || ( Config.DEBUG_CMD && canvas_.CheckKeyState( 64 ) ) ) {
+				if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) || ( Config.DEBUG_CMD && canvas_.CheckKeyState( 64 ) ) ) {
 					// テキスト全描画かを判定
 					if ( textLay_.IsEnd() ) {
 						textIdx_++;
@@ -388,15 +388,15 @@ namespace form
 				if ( type_ == 6 ) {
 					// 強制終了
 					if ( Config.DEBUG_CMD && canvas_.CheckKeyState( 64 ) ) {
-						// Input is accepted only once frame_ is at least TYPE_STAFFS, and the
+						// Input is accepted only once frame_ is at least 17, and the
 						// debug key jumps straight there.
-						frame_ = TYPE_STAFFS;
+						frame_ = 17;
 					}
-					if ( frame_ >= TYPE_STAFFS ) {
+					if ( frame_ >= 17 ) {
 						// ダウンアイコン
 						apdat_.resCom_.seb[ 8 ].Frame();
 						// テキスト全描画かを判定
-						if ( canvas_.CheckKeyPulse( 1048576 ) || ( Config.DEBUG_CMD && canvas_.CheckKeyState( 64 ) ) ) {
+						if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) || ( Config.DEBUG_CMD && canvas_.CheckKeyState( 64 ) ) ) {
 							// Each confirm moves to the next id in eventIds_ through SetEvent. A
 							// failing event is logged when Config.PRINT is set and the form is
 							// popped instead of staying on the page. Passing the last id also
@@ -427,23 +427,23 @@ namespace form
 					frame_ = ( frame_ + 1 ) % 20;
 
 					// プルダウン是非
-					if ( canvas_.CheckKeyRepeat( 131072 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_UP ) ) {
 						select_ = ( select_ - 1 + CONFIG_NAMES.Length ) % CONFIG_NAMES.Length;
 					}
-					if ( canvas_.CheckKeyRepeat( 524288 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_DOWN ) ) {
 						select_ = ( select_ + 1 ) % CONFIG_NAMES.Length;
 					}
-					int[] values = new int[ 3 ] { apdat_.save_.ints[ TYPE_REMOVAL ], apdat_.sysSave_.ints[ 3 ], apdat_.sysSave_.ints[ 4 ] };
+					int[] values = new int[ 3 ] { apdat_.save_.ints[ 37 ], apdat_.sysSave_.ints[ 3 ], apdat_.sysSave_.ints[ 4 ] };
 					int[] nums = new int[ 3 ] { 2, 6, 6 };
 					// cur holds the value from before this frame's keys, so a change is detected
 					// and applied once through SetTouchValue. The second row has 6 choices, so
 					// stepping back from 0 gives (0 - 1 + 6) % 6 = 5.
 					int cur = values[select_];
 					
-					if ( canvas_.CheckKeyRepeat( 65536 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_LEFT ) ) {
 						values[ select_ ] = ( values[ select_ ] - 1 + nums[ select_ ] ) % nums[ select_ ];
 					}
-					if ( canvas_.CheckKeyRepeat( 262144 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_RIGHT ) ) {
 						values[ select_ ] = ( values[ select_ ] + 1 ) % nums[select_];
 					}
 					if ( cur != values[ select_ ] ) {
@@ -471,12 +471,12 @@ namespace form
 					// fully flushed only when the page actually changes.
 					int pageNum = page_;
 					// プルダウン
-					if ( canvas_.CheckKeyPulse( 1048576 ) || canvas_.CheckKeyRepeat( 262144 ) ) {
-						// Confirm and key 262144 both move forward, and after the last manual page
+					if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) || canvas_.CheckKeyRepeat( Canvas.K_RIGHT ) ) {
+						// Confirm and K_RIGHT both move forward, and after the last manual page
 						// the index wraps to 0.
 						page_ = ( page_ + 1 ) % apdat_.manualTexts_.Length;
 					}
-					if ( canvas_.CheckKeyRepeat( 65536 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_LEFT ) ) {
 						page_ = ( page_ - 1 + apdat_.manualTexts_.Length ) % apdat_.manualTexts_.Length;
 					}
 					if ( pageNum != page_ ) {
@@ -512,15 +512,15 @@ namespace form
 				else if ( type_ == 10 ) {
 					frame_ = ( frame_ + 1 ) % 20;
 					// プルダウン
-					if ( canvas_.CheckKeyRepeat( 65536 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_LEFT ) ) {
 						// Keys wrap page_ within pagesNum_. Confirm moves forward without wrapping
 						// and pops the form once it passes the last page.
 						page_ = ( page_ - 1 + pagesNum_ ) % pagesNum_;
 					}
-					if ( canvas_.CheckKeyRepeat( 262144 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_RIGHT ) ) {
 						page_ = ( page_ + 1 + pagesNum_ ) % pagesNum_;
 					}
-					if ( canvas_.CheckKeyPulse( 1048576 ) || ( Config.DEBUG_CMD && canvas_.CheckKeyState( 64 ) ) ) {
+					if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) || ( Config.DEBUG_CMD && canvas_.CheckKeyState( 64 ) ) ) {
 						// ページ
 						page_++;
 						if ( page_ >= pagesNum_ ) {
@@ -554,25 +554,25 @@ namespace form
 					if ( select_ < POINT_PAGE[ page_ ] ) {
 						edEffectPoints_[ select_ ] = AppData.ClampMax( edEffectPoints_[ select_ ] + POINT_ADD[ select_ ], edPoints_[ select_ ] );
 						if ( edEffectPoints_[ select_ ] >= edPoints_[ select_ ]
-							|| canvas_.CheckKeyPulse( 1048576 ) ) {
+							|| canvas_.CheckKeyPulse( Canvas.K_FIRE ) ) {
 							edEffectPoints_[ select_ ] = edPoints_[ select_ ];
 							select_++;
 						}
-					} else if ( canvas_.CheckKeyPulse( 1048576 ) ) {
+					} else if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) ) {
 						// Once every row of the page has finished, confirm turns the page. After
 						// the second page the form pops and an ending event runs.
 						page_++;
 						if ( page_ >= 2 ) {
-							int ending_eventId = TYPE_MARKET_RESEARCH;
+							int ending_eventId = 27;
 							// edPoints_[10] is the score compared with the stored high score. A
 							// new record stores the score, copies save_.strs[0] into the system
-							// save and switches the ending event from TYPE_MARKET_RESEARCH to
-							// TYPE_WORKER_PLAN. The event argument is that string and the
+							// save and switches the ending event from 27 to
+							// 26. The event argument is that string and the
 							// comma-separated score, joined by a tab.
 							if ( apdat_.GetHighScore() < edPoints_[ 10 ] ) {
 								apdat_.SetHighScore( edPoints_[ 10 ] );
 								apdat_.sysSave_.strs[ 0 ] = apdat_.save_.strs[ 0 ];
-								ending_eventId = TYPE_WORKER_PLAN;
+								ending_eventId = 26;
 							}
 							formMan_.Pop();
 							apdat_.ExecEvent( ending_eventId, apdat_.save_.strs[ 0 ] + "\t" + AppData.CommaSeparate( edPoints_[ 10 ] ) );
@@ -585,21 +585,21 @@ namespace form
 					apdat_.resCom_.seb[ 0 ].Frame();
 					// page_ switches between the two worker groups in workers_, and select_
 					// between two slots within the group. Both wrap between 0 and 1.
-					if ( canvas_.CheckKeyRepeat( 262144 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_RIGHT ) ) {
 						page_ = ( page_ + 1 ) % 2;
 					}
-					if ( canvas_.CheckKeyRepeat( 65536 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_LEFT ) ) {
 						page_ = ( page_ - 1 + 2 ) % 2;
 					}
-					if ( canvas_.CheckKeyRepeat( 131072 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_UP ) ) {
 						select_ = ( select_ - 1 + 2 ) % 2;
 					}
-					if ( canvas_.CheckKeyRepeat( 524288 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_DOWN ) ) {
 						select_ = ( select_ + 1 ) % 2;
 					}
-					if ( canvas_.CheckKeyPulse( 1048576 ) ) {
+					if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) ) {
 						// An empty slot opens hiring. The exception is when the group already has
-						// someone and save_.ints[14] is 1 or less; then the MENU_REPORT event runs
+						// someone and save_.ints[14] is 1 or less; then the event 16 runs
 						// instead.
 						if ( apdat_.workers_[ page_ ][ select_ ] == null ) {
 							int n = 0;
@@ -611,7 +611,7 @@ namespace form
 							if ( n > 0
 								&& apdat_.save_.ints[ 14 ] <= 1 ) {
 								// ヘルプ情報
-								apdat_.ExecEvent( MENU_REPORT, null );
+								apdat_.ExecEvent( 16, null );
 							} else {
 								// Candidates are characters whose employWorkers_ flag is set and
 								// whose no_ matches the characterIndex_ of no current worker in
@@ -690,9 +690,9 @@ namespace form
 							if ( dialog_.result_ == 0 ) {
 								// The worker is still in the group while this counts, so n == 1
 								// means the departing staffType_ 1 worker is the last one in group
-								// 1. The TYPE_FIND_CATEGORY event then runs with that worker's
+								// 1. The event 32 then runs with that worker's
 								// name.
-								if ( human.staffType_ == 1 ) {
+								if ( human.staffType_ == Human.STAFFTYPE_OUTSIDE ) {
 									int n = 0;
 									for ( int i = 0; i < apdat_.workers_[ 1 ].Length; ++i ) {
 										if ( apdat_.workers_[ 1 ][ i ] != null ) {
@@ -700,7 +700,7 @@ namespace form
 										}
 									}
 									if ( n == 1 ) {
-										apdat_.ExecEvent( TYPE_FIND_CATEGORY, human.name_ );
+										apdat_.ExecEvent( 32, human.name_ );
 									}
 								}
 								apdat_.PlayJingle( 9 );
@@ -737,7 +737,7 @@ namespace form
 					}
 					// 横の広がり
 					frame_ = ( frame_ + 1 ) % int.MaxValue;
-					if ( canvas_.CheckKeyPulse( 1048576 ) ) {
+					if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) ) {
 						// 雇用
 						if ( type_ == TYPE_EMPLOY ) {
 							Character c = apdat_.characters_[ characters_[ page_ ] ];
@@ -760,11 +760,11 @@ namespace form
 							return( base.Push( dialog_ ) );
 						}
 					}
-					// Keys 65536 and 262144 page through characters_ and wrap at both ends.
-					if ( canvas_.CheckKeyRepeat( 65536 ) ) {
+					// Keys K_LEFT and K_RIGHT page through characters_ and wrap at both ends.
+					if ( canvas_.CheckKeyRepeat( Canvas.K_LEFT ) ) {
 						page_ = ( page_ - 1 + characters_.Length ) % characters_.Length;
 					}
-					if ( canvas_.CheckKeyRepeat( 262144 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_RIGHT ) ) {
 						page_ = ( page_ + 1 ) % characters_.Length;
 					}
 					if ( apdat_.IsPushSoftLabel( 3 ) ) {
@@ -779,13 +779,13 @@ namespace form
 					// the rack at rackIndex_, refreshes the map chips and replaces the popup
 					// messages with a completion notice.
 					frame_ = ( frame_ + 1 ) % 20;
-					if ( canvas_.CheckKeyRepeat( 65536 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_LEFT ) ) {
 						page_ = ( page_ - 1 + rackList_.Length ) % rackList_.Length;
 					}
-					if ( canvas_.CheckKeyRepeat( 262144 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_RIGHT ) ) {
 						page_ = ( page_ + 1 ) % rackList_.Length;
 					}
-					if ( canvas_.CheckKeyPulse( 1048576 ) ) {
+					if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) ) {
 						RackData rd = apdat_.rackData_[ rackList_[ page_ ] ];
 						if ( apdat_.save_.lngs[0] < rd.setupCost_ ) {
 							return( base.Push( MakeDialog( "钱不够" ) ) );
@@ -795,7 +795,7 @@ namespace form
 						apdat_.SetRack( rackIndex_, rackList_[ page_ ] );
 						apdat_.UpdateMapChipRack();
 						apdat_.RemovePopupMessages( -1 );
-						apdat_.AddPopupMessage( 0, rd.name_ + "设置完毕", 8, TYPE_FIND_CATEGORY );
+						apdat_.AddPopupMessage( 0, rd.name_ + "设置完毕", 8, 32 );
 						apdat_.PlaySe( 10 );
 						return( base.Pop() );
 					}
@@ -848,7 +848,7 @@ namespace form
 
 						dialog_ = null;
 					}
-					if ( canvas_.CheckKeyPulse( 1048576 ) ) {
+					if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) ) {
 						
 						RackData rd = apdat_.rackData_[ rackList_[ page_ ] ];
 						int items_max = apdat_.GetStoreMax();
@@ -871,10 +871,10 @@ namespace form
 				}
 				// 商品追加
 				else if ( type_ == TYPE_COMMODITY_ADD || type_ == TYPE_COMMODITY_INFO ) {
-					// The info screen first runs its TYPE_FIND_PLAN event once. Until that event
+					// The info screen first runs its event 34 once. Until that event
 					// has run, this branch only starts it.
-					if ( type_ == TYPE_COMMODITY_INFO && !apdat_.CheckAlreadyEvent( TYPE_FIND_PLAN ) ) {
-						return( apdat_.ExecEvent( TYPE_FIND_PLAN, null ) );
+					if ( type_ == TYPE_COMMODITY_INFO && !apdat_.CheckAlreadyEvent( 34 ) ) {
+						return( apdat_.ExecEvent( 34, null ) );
 					}
 					// select_ 0 is the quantity row. Value 1 is add on the add screen and the
 					// cancel command on the info screen; the action a screen lacks is set to -1 so
@@ -924,14 +924,14 @@ namespace form
 					frame_ = ( frame_ + 1 ) % 20;
 
 					// During quantity input the step d comes from apdat_.Pow(1, inputFig_):
-					// positive on key 131072 and negative on 524288. The amount is clamped to
+					// positive on K_UP and negative on K_DOWN. The amount is clamped to
 					// 1..n2 and written back into the slot.
 					if ( inputMode_ && type_ != TYPE_COMMODITY_ADD ) {
 						// 法1:注文数入力
 						int d = 0;
-						if ( canvas_.CheckKeyRepeat( 131072 ) ) {
+						if ( canvas_.CheckKeyRepeat( Canvas.K_UP ) ) {
 							d = apdat_.Pow( 1, inputFig_ );
-						} else if ( canvas_.CheckKeyRepeat( 524288 ) ) {
+						} else if ( canvas_.CheckKeyRepeat( Canvas.K_DOWN ) ) {
 							d = -apdat_.Pow( 1, inputFig_ );
 						}
 						if ( d != 0 && select_ == subFrmTypeOk ) {
@@ -940,17 +940,17 @@ namespace form
 								curItm[ 1 ] = value1_;
 							}
 						}
-						if ( type_ == TYPE_COMMODITY_ADD && canvas_.CheckKeyPulse( 1048576 ) ) {
+						if ( type_ == TYPE_COMMODITY_ADD && canvas_.CheckKeyPulse( Canvas.K_FIRE ) ) {
 							inputMode_ = false;
 							select_ = subFrmTypeAdd;
 						} else if ( apdat_.IsPushSoftLabel( 3, 1048576 ) ) {
 							inputMode_ = false;
 						}
 					} else {
-						if ( canvas_.CheckKeyRepeat( 131072 ) ) {
+						if ( canvas_.CheckKeyRepeat( Canvas.K_UP ) ) {
 							select_ = ( select_ - 1 + selectNum ) % selectNum;
 						}
-						if ( canvas_.CheckKeyRepeat( 524288 ) ) {
+						if ( canvas_.CheckKeyRepeat( Canvas.K_DOWN ) ) {
 							select_ = ( select_ + 1 ) % selectNum;
 						}
 						if ( type_ == TYPE_COMMODITY_ADD ) {
@@ -959,19 +959,19 @@ namespace form
 							select_ = 1;
 						}
 						if ( select_ == subFrmTypeAdd ) {
-							if ( canvas_.CheckKeyPulse( 1048576 ) ) {
+							if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) ) {
 								// Adding is refused once the slot count has reached
-								// save_.ints[MENU_CONTINUE], and the MENU_DELETE event then runs
+								// save_.ints[18], and the event 15 then runs
 								// with that limit as text. Otherwise a new {item, amount} slot is
-								// appended, TYPE_FIND_ITEM runs once, and a notice dialog is
+								// appended, event 33 runs once, and a notice dialog is
 								// pushed before this form pops.
-								if ( apdat_.slots_.Size() >= apdat_.save_.ints[ MENU_CONTINUE ] ) {
-									apdat_.ExecEvent( MENU_DELETE, java.lang.JString.ValueOf( apdat_.save_.ints[ MENU_CONTINUE ] ) );
+								if ( apdat_.slots_.Size() >= apdat_.save_.ints[ 18 ] ) {
+									apdat_.ExecEvent( 15, java.lang.JString.ValueOf( apdat_.save_.ints[ 18 ] ) );
 								} else {
 									apdat_.slots_.AddElement( new int[] { items_[ page_ ], value1_ } );
 									// 商品の取り扱い開始
-									if ( !apdat_.CheckAlreadyEvent( TYPE_FIND_ITEM ) ) {
-										apdat_.ExecEvent( TYPE_FIND_ITEM, null );
+									if ( !apdat_.CheckAlreadyEvent( 33 ) ) {
+										apdat_.ExecEvent( 33, null );
 									}
 									SubForm f = MakeDialog( apdat_.itemData_[items_[page_]].name_ + "的\n交易开始" );
 									formMan_.Push( f );
@@ -979,18 +979,18 @@ namespace form
 								}
 							}
 						} else if ( select_ == subFrmTypeCmd ) {
-							if ( canvas_.CheckKeyPulse( 1048576 ) ) {
+							if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) ) {
 								dialog_ = MakeDialog( apdat_.itemData_[ items_[ page_ ] ].name_ + "的库存放弃\n取消交易", "是\t否", 1 );
 								return( base.Push( dialog_ ) );
 							}
 						} else if ( select_ == subFrmTypeOk ) {
 						}
-						// Keys 65536 and 262144 page through items_ only outside quantity input,
+						// Keys K_LEFT and K_RIGHT page through items_ only outside quantity input,
 						// wrapping at both ends.
-						if ( canvas_.CheckKeyRepeat( 65536 ) ) {
+						if ( canvas_.CheckKeyRepeat( Canvas.K_LEFT ) ) {
 							page_ = ( page_ - 1 + items_.Length ) % items_.Length;
 						}
-						if ( canvas_.CheckKeyRepeat( 262144 ) ) {
+						if ( canvas_.CheckKeyRepeat( Canvas.K_RIGHT ) ) {
 							page_ = ( page_ + 1 ) % items_.Length;
 						}
 						if ( apdat_.IsPushSoftLabel( 3 ) ) {
@@ -1036,7 +1036,7 @@ namespace form
 							// 鑑定の場合は開始時の初期設定もする
 							if ( data.type_ == 2 ) {
 								human_.judgmentIndex_ = plans[ select_ ][ 1 ];
-								human_.planMaxTime_ = human_.planRestTime_ = apdat_.itemData_[treasureItm].judgTime_ * TYPE_COMMODITY_ADD * 60 * 60;
+								human_.planMaxTime_ = human_.planRestTime_ = apdat_.itemData_[treasureItm].judgTime_ * 24 * 60 * 60;
 								apdat_.talkRideCharaIndex_ = human_.characterIndex_;
 								// 札を貼るイベントを実行
 								apdat_.ExecEvent( 11, apdat_.itemData_[treasureItm].unjudgeName_ );
@@ -1063,10 +1063,10 @@ namespace form
 					// ダウンアイコン
 					apdat_.resCom_.seb[ 1 ].Frame();
 					if ( plans.Length > 0 ) {
-						if ( canvas_.CheckKeyRepeat( 131072 ) ) {
+						if ( canvas_.CheckKeyRepeat( Canvas.K_UP ) ) {
 							select_ = ( select_ - 1 + plans.Length ) % plans.Length;
 						}
-						if ( canvas_.CheckKeyRepeat( 524288 ) ) {
+						if ( canvas_.CheckKeyRepeat( Canvas.K_DOWN ) ) {
 							select_ = ( select_ + 1 ) % plans.Length;
 						}
 						// Five rows are visible and scrollValue_ follows select_ to keep it inside
@@ -1079,10 +1079,10 @@ namespace form
 							scrollValue_ = select_;
 						}
 					}
-					if ( canvas_.CheckKeyRepeat( 65536 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_LEFT ) ) {
 						page_ = ( page_ - 1 + GameForm.staffPlanSlot_.Length ) % GameForm.staffPlanSlot_.Length;
 					}
-					if ( canvas_.CheckKeyRepeat( 262144 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_RIGHT ) ) {
 						page_ = ( page_ + 1 ) % GameForm.staffPlanSlot_.Length;
 					}
 					// The checks before the confirmation run in order. They refuse the plan
@@ -1090,7 +1090,7 @@ namespace form
 					// current plan is type 1 or 2, and a plan another worker runs. Plan 0 asks
 					// without a cost, and otherwise the smile balance in save_.ints[11] is
 					// checked.
-					if ( canvas_.CheckKeyPulse( 1048576 ) ) {
+					if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) ) {
 						PlanData data = apdat_.planData_[ plans[ select_ ][ 0 ] ];
 						if ( data.no_ == human_.plan_ ) {
 							if ( data.type_ != 2 || human_.judgmentIndex_ == plans[ select_ ][ 1 ] ) {
@@ -1141,9 +1141,9 @@ namespace form
 					frame_ = ( frame_ + 1 ) % 20;
 					// ダウンアイコン
 					apdat_.resCom_.seb[ 1 ].Frame();
-					if ( canvas_.CheckKeyRepeat( 131072 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_UP ) ) {
 						select_ = ( select_ - 1 + marketResearch_.Length ) % marketResearch_.Length;
-					} else if ( canvas_.CheckKeyRepeat( 524288 ) ) {
+					} else if ( canvas_.CheckKeyRepeat( Canvas.K_DOWN ) ) {
 						select_ = ( select_ + 1 ) % marketResearch_.Length;
 					}
 					if ( select_ >= scrollValue_ + 5 ) {
@@ -1162,18 +1162,18 @@ namespace form
 					frame_ = ( frame_ + 1 ) % 20;
 					// ダウンアイコン
 					apdat_.resCom_.seb[ 1 ].Frame();
-					// Two pages are switched with keys 65536 and 262144. A row of categoryInfo_ is
-					// chosen with keys 131072 and 524288 and shown through the five-row scroll
+					// Two pages are switched with keys K_LEFT and K_RIGHT. A row of categoryInfo_ is
+					// chosen with keys K_UP and K_DOWN and shown through the five-row scroll
 					// window.
 					int pages = 2;
-					if ( canvas_.CheckKeyRepeat( 65536 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_LEFT ) ) {
 						page_ = ( page_ - 1 + pages ) % pages;
-					} else if ( canvas_.CheckKeyRepeat( 262144 ) ) {
+					} else if ( canvas_.CheckKeyRepeat( Canvas.K_RIGHT ) ) {
 						page_ = ( page_ + 1 ) % pages;
 					}
-					if ( canvas_.CheckKeyRepeat( 131072 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_UP ) ) {
 						select_ = ( select_ - 1 + categoryInfo_.Length ) % categoryInfo_.Length;
-					} else if ( canvas_.CheckKeyRepeat( 524288 ) ) {
+					} else if ( canvas_.CheckKeyRepeat( Canvas.K_DOWN ) ) {
 						select_ = ( select_ + 1 ) % categoryInfo_.Length;
 					}
 					if ( select_ >= scrollValue_ + 5 ) {
@@ -1210,43 +1210,43 @@ namespace form
 								}
 							}
 							// Accepting charges the map's removalPrice_ and removalSmile_ and sets
-							// the pending-removal flag in save_.ints[TYPE_RACK_INFO]. It stores
+							// the pending-removal flag in save_.ints[23]. It stores
 							// the target map's no_ and (save_.ints[3] + 2) % 4, so 3 gives 1, then
-							// runs TYPE_RACK_SETUP with the map name.
+							// runs event 22 with the map name.
 							TMap map = apdat_.maps_[ removalTowns_[ page_ ] ];
 							apdat_.AddReport( 1, 5, map.removalPrice_ );
 							apdat_.SubSmile( map.removalSmile_ );
 							apdat_.SubMoney( map.removalPrice_ );
-							apdat_.save_.ints[ TYPE_RACK_INFO ] = 1;
-							apdat_.save_.ints[ TYPE_FIND_ITEM ] = map.no_;
-							apdat_.save_.ints[ TYPE_FIND_CATEGORY ] = ( apdat_.save_.ints[ 3 ] + 2 ) % 4;
-							apdat_.ExecEvent( TYPE_RACK_SETUP, map.name_ );
+							apdat_.save_.ints[ 23 ] = 1;
+							apdat_.save_.ints[ 33 ] = map.no_;
+							apdat_.save_.ints[ 32 ] = ( apdat_.save_.ints[ 3 ] + 2 ) % 4;
+							apdat_.ExecEvent( 22, map.name_ );
 							return( base.Pop() );
 						}
 						// 横の広がり
 						frame_ = ( frame_ + 1 ) % 20;
 						// Paging is only enabled when there is more than one destination.
 						if ( removalTowns_.Length > 1 ) {
-							if ( canvas_.CheckKeyRepeat( 65536 ) ) {
+							if ( canvas_.CheckKeyRepeat( Canvas.K_LEFT ) ) {
 								page_ = ( page_ - 1 + (removalTowns_.Length)) % removalTowns_.Length;
 							}
-							if ( canvas_.CheckKeyRepeat( 262144 ) ) {
+							if ( canvas_.CheckKeyRepeat( Canvas.K_RIGHT ) ) {
 								page_ = ( page_ + 1 ) % (removalTowns_.Length);
 							}
 						}
-						if ( canvas_.CheckKeyPulse( 1048576 ) ) {
-							bool f1 = apdat_.save_.ints[ TYPE_RACK_INFO ] == 1,
-								f2 = apdat_.save_.ints[ TYPE_COMMODITY_ADD ] == 1;
+						if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) ) {
+							bool removalPending = apdat_.save_.ints[ 23 ] == 1,
+								extensionPending = apdat_.save_.ints[ 24 ] == 1;
 							// Choosing the current map, or the map already planned for removal,
-							// does nothing. Any other map is refused while a removal (f1) or an
-							// extension (f2) is pending, and is then checked against smile and
+							// does nothing. Any other map is refused while a removal (removalPending) or an
+							// extension (extensionPending) is pending, and is then checked against smile and
 							// money.
 							if ( removalTowns_[ page_ ] != apdat_.save_.ints[ 5 ] ) {
-								if ( !f1 || apdat_.save_.ints[ TYPE_FIND_ITEM ] != removalTowns_[ page_ ] ) {
-									if ( f1 ) {
-										return ( base.Push( MakeDialog( apdat_.maps_[ apdat_.save_.ints[ TYPE_FIND_ITEM ] ].name_ + "的迁移已经在\n计划当中了" ) ) );
+								if ( !removalPending || apdat_.save_.ints[ 33 ] != removalTowns_[ page_ ] ) {
+									if ( removalPending ) {
+										return ( base.Push( MakeDialog( apdat_.maps_[ apdat_.save_.ints[ 33 ] ].name_ + "的迁移已经在\n计划当中了" ) ) );
 									}
-									else if ( f2 ) {
+									else if ( extensionPending ) {
 										return ( base.Push( MakeDialog( "增建的计划已经有了" ) ) );
 									} else {
 										TMap map = apdat_.maps_[removalTowns_[ page_ ]];
@@ -1266,8 +1266,8 @@ namespace form
 						}
 					}
 					// ソフトラベル
-					if ( apdat_.IsPushSoftLabel( TYPE_MAP_INFO ) ) {
-						// Soft label TYPE_MAP_INFO opens market research for the displayed map at
+					if ( apdat_.IsPushSoftLabel( 29 ) ) {
+						// Soft label 29 opens market research for the displayed map at
 						// this form's origin.
 						SubForm f = new SubForm( TYPE_MARKET_RESEARCH, originX, originY );
 						f.arg1_ = removalTowns_[page_];
@@ -1292,10 +1292,10 @@ namespace form
 					}
 					else if ( type_ == TYPE_FIND_ITEM ) {
 						maxCount = 20 * 3 + 19;
-						// For item finds, an effFrame_ equal to TYPE_FIND_CATEGORY is moved ahead
-						// to TYPE_EXTENSION.
-						if ( effFrame_ == TYPE_FIND_CATEGORY ) {
-							effFrame_ = TYPE_EXTENSION;
+						// For item finds, an effFrame_ equal to 32 is moved ahead
+						// to 41.
+						if ( effFrame_ == 32 ) {
+							effFrame_ = 41;
 						}
 					}
 					if ( page_ == 1 || effFrame_ >= maxCount ) {
@@ -1307,7 +1307,7 @@ namespace form
 							frame_ = 8;
 						}
 						if ( type_ == TYPE_CATEGORY_LEVELUP && page_ == 0 ) {
-							SetSoftLabel( AppData.softLabels_[ 0 ], AppData.softLabels_[ TYPE_FIND_MAP ], null, null );
+							SetSoftLabel( AppData.softLabels_[ 0 ], AppData.softLabels_[ 31 ], null, null );
 						} else {
 							SetSoftLabel( AppData.softLabels_[ 0 ], AppData.softLabels_[ 3 ], null, null );
 						}
@@ -1319,7 +1319,7 @@ namespace form
 						effFrame_ = maxCount;
 					}
 					if ( effFrame_ >= maxCount ) {
-						if ( canvas_.CheckKeyPulse( 1048576 ) || apdat_.IsPushSoftLabel( 3 ) || apdat_.IsPushSoftLabel( TYPE_FIND_MAP ) || ( Config.DEBUG_CMD && canvas_.CheckKeyState( 64 ) ) ) {
+						if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) || apdat_.IsPushSoftLabel( 3 ) || apdat_.IsPushSoftLabel( 31 ) || ( Config.DEBUG_CMD && canvas_.CheckKeyState( 64 ) ) ) {
 							// ソフトラベル「店長になる」で店長レベルを上げたとき
 							if ( type_ == TYPE_CATEGORY_LEVELUP && page_ == 0 ) {
 								SetSoftLabel( AppData.softLabels_[ 0 ], AppData.softLabels_[ 0 ], null, null );
@@ -1334,26 +1334,26 @@ namespace form
 				}
 				// 称号一覧
 				else if ( type_ == TYPE_TITLE_BOOK ) {
-					// The title book first runs its TYPE_CATEGORY_LEVELUP event once. Changing
+					// The title book first runs its event 35 once. Changing
 					// page restarts frame2_ and stores the shown entry of titles_ in
-					// save_.ints[TYPE_WORKER_PLAN].
-					if ( !apdat_.CheckAlreadyEvent( TYPE_CATEGORY_LEVELUP ) ) {
-						return( apdat_.ExecEvent( TYPE_CATEGORY_LEVELUP, null ) );
+					// save_.ints[26].
+					if ( !apdat_.CheckAlreadyEvent( 35 ) ) {
+						return( apdat_.ExecEvent( 35, null ) );
 					}
 					frame_ = ( frame_ + 1 ) % int.MaxValue;
 					frame2_ = ( frame2_ + 1 ) % int.MaxValue;
 					if ( titles_.Length > 1 ) {
 						// プルダウン
 						int n = page_;
-						if ( canvas_.CheckKeyRepeat( 65536 ) ) {
+						if ( canvas_.CheckKeyRepeat( Canvas.K_LEFT ) ) {
 							page_ = ( page_ - 1 + titles_.Length ) % titles_.Length;
 						}
-						if ( canvas_.CheckKeyRepeat( 262144 ) ) {
+						if ( canvas_.CheckKeyRepeat( Canvas.K_RIGHT ) ) {
 							page_ = ( page_ + 1 ) % titles_.Length;
 						}
 						if ( page_ != n ) {
 							frame2_ = 0;
-							apdat_.save_.ints[ TYPE_WORKER_PLAN ] = titles_[ page_ ];
+							apdat_.save_.ints[ 26 ] = titles_[ page_ ];
 						}
 					}
 					if ( apdat_.IsPushSoftLabel( 3 ) ) {
@@ -1365,11 +1365,11 @@ namespace form
 				else if ( type_ == TYPE_REPORT ) {
 					frame_ = ( frame_ + 1 ) % 20;
 					// プルダウン
-					if ( canvas_.CheckKeyRepeat( 65536 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_LEFT ) ) {
 						// The report list has three pages and wraps both ways.
 						page_ = ( page_ - 1 + 3 ) % 3;
 					}
-					if ( canvas_.CheckKeyRepeat( 262144 ) ) {
+					if ( canvas_.CheckKeyRepeat( Canvas.K_RIGHT ) ) {
 						page_ = ( page_ + 1 ) % 3;
 					}
 					if ( apdat_.IsPushSoftLabel( 3 ) ) {
@@ -1385,13 +1385,13 @@ namespace form
 						try {
 							if ( dialog_.result_ == 0 ) {
 								// A yes pays the extension price, logs it as a report and sets the
-								// pending-extension flag before the TYPE_EMPLOY event runs.
+								// pending-extension flag before the event 19 runs.
 								int price = apdat_.save_.ints[ 14 ] == 2 ? 3000000 : 1200000;
 								apdat_.AddReport( 1, 5, price );
 								apdat_.SubMoney( price );
 								// 増設工事
-								apdat_.save_.ints[ TYPE_COMMODITY_ADD ] = 1;
-								apdat_.ExecEvent( TYPE_EMPLOY, null );
+								apdat_.save_.ints[ 24 ] = 1;
+								apdat_.ExecEvent( 19, null );
 								return( base.Pop() );
 							}
 						}
@@ -1399,18 +1399,18 @@ namespace form
 							dialog_ = null;
 						}
 					}
-					bool f1 = apdat_.save_.ints[ TYPE_RACK_INFO ] == 1,
-						f2 = apdat_.save_.ints[ TYPE_COMMODITY_ADD ] == 1;
+					bool removalPending = apdat_.save_.ints[ 23 ] == 1,
+						extensionPending = apdat_.save_.ints[ 24 ] == 1;
 					// ダウンアイコン
 					apdat_.resCom_.seb[ 0 ].Frame();
-					if ( canvas_.CheckKeyPulse( 1048576 ) ) {
+					if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) ) {
 						// Confirm is refused while a removal is pending and does nothing while an
 						// extension is already pending. Otherwise money is checked, and the dialog
 						// shows the price divided by 10000, so 1200000 is shown as 120.
-						if ( f1 ) {
+						if ( removalPending ) {
 							return( base.Push( MakeDialog( "正在准备迁移\n无法增建" ) ) );
 						}
-						if ( f2 ) {
+						if ( extensionPending ) {
 						} else {
 							int price = apdat_.save_.ints[ 14 ] == 2 ? 3000000 : 1200000;
 							if ( apdat_.save_.lngs[0] < price ) {
