@@ -82,16 +82,16 @@ public class DebugForm : MyFormBase {
         {
             // Must equal the number of rows built in Draw, or the cursor can land on a row that
             // isn't there.
-            int LI = 14;
+            int rowCount = 14;
             if (canvas_.CheckKeyRepeat(Canvas.K_UP))
             {
-                // Adding LI before the modulo keeps the index non-negative when wrapping up from
+                // Adding rowCount before the modulo keeps the index non-negative when wrapping up from
                 // row 0.
-                select_ = (select_ - 1 + LI) % LI;
+                select_ = (select_ - 1 + rowCount) % rowCount;
             }
             if (canvas_.CheckKeyRepeat(Canvas.K_DOWN))
             {
-                select_ = (select_ + 1 + LI) % LI;
+                select_ = (select_ + 1 + rowCount) % rowCount;
             }
         
             if (select_ == 0)
@@ -259,7 +259,7 @@ public class DebugForm : MyFormBase {
                 }
                 if (canvas_.CheckKeyPulse(Canvas.K_FIRE))
                 {
-                    SubForm f = new SubForm(30 + findNum);
+                    SubForm f = new SubForm(SubForm.TYPE_FIND_RACK + findNum);
                     f.arg1_ = 0;
                     Push(f);
                 }
@@ -348,21 +348,21 @@ public class DebugForm : MyFormBase {
         else if (state_ == 1)
         {
             g.SetColor( Graphics.GetColorOfRGB(255, 255, 255) );
-            int m1 = 10;
+            int y = 10;
             for (int i = itemScroll_; i < apdat_.stocks_.Length; i++)
             {
                 if (i >= apdat_.stocks_.Length)
                     continue;
-                g.DrawString(i + "." + apdat_.itemData_[i].name_, 20, m1);
-                g.DrawString((!apdat_.findItems_[i] ? "×" : "○"), 120, m1);
-                g.DrawString(string.Empty + apdat_.stocks_[i] + "个", 160, m1);
+                g.DrawString(i + "." + apdat_.itemData_[i].name_, 20, y);
+                g.DrawString((!apdat_.findItems_[i] ? "×" : "○"), 120, y);
+                g.DrawString(string.Empty + apdat_.stocks_[i] + "个", 160, y);
                 if (itemSelect_ == i)
                 {
-                    g.DrawString("○", 5, m1);
+                    g.DrawString("○", 5, y);
                 }
-                m1 += 14;
+                y += 14;
                 // Drawing stops once rows pass the 240-pixel screen.
-                if (m1 > 240)
+                if (y > 240)
                     break;
             }
         }

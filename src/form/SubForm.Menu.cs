@@ -46,14 +46,14 @@ namespace form
 		private void DrawMenu(Graphics g, int type)
 		{
 			int max = 3;
-			int cy = TYPE_COMMODITY_INFO;
+			int cy = 25;
 			// Each row is cy pixels tall, plus 3 pixels of border; widths below is indexed by
 			// type, so type must be 0 or 1.
 			int height = cy * menus_.Length + 3;
 			int[] widths = {82, 75};
 			int width = widths[type];
 			int x = originX;
-			int y = originY + TYPE_FIND_RACK;
+			int y = originY + 30;
 			int dy = (view_.GetGameHeight() - 240);
 			
 			if (type == 1 && type_ != TYPE_SAVE_MENU)
@@ -74,7 +74,7 @@ namespace form
 			{
 				y = view_.GetGameHeight() - height - g.GetOriginY();
 			}
-			g.SetColor(Graphics.GetColorOfRGB(TYPE_MARKET_RESEARCH, 89, 49));
+			g.SetColor(Graphics.GetColorOfRGB(27, 89, 49));
 			// The three outlines grow with frame_: for width 82 they span 27, 54 and then 82
 			// pixels as FrameMenu steps frame_ from 1 to 3.
 			g.DrawRect(x, y, width * frame_ / max, height * frame_ / max);
@@ -92,17 +92,17 @@ namespace form
 				{
 					img++;
 				}
-				apdat_.DrawSeb(g, x + 1, y + 1 + cy * i, apdat_.resCom_.seb[TYPE_MARKET_RESEARCH], apdat_.resCom_.img, img, frame, frame);
+				apdat_.DrawSeb(g, x + 1, y + 1 + cy * i, apdat_.resCom_.seb[27], apdat_.resCom_.img, img, frame, frame);
 				int charX = x + 10;
 				if (type == 0)
 				{
 					charX += 10;
 				}
-				int charY = y + 5 + TYPE_COMMODITY_INFO * i;
-				int addY = 0;
+				int charY = y + 5 + 25 * i;
+				int strX = 0;
 				int strY = charY + 3 + 1;
 				// Type 2 menus get an icon per menu id, with ids other than 6, 9, 7 and 0 keeping
-				// item 0, and a label placed from the box centre; addY holds the label's x
+				// item 0, and a label placed from the box centre; strX holds the label's x
 				// position, not a y offset.
 				if (type_ == 2)
 				{
@@ -124,8 +124,8 @@ namespace form
 					{
 						item = AppData.ICON_SYSTEM;
 					}
-					apdat_.DrawSebScale(g, charX - MENU_REPORT - 2, charY - (i != select_ ? 0 : 1) - 2, apdat_.resCom_.seb[69], item, TYPE_RACK_INFO, TYPE_RACK_SETUP);
-					addY = x + width / 2 + 9;
+					apdat_.DrawSebScale(g, charX - 16 - 2, charY - (i != select_ ? 0 : 1) - 2, apdat_.resCom_.seb[69], item, 23, 22);
+					strX = x + width / 2 + 9;
 					// 128 * 1024 + i puts the code that GetTouchValue and SetTouchValue map to
 					// select_ in the upper 16 bits and the row index in the lower bits, which
 					// those methods mask away.
@@ -134,10 +134,10 @@ namespace form
 				{
 					if (type_ == TYPE_SAVE_MENU)
 					{
-						addY = charX - 4;
+						strX = charX - 4;
 					} else
 					{
-						addY = charX;
+						strX = charX;
 					}
 					GameView.AddTouch(g, 9, x, y + cy * i, width, cy, 128 * 1024 + i);
 				}
@@ -150,14 +150,14 @@ namespace form
 					g.SetColor(Graphics.GetColorOfRGB(64, 64, 64));
 				} else
 				{
-					g.SetColor(Graphics.GetColorOfRGB(0, 53, TYPE_ITEM_SELECT));
+					g.SetColor(Graphics.GetColorOfRGB(0, 53, 21));
 				}
 				if (type_ == 2)
 				{
-					g.DrawString(MENU_STR[menu[0]], addY, strY, 2);
+					g.DrawString(MENU_STR[menu[0]], strX, strY, 2);
 				} else
 				{
-					g.DrawString(MENU_STR[menu[0]], addY, strY);
+					g.DrawString(MENU_STR[menu[0]], strX, strY);
 				}
 				// The pointer is drawn only while this form is on top; a box whose originX is
 				// under 120 gets it past its right edge, otherwise just left of it.
@@ -188,22 +188,22 @@ namespace form
 				frame_ = max;
 			}
 			formMan_.DrawAllForms();
-			if (canvas_.CheckKeyRepeat(131072))
+			if (canvas_.CheckKeyRepeat(Canvas.K_UP))
 			{
 				// Adding menus_.Length before subtracting keeps the index non-negative: with 3
 				// rows, moving up from 0 gives (0 + 3 - 1) % 3 = 2.
 				select_ = (select_ + menus_.Length - 1) % menus_.Length;
 			}
-			if (canvas_.CheckKeyRepeat(524288))
+			if (canvas_.CheckKeyRepeat(Canvas.K_DOWN))
 			{
 				select_ = (select_ + 1) % menus_.Length;
 			}
 			// Types 2 and 5 accept a second key code as confirm, and types 2 to 5 accept another
 			// as cancel.
-			if (canvas_.CheckKeyPulse(1048576) || ((type_ == 2 || type_ == 5) && canvas_.CheckKeyPulse(262144)))
+			if (canvas_.CheckKeyPulse(Canvas.K_FIRE) || ((type_ == 2 || type_ == 5) && canvas_.CheckKeyPulse(Canvas.K_RIGHT)))
 			{
 				return menus_[select_];
-			} else if (apdat_.IsPushSoftLabel(3) || ((type_ == 2 || type_ == 3 || type_ == 4 || type_ == 5) && canvas_.CheckKeyPulse(65536)))
+			} else if (apdat_.IsPushSoftLabel(3) || ((type_ == 2 || type_ == 3 || type_ == 4 || type_ == 5) && canvas_.CheckKeyPulse(Canvas.K_LEFT)))
 			{
 				result_ = -1;
 				formMan_.Pop();
@@ -303,7 +303,7 @@ namespace form
 		
 		public bool IsMenu()
 		{
-			return type_ == 2 || type_ == 3 || type_ == 4 || type_ == 5 || type_ == 39;
+			return type_ == 2 || type_ == 3 || type_ == 4 || type_ == 5 || type_ == TYPE_SAVE_MENU;
 		}
 		
 		public object[] GetNotes()
@@ -326,8 +326,7 @@ namespace form
 			// Only the upper 16 bits select a value, so lower bits such as a row index are
 			// dropped; both 983040 and 1048576 read value1_.
 			type = (int)(type & 0xFFFF0000L);
-			int dummy = type;
-			switch(dummy)
+			switch(type)
 			{
 				case 851968:
 					return page_;
@@ -353,8 +352,7 @@ namespace form
 		public override void SetTouchValue(int type, int value)
 		{
 			type = (int)(type & 0xFFFF0000L);
-			int dummy = type;
-			switch(dummy)
+			switch(type)
 			{
 				case 851968:
 					page_ = value;
@@ -375,13 +373,13 @@ namespace form
 				{
 					for (int i = 0; i < apdat_.slots_.Size(); i++)
 					{
-						int[] temp = (int[])apdat_.slots_.ElementAt(i);
-						if (temp[0] == items_[page_])
+						int[] slot = (int[])apdat_.slots_.ElementAt(i);
+						if (slot[0] == items_[page_])
 						{
-							temp[1]++;
-							if (temp[1] > 999)
+							slot[1]++;
+							if (slot[1] > 999)
 							{
-								temp[1] = 999;
+								slot[1] = 999;
 							}
 						}
 					}
@@ -393,13 +391,13 @@ namespace form
 				{
 					for (int i = 0; i < apdat_.slots_.Size(); i++)
 					{
-						int[] temp = (int[])apdat_.slots_.ElementAt(i);
-						if (temp[0] == items_[page_])
+						int[] slot = (int[])apdat_.slots_.ElementAt(i);
+						if (slot[0] == items_[page_])
 						{
-							temp[1]--;
-							if (temp[1] < 1)
+							slot[1]--;
+							if (slot[1] < 1)
 							{
-								temp[1] = 1;
+								slot[1] = 1;
 							}
 						}
 					}

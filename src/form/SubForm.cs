@@ -76,9 +76,9 @@ namespace form {
 			new int[]{0, 0},	// 0
 			new int[]{0, 3},	// 1
 			new int[]{7, 3},	// 2
-			new int[]{TYPE_EMPLOY, 3},	// 3
-			new int[]{TYPE_EMPLOY, 3},	// 4
-			new int[]{TYPE_EMPLOY, 3},	// 5
+			new int[]{19, 3},	// 3
+			new int[]{19, 3},	// 4
+			new int[]{19, 3},	// 5
 			new int[]{0, 0},	// 6
 			new int[]{0, 3},	// 7
 			new int[]{0, 3},	// 8
@@ -102,7 +102,7 @@ namespace form {
 			new int[]{0, 3},	// 26
 			new int[]{0, 3},	// 27
 			new int[]{0, 3},	// 28
-			new int[]{TYPE_MAP_INFO, 3},	// 29
+			new int[]{29, 3},	// 29
 			new int[]{0, 0},	// 30
 			new int[]{0, 0},	// 31
 			new int[]{0, 0},	// 32
@@ -110,7 +110,7 @@ namespace form {
 			new int[]{0, 0},	// 34
 			new int[]{0, 0},	// 35
 			new int[]{0, 0},	// 36
-			new int[]{TYPE_MAP_INFO, 3},	// 37
+			new int[]{29, 3},	// 37
 			new int[]{0, 3},	// 38
 			new int[]{0, 3},	// 39
 			new int[]{0, 3},	// 40
@@ -377,34 +377,34 @@ namespace form {
 			} else if (type_ == 12) {
 			// Raw value per score line; slots 4 and 10 stay 0 here and are filled later as
 			// subtotals.
-			long[] tmps = new long[11];
+			long[] rawValues = new long[11];
 			edItems_ = new string[11];
 			edPoints_ = new long[11];
 			edEffectPoints_ = new long[11];
 			
-			tmps[0] = apdat_.save_.lngs [0];
+			rawValues[0] = apdat_.save_.lngs [0];
 			
-			tmps[1] =  apdat_.save_.ints [11];
+			rawValues[1] =  apdat_.save_.ints [11];
 			
-			for (int i = 0; i < apdat_.recordTotalComeShopJobCount_.Length; i++) tmps[2] += apdat_.recordTotalComeShopJobCount_[i];
+			for (int i = 0; i < apdat_.recordTotalComeShopJobCount_.Length; i++) rawValues[2] += apdat_.recordTotalComeShopJobCount_[i];
 			
-			for (int i = 0; i < apdat_.recordPackingCount_.Length; i++) tmps[3] += apdat_.recordPackingCount_[i];
+			for (int i = 0; i < apdat_.recordPackingCount_.Length; i++) rawValues[3] += apdat_.recordPackingCount_[i];
 			
-			for (int i = 0; i < apdat_.categoryLevel_.Length; i++) tmps[5] += apdat_.categoryLevel_[i];
+			for (int i = 0; i < apdat_.categoryLevel_.Length; i++) rawValues[5] += apdat_.categoryLevel_[i];
 			
 			for (int i = 0; i < apdat_.maps_.Length; i++) 
-				tmps[6] += apdat_.maps_[i].GetFamous ();
+				rawValues[6] += apdat_.maps_[i].GetFamous ();
 			
 			for (int i = 0; i < apdat_.titleLevel_.Length; i++) 
-				tmps[7] += AppData.ClampMin (apdat_.titleLevel_[i], 0);
+				rawValues[7] += AppData.ClampMin (apdat_.titleLevel_[i], 0);
 			
 			for (int i = 0; i < apdat_.searchEventsState_.Length; i++) 
-				if (apdat_.searchEventsState_[i] == 2) tmps[8]++;
+				if (apdat_.searchEventsState_[i] == 2) rawValues[8]++;
 			
-			tmps[9] = apdat_.recordTotalItemProfit_;
+			rawValues[9] = apdat_.recordTotalItemProfit_;
 			
-			for (int i = 0; i < tmps.Length; i++) 
-				edPoints_[i] = tmps[i]*POINT_MUL[i];
+			for (int i = 0; i < rawValues.Length; i++) 
+				edPoints_[i] = rawValues[i]*POINT_MUL[i];
 			
 			long[][] moneyLevels = new long[][] {
 				new long[]{ 5000, 10000 },
@@ -422,23 +422,23 @@ namespace form {
 			// first tier gives 12000, capped to 10000, leaving 10,000,000, and the next tier gives
 			// 1000, for 11000 points in total.
 			edPoints_[0] = 0;
-			long tmpt = tmps[0];
+			long remainder = rawValues[0];
 			for (int i = 0; i < moneyLevels.Length; i++) {
-				long tmpi = AppData.ClampMax (tmpt / moneyLevels[i][0], moneyLevels[i][1]);
-				tmpt -= moneyLevels[i][0] * tmpi;
-				edPoints_[0] += tmpi;
+				long count = AppData.ClampMax (remainder / moneyLevels[i][0], moneyLevels[i][1]);
+				remainder -= moneyLevels[i][0] * count;
+				edPoints_[0] += count;
 			}
 			
 			// The subtotal is stored in both arrays so its text line shows the subtotal.
-			tmps[4] = edPoints_[4] = edPoints_[0] + edPoints_[1] + edPoints_[2] + edPoints_[3];
+			rawValues[4] = edPoints_[4] = edPoints_[0] + edPoints_[1] + edPoints_[2] + edPoints_[3];
 			
 			// The grand total adds the scaled points of slots 4 to 9.
-			tmps[10] = edPoints_[10] = edPoints_[4] + edPoints_[5] + edPoints_[6] + edPoints_[7] + edPoints_[8] + edPoints_[9];
+			rawValues[10] = edPoints_[10] = edPoints_[4] + edPoints_[5] + edPoints_[6] + edPoints_[7] + edPoints_[8] + edPoints_[9];
 			
-			// Each line shows tmps, not edPoints_, so the money line prints the money itself
+			// Each line shows rawValues, not edPoints_, so the money line prints the money itself
 			// rather than its tier points.
 			for (int i = 0; i < edPoints_.Length; i++)
-				edItems_[i] = StringUtil.Replace (POINT_STR[i], "<0>", AppData.CommaSeparate (tmps[i]));
+				edItems_[i] = StringUtil.Replace (POINT_STR[i], "<0>", AppData.CommaSeparate (rawValues[i]));
 			
 			// イベント
 			} else if (type_ == 6) {
@@ -478,12 +478,12 @@ namespace form {
 					
 					PlanData plan = apdat_.planData_ [i];
 					// Any other plan gives one entry with -1 for both slot and worker.
-					if (plan.type_ != 2)
+					if (plan.type_ != PlanData.TYPE_JUDGMENT)
 						buff.AddElement (new int[]{i, -1, -1});
 					// A type 2 plan gives one entry per non-empty treasure slot of the current
 					// map. It is paired with the last worker in workers_[1] whose plan and slot
 					// match, or -1 if none does.
-					if (plan.type_ == 2) {
+					if (plan.type_ == PlanData.TYPE_JUDGMENT) {
 						for (int j = 0; j < map.treasureItems_.Length; j++) {
 							if (map.treasureItems_ [j] == -1)
 								continue;
@@ -524,10 +524,10 @@ namespace form {
 				for (int i = 0; i < map.popularity_.Length; i++) pops [i] = map.popularity_[i];
 				// The reported category gains 4*(a-b)/a in integer division. For example, a=10 and
 				// b=4 give 4*6/10 = 2.
-				if (apdat_.save_.ints[TYPE_STAFFS] > 0 && apdat_.save_.ints[MENU_REPORT] != -1) {
-					int index = apdat_.save_.ints[MENU_REPORT];
-					pops[index] += 4 * (apdat_.save_.ints[TYPE_COMMODITY_INFO]-
-										apdat_.save_.ints[TYPE_EMPLOY])/apdat_.save_.ints[TYPE_COMMODITY_INFO];
+				if (apdat_.save_.ints[17] > 0 && apdat_.save_.ints[16] != -1) {
+					int index = apdat_.save_.ints[16];
+					pops[index] += 4 * (apdat_.save_.ints[25]-
+										apdat_.save_.ints[19])/apdat_.save_.ints[25];
 				}
 				// Limits every popularity to the range 0 to 4.
 				for (int i = 0; i < pops.Length; i++) pops[i] = AppData.Clamp (pops[i], 0, 4);
@@ -587,7 +587,7 @@ namespace form {
 				// The cursor starts on the current title, or at 0 if that title is not in the
 				// list.
 				for (int i = 0; i < titles_.Length; i++)
-					if (titles_[i] == apdat_.save_.ints[TYPE_WORKER_PLAN])
+					if (titles_[i] == apdat_.save_.ints[26])
 						{ page_ = i; break; }
 
 			// セーブメニュー

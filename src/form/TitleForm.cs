@@ -48,11 +48,11 @@ namespace form
 					apdat_.DeleteGame(select_);
 				return true;
 			}
-			if (canvas_.CheckKeyRepeat(131072))
+			if (canvas_.CheckKeyRepeat(Canvas.K_UP))
 				select_ = (select_ - 1 + ROWS.Length) % ROWS.Length;
-			else if (canvas_.CheckKeyRepeat(524288))
+			else if (canvas_.CheckKeyRepeat(Canvas.K_DOWN))
 				select_ = (select_ + 1) % ROWS.Length;
-			else if (canvas_.CheckKeyPulse(1048576))
+			else if (canvas_.CheckKeyPulse(Canvas.K_FIRE))
 			{
 				if (select_ == 4)
 					return Push(new SpForm());
