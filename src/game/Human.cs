@@ -350,17 +350,17 @@ namespace game {
 							}
 							AddScriptCommandState(STATE_BUY);
 						} else {
-							// hasHuman is true when nobody holds the slot just ahead, so every
+							// isAheadFree is true when nobody holds the slot just ahead, so every
 							// queuer behind this one, and this one, moves up by one index.
-							bool hasHuman = true;
+							bool isAheadFree = true;
 							for (int i = 0; i < apdat_.customers_.Size(); i ++) {
 								Human c = (Human)apdat_.customers_.ElementAt(i);
 								if (c.shopId_ == shopId_ &&
 									c.shopOrderIndex_ == shopOrderIndex_ - 1) {
-									hasHuman = false;
+									isAheadFree = false;
 								}
 							}
-							if (hasHuman) {
+							if (isAheadFree) {
 								// 繰り上げ
 								for (int i = 0; i < apdat_.customers_.Size(); i ++) {
 									Human c = (Human)apdat_.customers_.ElementAt(i);
@@ -392,7 +392,7 @@ namespace game {
 						// joins at the tail.
 						serviceOrderIndex_ = apdat_.GetLastServiceOrderIndex(serviceCounter_) + 1;
 					}
-					int[] serviceOrderPos = (int[])apdat_.GetServiceCounterOrderPos(serviceCounter_, serviceOrderIndex_);
+					int[] serviceOrderPos = apdat_.GetServiceCounterOrderPos(serviceCounter_, serviceOrderIndex_);
 					int orderX = serviceOrderPos[0];
 					int orderY = serviceOrderPos[1];
 					bool isEnd = Move(orderX, orderY, CUSTOMER_RAPID);
@@ -408,15 +408,15 @@ namespace game {
 							}
 							AddScriptCommandState(STATE_SERVICE_BUY);
 						} else {
-							bool hasHuman = true;
+							bool isAheadFree = true;
 							for (int i = 0; i < apdat_.customers_.Size(); i ++) {
 								Human c = (Human)apdat_.customers_.ElementAt(i);
 								if (c.serviceCounter_ == serviceCounter_ &&
 									c.serviceOrderIndex_ == serviceOrderIndex_ - 1) {
-									hasHuman = false;
+									isAheadFree = false;
 								}
 							}
-							if (hasHuman) {
+							if (isAheadFree) {
 								// 繰り上げ
 								for (int i = 0; i < apdat_.customers_.Size(); i ++) {
 									Human c = (Human)apdat_.customers_.ElementAt(i);
@@ -486,14 +486,14 @@ namespace game {
 				} else if (type == SCR_SHUTTER) {
 					apdat_.save_.ints[9] = command[1];
 					if (command[1] == 0) {
-						apdat_.save_.ints[SCR_SHUTTER] = apdat_.resSChip_.seb[apdat_.shopChipModels_[25].seb_].GetMaxFrame() - 1;
+						apdat_.save_.ints[10] = apdat_.resSChip_.seb[apdat_.shopChipModels_[25].seb_].GetMaxFrame() - 1;
 					} else {
-						apdat_.save_.ints[SCR_SHUTTER] = 0;
+						apdat_.save_.ints[10] = 0;
 					}
 					if (command[1] == 0) {
-						apdat_.PlaySe(SCR_ADD_MONEY);
+						apdat_.PlaySe(13);
 					} else {
-						apdat_.PlaySe(SCR_CUSTOMER_FLAG);
+						apdat_.PlaySe(12);
 					}
 					script_.RemoveElementAt(0);
 					continue;
@@ -614,7 +614,7 @@ namespace game {
 			
 			// 棚アニメ終了待機
 			if (state_ == STATE_GET) {
-				if (frame_ == SCR_SHUTTER && rackIndex_ != -1) {
+				if (frame_ == 10 && rackIndex_ != -1) {
 					int[] rack = apdat_.racks_[rackIndex_];
 					// Stock is checked again at pick-up time because another customer may have
 					// emptied the rack since this one chose it.
@@ -645,7 +645,7 @@ namespace game {
 					}
 					rackIndex_ = -1;
 				}
-				if (frame_ >= SCR_RETURN_FROM_SHOP) {
+				if (frame_ >= 15) {
 					ChangeState(STATE_NORMAL);
 				} else {
 					return;
@@ -692,8 +692,8 @@ namespace game {
 								// 一定以上同時に買うと同伴請求
 								if (c.buyItemNum_ >= 6 && AppData.Random(100) < 70) {
 									c.delayFukidashi_ = 114;
-									c.delayFukidashiTime_ = SCR_INSIDE_SHOP_FLAG;
-									c.delayFukidashiWait_ = SCR_SHUTTER;
+									c.delayFukidashiTime_ = 20;
+									c.delayFukidashiWait_ = 10;
 								}
 								
 								apdat_.frmGame_.StartStockSellEffect(c.buyItem_, c.buyItemNum_);
@@ -722,7 +722,7 @@ namespace game {
 								if (exp > 0 && apdat_.categoryExp_[category] >= exp) {
 									apdat_.categoryLevel_[category]++;
 									apdat_.categoryExp_[category] -= exp;
-									SubForm f = new SubForm(35);
+									SubForm f = new SubForm(SubForm.TYPE_CATEGORY_LEVELUP);
 									f.arg1_ = category;
 									FormManager.GetInstance().Push(f);
 								}
@@ -761,11 +761,11 @@ namespace game {
 								c.AddScriptCommandMove2(c.x_ - 10, c.y_ + 5, CUSTOMER_RAPID, false);
 								Human headHuman = apdat_.SearchCustomerFromServiceCounter(0, 0);
 								if (headHuman != null && c.serviceOrderIndex_ == 0) {
-									serviceOrderPos = (int[])apdat_.GetServiceCounterOrderPos(c.serviceCounter_, 1);
+									serviceOrderPos = apdat_.GetServiceCounterOrderPos(c.serviceCounter_, 1);
 									c.AddScriptCommandMove2(serviceOrderPos[0], serviceOrderPos[1], CUSTOMER_RAPID, true);
 								}
 							}
-							serviceOrderPos = (int[])apdat_.GetServiceCounterOrderPos(c.serviceCounter_, c.serviceOrderIndex_);
+							serviceOrderPos = apdat_.GetServiceCounterOrderPos(c.serviceCounter_, c.serviceOrderIndex_);
 							c.AddScriptCommandMove2(serviceOrderPos[0], serviceOrderPos[1], CUSTOMER_RAPID, true);
 							c.AddScriptCommandServiceOrder();
 							// The register slot is freed now so the queue behind can move up.
@@ -795,7 +795,7 @@ namespace game {
 					// throw here and at the later frames.
 					Human c = apdat_.SearchCustomerFromServiceCounter(serviceCounter_, 0);
 					c.fukidashiNo_ = c.servicePacking_ - 1;
-					c.fukidashiTime_ = SCR_RACK_EVENT;
+					c.fukidashiTime_ = 16;
 					apdat_.seasonComeService_ ++;
 					apdat_.recordMonthlyPackingCount_ ++;
 					apdat_.CheckTitleEvent();
@@ -862,8 +862,8 @@ namespace game {
 			}
 			
 			SMap map = apdat_.shopMap_;
-			Vector shutters = map.modelTable_[SCR_AUTO_DOOR_FRAME];
-			Vector rollers = map.modelTable_[SCR_SHUTTER];
+			Vector shutters = map.modelTable_[11];
+			Vector rollers = map.modelTable_[10];
 			
 			SMapChip dstChip = null;
 			Vector dsts = new Vector();
@@ -1022,11 +1022,11 @@ namespace game {
 				int packPow = apdat_.GetPackingPower();
 				int counterNo = apdat_.GetFreeServiceCounter();
 				
-				int packing_ = -1;
+				int packing = -1;
 				int smile = 0;
 				if (counterNo != -1) {
 					int season = apdat_.save_.ints[2] + 1;
-					packing_ = -1;
+					packing = -1;
 					int total = 0;
 					for (int p = 0; p < item.packings_.Length; p++) {
 						int pp = item.packings_[p][0];
@@ -1059,7 +1059,7 @@ namespace game {
 						}
 						
 						if (hasPacking) {
-							packing_ = apdat_.save_.ints[20];
+							packing = apdat_.save_.ints[20];
 							
 							apdat_.save_.ints[21]--;
 							if (apdat_.save_.ints[21] <= 0) {
@@ -1072,11 +1072,11 @@ namespace game {
 						// A job weight of 10000 or more forces that packing, overriding the forced
 						// one above; the last such index wins.
 						if (10000 <= apdat_.jobs_[job_].packings_[p]) {
-							packing_ = p;
+							packing = p;
 						}
 					}
 					
-					if (packing_ == -1 && 0 < total) {
+					if (packing == -1 && 0 < total) {
 						// Weighted draw: with weights 30 and 70, hit 0..29 picks the first and
 						// 30..99 the second.
 						int hit = AppData.Random(total);
@@ -1094,28 +1094,28 @@ namespace game {
 							total += ratio;
 							if (hit >= total)
 								continue;
-							packing_ = pp;
-							if (packing_ == 0) {
-								packing_ = -1;
+							packing = pp;
+							if (packing == 0) {
+								packing = -1;
 							}
 							break;
 						}
 					}
 					
-					if (packing_ != -1) {
-						smile = AppData.Random(apdat_.packings_[packing_].maxSmile_ - apdat_.packings_[packing_].minSmile_ + 1) + apdat_.packings_[packing_].minSmile_;
+					if (packing != -1) {
+						smile = AppData.Random(apdat_.packings_[packing].maxSmile_ - apdat_.packings_[packing].minSmile_ + 1) + apdat_.packings_[packing].minSmile_;
 						// Packing power above 20 adds one smile per 15 points; e.g. power 50 adds
 						// 2.
-						smile += AppData.ClampMin((packPow - SCR_INSIDE_SHOP_FLAG) / SCR_RETURN_FROM_SHOP, 0);
-						smile = (smile * (100 + apdat_.revisePackingSkill_[packing_])) / 100;
+						smile += AppData.ClampMin((packPow - 20) / 15, 0);
+						smile = (smile * (100 + apdat_.revisePackingSkill_[packing])) / 100;
 					}
 				}
 				
 				// A customer joins a counter only when a counter is free, a packing was drawn and
 				// it gives a nonzero smile.
-				if (counterNo != -1 && packing_ != -1 && smile != 0) {
+				if (counterNo != -1 && packing != -1 && smile != 0) {
 					serviceCounter_ = counterNo;
-					servicePacking_ = packing_;
+					servicePacking_ = packing;
 					serviceSmile_ = smile;
 				}
 				
@@ -1140,11 +1140,11 @@ namespace game {
 						servicePacking_ == 6) &&
 						AppData.Random(100) < 80) {
 					fukidashiNo_ = 113;
-				} else if (serviceCounter_ != -1 && AppData.Random(100) < SCR_RETURN_FROM_SHOP) {
+				} else if (serviceCounter_ != -1 && AppData.Random(100) < 15) {
 					fukidashiNo_ = 107;
-				} else if (serviceCounter_ != -1 && AppData.Random(100) < SCR_RETURN_FROM_SHOP) {
+				} else if (serviceCounter_ != -1 && AppData.Random(100) < 15) {
 					fukidashiNo_ = 112;
-				} else if (item.reviseRatio_ >= 50 && AppData.Random(100) < SCR_SHUTTER) {
+				} else if (item.reviseRatio_ >= 50 && AppData.Random(100) < 10) {
 					fukidashiNo_ = 100;
 					int smartMin = 1;
 					int smartMax = 3;
@@ -1153,17 +1153,17 @@ namespace game {
 					apdat_.AddEffectSmile(x_, y_ - 50, smartGain);
 				} else if (price >= 50000 && AppData.Random(100) < 70) {
 					fukidashiNo_ = 104;
-				} else if (AppData.Random(100) < SCR_SHUTTER) {
+				} else if (AppData.Random(100) < 10) {
 					fukidashiNo_ = 106;
-				} else if (AppData.Random(100) < SCR_SHUTTER) {
+				} else if (AppData.Random(100) < 10) {
 					fukidashiNo_ = 105;
-				} else if (AppData.Random(100) < SCR_SHUTTER) {
+				} else if (AppData.Random(100) < 10) {
 					fukidashiNo_ = 101;
 				}
 				
 				// Only comment balloons (100 and above) get a display time set here.
 				if (fukidashiNo_ >= 100) {
-					fukidashiTime_ = SCR_INSIDE_SHOP_FLAG;
+					fukidashiTime_ = 20;
 				}
 			}
 		}
@@ -1302,8 +1302,8 @@ namespace game {
 			// Direction is picked from the step vector skewed toward the isometric axes; with a
 			// step of (2,1) mx becomes 2+1*30/15=4 and my becomes 1-2*15/30=0, so the walker faces
 			// right.
-			mx = dx + dy * 30 / SCR_RETURN_FROM_SHOP;
-			my = dy - dx * SCR_RETURN_FROM_SHOP / 30;
+			mx = dx + dy * 30 / 15;
+			my = dy - dx * 15 / 30;
 			int absMx = mx < 0 ? -mx : mx;
 			int absMy = my < 0 ? -my : my;
 			// When the skewed components tie in magnitude dir_ is left unchanged.
@@ -1378,8 +1378,8 @@ namespace game {
 			
 			// int.MaxValue marks an unreachable target; the walk goes to the nearest reachable
 			// neighbour and then adds the target cell as a last step.
-			bool hasHuman = move[0] == int.MaxValue;
-			if (hasHuman) {
+			bool isUnreachable = move[0] == int.MaxValue;
+			if (isUnreachable) {
 				move = apdat_.GetNearNeighborNode(route, toXi, toYi);
 			}
 			
@@ -1394,7 +1394,7 @@ namespace game {
 			}
 			
 			// 経路
-			if (hasHuman) {
+			if (isUnreachable) {
 				layer.AddElement(route[toYi][toXi]);
 			}
 			
@@ -1438,7 +1438,7 @@ namespace game {
 		}
 
 		public bool CheckShopInside () {
-			return staffType_ == 0 && state_ != STATE_SLEEP;
+			return staffType_ == STAFFTYPE_INSIDE && state_ != STATE_SLEEP;
 		}
 		
 		public int[] GetFirstScript () {
@@ -1480,7 +1480,7 @@ namespace game {
 				purchase_ += AppData.ClampMax(AppData.Clamp((purchaseMax_ - purchase_) / 2, 1, riseLimit), 100);
 				charm_ += AppData.ClampMax(AppData.Clamp((charmMax_ - charm_) / 2,1, riseLimit), 100);
 				// Salary rises 10 to 19 percent per level gained.
-				cost_ += (cost_ * (AppData.Random(SCR_SHUTTER) + SCR_SHUTTER)) / 100;
+				cost_ += (cost_ * (AppData.Random(10) + 10)) / 100;
 			}
 			
 			arg[1][0] = searchPower_;
@@ -1490,7 +1490,7 @@ namespace game {
 			arg[1][4] = exp_;
 			arg[1][5] = level_;
 			arg[1][6] = cost_;
-			SubForm f = new SubForm(36);
+			SubForm f = new SubForm(SubForm.TYPE_WORKER_LEVELUP);
 			f.human_ = this;
 			f.levelUp_ = arg;
 			FormManager.GetInstance().Push(f);

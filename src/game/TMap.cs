@@ -124,13 +124,13 @@ public class TMap {
         explain_            = tk[idx++];
         // Residents are "&"-separated pairs written as "a,b"; a pair with fewer than two numbers
         // fails to parse.
-        string[] sk         = StringUtil.Split(tk[idx++], "&");
-        residents_          = JTool.MakeArray<int[][]>(sk.Length, 2);
-        for (int i = 0; i < sk.Length; i++)
+        string[] pairs         = StringUtil.Split(tk[idx++], "&");
+        residents_          = JTool.MakeArray<int[][]>(pairs.Length, 2);
+        for (int i = 0; i < pairs.Length; i++)
         {
-            string[] sk2    = StringUtil.Split(sk[i], ",");
-            residents_[i][0]= JInteger.ParseInt( sk2[ 0 ] );
-            residents_[i][1]= JInteger.ParseInt( sk2[ 1 ] );
+            string[] pair    = StringUtil.Split(pairs[i], ",");
+            residents_[i][0]= JInteger.ParseInt( pair[ 0 ] );
+            residents_[i][1]= JInteger.ParseInt( pair[ 1 ] );
         }
         removalSmile_       = JInteger.ParseInt( tk[idx++] );
         removalPrice_       = JInteger.ParseInt( tk[idx++] );
@@ -146,17 +146,17 @@ public class TMap {
         buyMaxRatio_        = JInteger.ParseInt( tk[idx++] );
         orderSmileRatio_    = JInteger.ParseInt( tk[idx++] );
         orderEffectRatio_   = JInteger.ParseInt( tk[idx++] );
-        string[] s1         = StringUtil.Split(tk[idx++], ",");
-        purchaseAffinity_   = new int[s1.Length];
-        for (int i = 0; i < s1.Length; i++)
+        string[] values         = StringUtil.Split(tk[idx++], ",");
+        purchaseAffinity_   = new int[values.Length];
+        for (int i = 0; i < values.Length; i++)
         {
-            purchaseAffinity_[i] = JInteger.ParseInt( s1[i] );
+            purchaseAffinity_[i] = JInteger.ParseInt( values[i] );
         }
-        s1                  = StringUtil.Split(tk[idx++], ",");
-        popularity_         = new int[s1.Length];
+        values                  = StringUtil.Split(tk[idx++], ",");
+        popularity_         = new int[values.Length];
         for (int i = 0; i < popularity_.Length; i++)
         {
-            popularity_ [i] = JInteger.ParseInt( s1[i] );
+            popularity_ [i] = JInteger.ParseInt( values[i] );
         }
     }
 
@@ -436,25 +436,25 @@ public class TMap {
     public int GetAchievementRatio()
     {
         AppData ap = AppData.GetInstance();
-        int ln1 = AppData.Clamp(GetSearchRatio() * 60 / 100, 0, 60);
-        int weight1 = 0;
-        int weight2 = 0;
+        int searchPart = AppData.Clamp(GetSearchRatio() * 60 / 100, 0, 60);
+        int totalWeight = 0;
+        int doneWeight = 0;
         for (int i = 0; i < ap.searchEvents_.Length; i++)
         {
-            var o = ap.searchEvents_[i];
-            if (o.map_ != no_)
+            var searchEvent = ap.searchEvents_[i];
+            if (searchEvent.map_ != no_)
                 continue;
-            int weight = o.weight_;
-            weight1 += weight;
+            int weight = searchEvent.weight_;
+            totalWeight += weight;
             if (ap.searchEventsState_[i] == 2)
             {
-                weight2 += weight;
+                doneWeight += weight;
             }
         }
         // When the map has no search events, the exploration part alone is scaled to 0..100.
-        if (weight1 == 0)
-            return AppData.ClampMax(ln1 * 100 / 60, 100);
-        return ln1 + AppData.ClampMax(weight2 * 40 / weight1, 100);
+        if (totalWeight == 0)
+            return AppData.ClampMax(searchPart * 100 / 60, 100);
+        return searchPart + AppData.ClampMax(doneWeight * 40 / totalWeight, 100);
     }
 
 
@@ -470,13 +470,13 @@ public class TMap {
     /// </summary>
     public int GetSearchPointMax()
     {
-        return STEP_X  * searchDifficulty_ / 100 * 100;
+        return 20  * searchDifficulty_ / 100 * 100;
     }
 
 
     public int GetPublicityPointMax()
     {
-        return STEP_X * publicityDifficulty_ / 100 * 100;
+        return 20 * publicityDifficulty_ / 100 * 100;
     }
 
 
