@@ -1,4 +1,4 @@
-using Serialize = kairo.unity.util.StringUtil;
+using kairo.unity.util;
 
 
 namespace data {
@@ -62,7 +62,7 @@ public class  Category {
 	/// </summary>
 	/// <param name="src"></param>
 	private void  _load( string  src ) {
-		string[]  ds = Serialize.Split( src, "\t" );
+		string[]  ds = StringUtil.Split( src, "\t" );
 
 		int  c = 0;
 		// Column order: name, icon, price rises (csv), exp per level (csv), flag.
@@ -78,7 +78,7 @@ public class  Category {
 	/// </summary>
 	/// <param name="src"></param>
 	private static int[]  ReadInts( string  src ) {
-		string[]  vs = Serialize.Split( src, "," );
+		string[]  vs = StringUtil.Split( src, "," );
 		int[]  ret = new int[ vs.Length ];
 		for ( int  i = 0 ; i < ret.Length ; i++ ) {
 			ret[ i ] = java.lang.JInteger.ParseInt( vs[ i ] );

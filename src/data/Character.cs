@@ -1,4 +1,4 @@
-using Serialize = kairo.unity.util.StringUtil;
+using kairo.unity.util;
 
 
 namespace data {
@@ -94,7 +94,7 @@ public class  Character {
 	/// </summary>
 	/// <param name="src"></param>
 	private void  _load( string  src ) {
-		string[]  ds = Serialize.Split( src, "\t" );
+		string[]  ds = StringUtil.Split( src, "\t" );
 
 		int  c = 0;
 		// Column order: name, resource, gender, level, cost, price, then each stat with its

@@ -1,4 +1,4 @@
-using Serialize = kairo.unity.util.StringUtil;
+using kairo.unity.util;
 
 
 namespace data {
@@ -50,7 +50,7 @@ public class  EventData {
 	/// </summary>
 	/// <param name="src"></param>
 	private void  _load( string  src ) {
-		string[]  ds = Serialize.Split( src, "\t" );
+		string[]  ds = StringUtil.Split( src, "\t" );
 
 		int  c = 0;
 		// Column order: kind, character, scene, then one column per page.

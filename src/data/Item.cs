@@ -1,4 +1,4 @@
-using Serialize = kairo.unity.util.StringUtil;
+using kairo.unity.util;
 
 
 namespace data {
@@ -142,7 +142,7 @@ public class  Item {
 		int  c = 0;
 		// Columns are read strictly by position through c; inserting or reordering a column in the
 		// data shifts every field after it.
-		string[]  ds = Serialize.Split( src, "\t" );
+		string[]  ds = StringUtil.Split( src, "\t" );
 
 		// Cleared first so that a row without the trailing script column leaves script_ null
 		// rather than keeping a value from an earlier Load on the same object.
@@ -164,7 +164,7 @@ public class  Item {
 		//------------
 		// 梱包
 		//------------
-		string[]  pds = Serialize.Split( ds[ c++ ], "," );
+		string[]  pds = StringUtil.Split( ds[ c++ ], "," );
 		// The packing table is always four pairs; the comma list fills it row-major, so "a,b,c,d"
 		// gives packings_[0] = {a,b} and packings_[1] = {c,d}. More than eight values overrun the
 		// table.

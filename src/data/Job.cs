@@ -1,4 +1,4 @@
-using Serialize = kairo.unity.util.StringUtil;
+using kairo.unity.util;
 
 
 namespace data {
@@ -83,25 +83,25 @@ public class  Job {
 		// データ分解
 		//-----------------
 		int  c = 0;
-		string[]  ds = Serialize.Split( src, "\t" );
+		string[]  ds = StringUtil.Split( src, "\t" );
 
 		// Resource ids, affinities and packing ratios are each a comma list in their own column;
 		// the three lists may differ in length.
 		name_	= ds[ c++ ];
-		var res  = Serialize.Split( ds[ c++ ], "," );
+		var res  = StringUtil.Split( ds[ c++ ], "," );
 		resourceId_ = new int[ res.Length ];
 		for ( int  i = 0 ; i < res.Length ; i++ ) {
 			resourceId_[ i ] = java.lang.JInteger.ParseInt( res[ i ] );
 		}
-		var handling = Serialize.Split( ds[ c++ ], "," );
+		var handling = StringUtil.Split( ds[ c++ ], "," );
 		affinity_ = new int[ handling.Length];
 		for ( int  i = 0 ; i < affinity_.Length ; i++ ) {
 			affinity_[ i ] = java.lang.JInteger.ParseInt( handling[ i ] );
 		}
-		var packing_ = Serialize.Split( ds[ c++ ], "," );
-		packings_ = new int[ packing_.Length];
+		var packing = StringUtil.Split( ds[ c++ ], "," );
+		packings_ = new int[ packing.Length];
 		for ( int  i = 0 ; i < packings_.Length ; i++ ) {
-			packings_[ i ] = java.lang.JInteger.ParseInt( packing_[ i ] );
+			packings_[ i ] = java.lang.JInteger.ParseInt( packing[ i ] );
 		}
 
 		//----------------

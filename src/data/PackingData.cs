@@ -1,4 +1,4 @@
-using Serialize = kairo.unity.util.StringUtil;
+using kairo.unity.util;
 
 
 namespace data {
@@ -63,7 +63,7 @@ public class  PackingData {
 		// データ分解
 		//-----------------
 		int  c = 0;
-		string[]  ds = Serialize.Split( src, "\t" );
+		string[]  ds = StringUtil.Split( src, "\t" );
 
 		// Columns are name, minimum smile, maximum smile, then an optional explanation.
 		name_	= ds[ c++ ];

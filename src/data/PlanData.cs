@@ -1,5 +1,5 @@
 using System;
-using Serialize = kairo.unity.util.StringUtil;
+using kairo.unity.util;
 using main;
 
 
@@ -123,7 +123,7 @@ public class  PlanData {
 		int  c = 0;
 		// Every column is required here, including the explanation and flag, so a short row cannot
 		// be loaded.
-		string[]  ds = Serialize.Split( src, "\t" );
+		string[]  ds = StringUtil.Split( src, "\t" );
 
 		name_		= ds[ c++ ];
 		name2_		= ds[ c++ ];
@@ -135,7 +135,7 @@ public class  PlanData {
 		price_		= java.lang.JInteger.ParseInt( ds[ c++ ] );
 		smile_		= java.lang.JInteger.ParseInt( ds[ c++ ] );
 		// Animation ids are a comma list; its length sets the array length.
-		string[]  anim = Serialize.Split( ds[ c++ ], "," );
+		string[]  anim = StringUtil.Split( ds[ c++ ], "," );
 		animation_ = new int[ anim.Length ];
 		for ( int  i = 0 ; i < animation_.Length ; i++ ) {
 			animation_[ i ] = java.lang.JInteger.ParseInt( anim[ i ] );

@@ -1,4 +1,4 @@
-using Serialize = kairo.unity.util.StringUtil;
+using kairo.unity.util;
 
 
 namespace data {
@@ -129,7 +129,7 @@ public class  RackData {
 		//-----------------
 		int  c = 0;
 		// All fourteen columns are required and read by position; a short row cannot be loaded.
-		string[]  ds = Serialize.Split( src, "\t" );
+		string[]  ds = StringUtil.Split( src, "\t" );
 
 		name_		= ds[ c++ ];
 		type_		= java.lang.JInteger.ParseInt( ds[ c++ ] );

@@ -1,4 +1,4 @@
-using Serialize = kairo.unity.util.StringUtil;
+using kairo.unity.util;
 
 
 namespace data {
@@ -68,7 +68,7 @@ public class  SChipModel {
 		//-----------------
 		int  c = 0;
 		// Four required columns: name, sound effect, placement cost, flag.
-		string[]  ds = Serialize.Split( src, "\t" );
+		string[]  ds = StringUtil.Split( src, "\t" );
 
 		name_		= ds[ c++ ];
 		seb_		= java.lang.JInteger.ParseInt( ds[ c++ ] );

@@ -1,4 +1,4 @@
-using Serialize = kairo.unity.util.StringUtil;
+using kairo.unity.util;
 using main;
 
 
@@ -411,7 +411,7 @@ public class  SearchEvent {
 	/// </summary>
 	/// <param name="src"></param>
 	private void  _load( string  src ) {
-		string[]  ds = Serialize.Split( src, "\t" );
+		string[]  ds = StringUtil.Split( src, "\t" );
 
 		int  c = 0;
 		// -1 means no item of TYPE_ITEM is granted by this event's script.
@@ -473,10 +473,10 @@ public class  SearchEvent {
 	public static int[][] ReadScript( string  source ) {
 		// Entries are separated by '&' and the values inside an entry by ','. Example: "0,5&4,100"
 		// gives {{0,5},{4,100}}. Entries can have different lengths, so the result is jagged.
-		string[]  ds = Serialize.Split( source, "&" );
+		string[]  ds = StringUtil.Split( source, "&" );
 		int[][]  scr = new int[ ds.Length ][];
 		for ( int  i = 0 ; i < ds.Length ; i++ ) {
-			string[]  args = Serialize.Split( ds[ i ], "," );
+			string[]  args = StringUtil.Split( ds[ i ], "," );
 			scr[ i ] = new int[ args.Length ];
 			for ( int  k = 0 ; k < args.Length ; k++ ) {
 				// Every value must parse as an integer; how an empty or non-numeric value is

@@ -1,4 +1,4 @@
-using Serialize = kairo.unity.util.StringUtil;
+using kairo.unity.util;
 
 
 namespace data {
@@ -72,7 +72,7 @@ public class  TChipModel {
 		int  c = 0;
 		// Unlike the other models, the id comes from the row's first column instead of being
 		// passed in.
-		string[]  ds = Serialize.Split( src, "\t" );
+		string[]  ds = StringUtil.Split( src, "\t" );
 
 		id_		= java.lang.JInteger.ParseInt( ds[ c++ ] );
 		name_		= ds[ c++ ];
@@ -85,7 +85,7 @@ public class  TChipModel {
 		}
 		else {
 			// Otherwise the frames are a comma-separated list of integers.
-			string[]  afr = Serialize.Split( frames, "," );
+			string[]  afr = StringUtil.Split( frames, "," );
 			frames_ = new int[ afr.Length ];
 			for ( int  i = 0 ; i < frames_.Length ; i++ ) {
 				frames_[ i ] = java.lang.JInteger.ParseInt( afr[ i ] );

@@ -1,4 +1,4 @@
-using Serialize = kairo.unity.util.StringUtil;
+using kairo.unity.util;
 
 
 namespace data {
@@ -104,7 +104,7 @@ public class  TitleData {
 		//-----------------
 		int  c = 0;
 		// All seven columns are required, including the message and flag.
-		string[]  ds = Serialize.Split( src, "\t" );
+		string[]  ds = StringUtil.Split( src, "\t" );
 
 		// The reset is overwritten two lines later, because the script column is always read here.
 		script_ = null;
