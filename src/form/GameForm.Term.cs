@@ -34,9 +34,9 @@ namespace form
 				apdat_.PayMonthly();
 			apdat_.Restock();
 			apdat_.UpdateBoom();
-			if (period > 0 && ints[SubForm.TYPE_COMMODITY_ADD] == 1)
+			if (period > 0 && ints[24] == 1)
 				apdat_.ExtendShop();
-			if (ints[SubForm.TYPE_RACK_INFO] == 1 && ints[3] == ints[SubForm.TYPE_FIND_CATEGORY])
+			if (ints[23] == 1 && ints[3] == ints[32])
 				apdat_.Relocate();
 			// 最終結果
 			if (period == 2 && ints[1] == apdat_.fixedValues_[3])

@@ -239,10 +239,10 @@ namespace form
 		private void StartBoom(int category, int weeks)
 		{
 			int[] ints = apdat_.save_.ints;
-			ints[SubForm.MENU_REPORT] = category;
-			ints[SubForm.TYPE_STAFFS] = 1;
-			ints[SubForm.TYPE_COMMODITY_INFO] = weeks;
-			ints[SubForm.TYPE_EMPLOY] = 0;
+			ints[16] = category;
+			ints[17] = 1;
+			ints[25] = weeks;
+			ints[19] = 0;
 		}
 
 		/// <summary>
@@ -338,7 +338,7 @@ namespace form
 						apdat_.AddPopupMessage(POPUP_TOWN, apdat_.eventMsgs_[s[1]], 8, 32);
 						break;
 					case SearchEvent.SCR_COMMODITY_MAX:
-						ints[SubForm.MENU_CONTINUE] += s[1];
+						ints[18] += s[1];
 						break;
 					case SearchEvent.SCR_DELAY:
 						ints[AppData.SAVEI_SEARCH_DELAY] = s[1];
@@ -365,7 +365,7 @@ namespace form
 						apdat_.revisePackingRatio_[s[1]] += s[2];
 						break;
 					case SearchEvent.SCR_SLOT_NUM:
-						ints[SubForm.MENU_CONTINUE] = s[1];
+						ints[18] = s[1];
 						break;
 					case SearchEvent.SCR_PACKING_BOOM:
 						ints[20] = s[1];

@@ -39,10 +39,6 @@ namespace form
 		private const int LABEL_TOWN = 2;
 		private const int LABEL_SHOP = 4;
 
-		// キー: 左 (上, 右, 下と続く), 決定, 数字
-		private const int KEY_LEFT = 1 << 16;
-		private const int KEY_FIRE = 1 << 20;
-
 		// HUD の高さ
 		private const int HUD_HEIGHT = 30;
 
@@ -155,10 +151,10 @@ namespace form
 				ChangeShopMode(1 - shopMode_);
 			for (int k = 0; k < 4; k++)
 			{
-				if (canvas_.CheckKeyRepeat(KEY_LEFT << k))
+				if (canvas_.CheckKeyRepeat(Canvas.K_LEFT << k))
 					MoveCursor((k + 3) % 4);
 			}
-			if (canvas_.CheckKeyPulse(KEY_FIRE))
+			if (canvas_.CheckKeyPulse(Canvas.K_FIRE))
 			{
 				SubForm f = shopMode_ == 0 ? MakeRackForm() : MakePlanForm();
 				if (f != null)

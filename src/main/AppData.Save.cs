@@ -49,9 +49,9 @@ namespace main
 			save_ = new Property(defSaveP_, defSaveI_, defSaveL_, defSaveS_, defSaveB_);
 			save_.lngs[0] = fixedValues_[0];
 			save_.ints[11] = fixedValues_[1];
-			save_.ints[SubForm.MENU_CONTINUE] = fixedValues_[2];
+			save_.ints[18] = fixedValues_[2];
 			save_.ints[14] = 1;
-			save_.ints[SubForm.MENU_REPORT] = -1;
+			save_.ints[16] = -1;
 			save_.ints[20] = -1;
 			save_.strs[0] = DEFAULT_SHOP_NAME;
 			newFlg = false;

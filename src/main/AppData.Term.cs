@@ -98,17 +98,17 @@ namespace main
 		}
 
 		/// <summary>
-		/// A category boom (save_.ints[TYPE_STAFFS] > 0) grows a week older (ints[TYPE_EMPLOY]);
-		/// at its length (ints[TYPE_COMMODITY_INFO]) it ends and no category is in vogue.
+		/// A category boom (save_.ints[17] > 0) grows a week older (ints[19]);
+		/// at its length (ints[25]) it ends and no category is in vogue.
 		/// </summary>
 		public void UpdateBoom()
 		{
 			int[] ints = save_.ints;
-			if (ints[SubForm.TYPE_STAFFS] <= 0 || ++ints[SubForm.TYPE_EMPLOY] < ints[SubForm.TYPE_COMMODITY_INFO])
+			if (ints[17] <= 0 || ++ints[19] < ints[25])
 				return;
-			ints[SubForm.TYPE_STAFFS] = 0;
-			ints[SubForm.TYPE_EMPLOY] = 0;
-			ints[SubForm.MENU_REPORT] = -1;
+			ints[17] = 0;
+			ints[19] = 0;
+			ints[16] = -1;
 		}
 
 		//========================================================================
@@ -122,7 +122,7 @@ namespace main
 		/// </summary>
 		public void ExtendShop()
 		{
-			save_.ints[SubForm.TYPE_COMMODITY_ADD] = 0;
+			save_.ints[24] = 0;
 			save_.ints[14]++;
 			LoadShop();
 			for (int s = 0; s < workers_[0].Length; s++)
@@ -173,14 +173,14 @@ namespace main
 		}
 
 		/// <summary>
-		/// The booked relocation: the shop moves to the town ints[TYPE_FIND_ITEM], the outside
+		/// The booked relocation: the shop moves to the town ints[33], the outside
 		/// workers judging treasures (a TYPE_JUDGMENT plan) stop and go back to the first plan,
 		/// and the relocation scene tells of it.
 		/// </summary>
 		public void Relocate()
 		{
-			save_.ints[SubForm.TYPE_RACK_INFO] = 0;
-			save_.ints[5] = save_.ints[SubForm.TYPE_FIND_ITEM];
+			save_.ints[23] = 0;
+			save_.ints[5] = save_.ints[33];
 			for (int s = 0; s < workers_[1].Length; s++)
 			{
 				Human h = workers_[1][s];

@@ -134,7 +134,7 @@ namespace main
 						unjudged += map.treasureItems_[i] != -1 ? 1 : 0;
 					return unjudged >= t[1];
 				// 撤去週: the weeks while a relocation is booked
-				case SearchEvent.TERM_REMOVAL_WEEK:			return ints[SubForm.TYPE_RACK_INFO] == 1;
+				case SearchEvent.TERM_REMOVAL_WEEK:			return ints[23] == 1;
 			}
 			// TERM_SPECIAL: no state names it
 			return false;

@@ -35,8 +35,7 @@ namespace main
 		/// Soft-key label texts. Forms keep label ids and pass softLabels_[id] to SetSoftLabel;
 		/// IsPushSoftLabel(id) compares the current labels with softLabels_[id], so the non-blank
 		/// labels must differ from each other. 0 blank, 1 menu, 2 to the town, 3 back, 4 to the
-		/// shop, 7 save, 19 (SubForm.TYPE_EMPLOY) site, 29 (TYPE_MAP_INFO) market research, 31
-		/// (TYPE_FIND_MAP) become the manager.
+		/// shop, 7 save, 19 site, 29 market research, 31 become the manager.
 		/// </summary>
 		public static readonly string[] softLabels_ = {
 			"", "菜单", "城镇", "返回", "店铺", "", "", "保存", "", "",	// 0..9
