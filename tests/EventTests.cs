@@ -12,7 +12,7 @@ namespace tests
 		public void SlotLimitTalkFillsTheLimitTypesOutAndTurnsPagesWithFire()
 		{
 			NewGame();
-			int n = Ap.save_.ints[SubForm.MENU_CONTINUE] = Ap.slots_.Size();
+			int n = Ap.save_.ints[18] = Ap.slots_.Size();
 			Ap.SetFindItem(2);
 			Key("1");
 			FormBase add = Top;

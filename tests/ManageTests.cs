@@ -209,7 +209,7 @@ namespace tests
 			SubForm scene = Sub;
 			Assert.Equal(new int[] { SubForm.EVENT_RENEWAL, SubForm.EVENT_RENEWAL }, scene.eventIds_);
 			Assert.Contains("增建工事开始了！", Screen);
-			Assert.True(Ap.CheckAlreadyEvent(SubForm.TYPE_EMPLOY));
+			Assert.True(Ap.CheckAlreadyEvent(19));
 			// FIRE counts only after the reveal (17 frames)
 			Key("fire");
 			Assert.Equal(0, scene.page_);
@@ -219,7 +219,7 @@ namespace tests
 			Key("fire");
 			Assert.True(Top is GameForm);
 			Assert.Equal(800000, Ap.save_.lngs[0]);
-			Assert.Equal(1, Ap.save_.ints[SubForm.TYPE_COMMODITY_ADD]);
+			Assert.Equal(1, Ap.save_.ints[24]);
 			Menu(1, 1);
 			Assert.Contains("已向同业者订购", Screen);
 			Key("fire");
@@ -263,13 +263,13 @@ namespace tests
 			NewGame();
 			Ap.findMaps_[1] = true;
 			Ap.save_.lngs[0] = 9000000;
-			Ap.save_.ints[SubForm.TYPE_RACK_INFO] = 1;
-			Ap.save_.ints[SubForm.TYPE_FIND_ITEM] = 1;
+			Ap.save_.ints[23] = 1;
+			Ap.save_.ints[33] = 1;
 			Menu(1, 1);
 			Key("fire");
 			Assert.Contains("正在准备迁移", Screen);
-			Ap.save_.ints[SubForm.TYPE_RACK_INFO] = 0;
-			Ap.save_.ints[SubForm.TYPE_COMMODITY_ADD] = 1;
+			Ap.save_.ints[23] = 0;
+			Ap.save_.ints[24] = 1;
 			Key("fire", "soft2");
 			Menu(1, 0);
 			Key("right", "fire");

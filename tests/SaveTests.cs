@@ -19,7 +19,7 @@ namespace tests
 			Assert.Equal(0, Ap.slot_);
 			Assert.Equal(Ap.fixedValues_[0], Ap.save_.lngs[0]);
 			Assert.Equal(Ap.fixedValues_[1], Ap.save_.ints[11]);
-			Assert.Equal(Ap.fixedValues_[2], Ap.save_.ints[SubForm.MENU_CONTINUE]);
+			Assert.Equal(Ap.fixedValues_[2], Ap.save_.ints[18]);
 			Assert.Equal(new int[] { 1, -1, -1 }, new int[] { Ap.save_.ints[14], Ap.save_.ints[16], Ap.save_.ints[20] });
 			Assert.Equal(AppData.DEFAULT_SHOP_NAME, Ap.save_.strs[0]);
 			for (int i = 0; i < Ap.itemData_.Length; i++)

@@ -140,7 +140,7 @@ namespace tests
 			Assert.Equal(1023, Ap.titleMasterDay_[1]);
 			Dismiss();
 			// the title book opens on the current title
-			Ints[SubForm.TYPE_WORKER_PLAN] = 1;
+			Ints[26] = 1;
 			Menu(2, 0);
 			Assert.Contains("这个称号已经有了", Screen);
 			Assert.Contains("2年 3月 4周", Screen);
@@ -150,18 +150,18 @@ namespace tests
 		public void CategoryBoomAgesEachWeekThenEndsAndMarketResearchFollows()
 		{
 			NewGame();
-			Ints[SubForm.MENU_REPORT] = 0;
-			Ints[SubForm.TYPE_STAFFS] = 1;
-			Ints[SubForm.TYPE_COMMODITY_INFO] = 2;
+			Ints[16] = 0;
+			Ints[17] = 1;
+			Ints[25] = 2;
 			Midnight();
-			Assert.Equal(1, Ints[SubForm.TYPE_EMPLOY]);
+			Assert.Equal(1, Ints[19]);
 			Menu(2, 1);
 			Assert.Contains(Ap.categories_[0].name_ + "的人气很高", Screen);
 			int pop = Ap.maps_[Ints[5]].popularity_[0];
 			Assert.Equal(AppData.Clamp(pop + 2, 0, 4), Sub.marketResearch_[0][1]);
 			Key("soft2");
 			Midnight();
-			Assert.Equal(new[] { 0, -1 }, new[] { Ints[SubForm.TYPE_STAFFS], Ints[SubForm.MENU_REPORT] });
+			Assert.Equal(new[] { 0, -1 }, new[] { Ints[17], Ints[16] });
 			Menu(2, 1);
 			Assert.Contains("数值越高越有人气", Screen);
 			Assert.Equal(AppData.Clamp(pop, 0, 4), Sub.marketResearch_[0][1]);
@@ -178,13 +178,13 @@ namespace tests
 			Human staff = Ap.workers_[0][1];
 			Assert.Equal(-1, staff.serviceCounter_);
 			// booked (ManageTests), in a month without a newsletter
-			Ints[SubForm.TYPE_COMMODITY_ADD] = 1;
+			Ints[24] = 1;
 			Ints[2] = 2;
 			Ints[3] = 2;
 			Midnight();
 			Assert.Equal(1, Ints[14]);
 			Midnight();
-			Assert.Equal(new[] { 2, 0 }, new[] { Ints[14], Ints[SubForm.TYPE_COMMODITY_ADD] });
+			Assert.Equal(new[] { 2, 0 }, new[] { Ints[14], Ints[24] });
 			Assert.Equal(14, Ap.racks_.Length);
 			int rack = Ap.GetRackFromPoint(5, 1);
 			Assert.Equal(0, Ap.racks_[rack][2]);
@@ -210,11 +210,11 @@ namespace tests
 			// relocation, the next town, yes, yes to stopping the judgement
 			Menu(1, 0);
 			Key("right", "fire", "fire", "fire");
-			Assert.Equal(new[] { 1, 1, 2 }, new[] { Ints[SubForm.TYPE_RACK_INFO], Ints[SubForm.TYPE_FIND_ITEM], Ints[SubForm.TYPE_FIND_CATEGORY] });
+			Assert.Equal(new[] { 1, 1, 2 }, new[] { Ints[23], Ints[33], Ints[32] });
 			Midnight();
 			Assert.Equal(0, Ints[5]);
 			Midnight();
-			Assert.Equal(new[] { 1, 0 }, new[] { Ints[5], Ints[SubForm.TYPE_RACK_INFO] });
+			Assert.Equal(new[] { 1, 0 }, new[] { Ints[5], Ints[23] });
 			Assert.Equal(new[] { 0, -1 }, new[] { judge.plan_, judge.judgmentIndex_ });
 			Assert.Equal(SubForm.EVENT_REMOVAL, Sub.eventIds_[0]);
 			Assert.Contains(Ap.maps_[1].name_, Sub.eventTexts_[0]);

@@ -252,7 +252,7 @@ namespace tests
 			Ap.findRacks_[1] = false;
 			long money = Ap.save_.lngs[0];
 			int[] ints = Ap.save_.ints;
-			int smile = ints[11], fame = map.famous_, limit = ints[SubForm.MENU_CONTINUE], stock = Ap.stocks_[6];
+			int smile = ints[11], fame = map.famous_, limit = ints[18], stock = Ap.stocks_[6];
 			Ap.frmGame_.ExecSearchEventScript(SearchEvent.ReadScript(
 				"0,6,10&0,8,1&1,1&2,1&3,4&4,300&5,-5&6,4&8,10&11,2&12,4,2&13,1&14,0&15,2"), null, null);
 			Assert.True(Ap.findItems_[6] && Ap.findCategory_[2]);
@@ -267,7 +267,7 @@ namespace tests
 			Assert.Equal(smile - 5, ints[11]);
 			Assert.Equal(fame + 10, map.famous_);
 			Assert.Equal(new int[] { 2, 1, 4, 0 }, new int[] { ints[16], ints[17], ints[25], ints[19] });
-			Assert.Equal(limit + 2, ints[SubForm.MENU_CONTINUE]);
+			Assert.Equal(limit + 2, ints[18]);
 			Assert.True(Popup(Ap.eventMsgs_[0]));
 			// the notices and screens, last on top: news, talk, plan, rack, map, category, item
 			int[] types = { 10, 0, SubForm.TYPE_FIND_PLAN, SubForm.TYPE_FIND_RACK, SubForm.TYPE_FIND_MAP, SubForm.TYPE_FIND_CATEGORY, SubForm.TYPE_FIND_ITEM };

@@ -1542,19 +1542,19 @@ namespace form
                 apdat_.DrawWindow(g, 218, 153, originY + wheight / 2, title);
                 apdat_.DrawBox(g, x, y, x + width, y + height);
                 int ypos = 0;
-                String debugText = null;
-                int[] debugPos = null;
-                int debugH = 0;
-                // Each case fills in four values: the text to reveal, the clip start, debugH (the
-                // effFrame_ value at which the button appears) and, optionally, debugPos (where
+                String message = null;
+                int[] celebratePos = null;
+                int buttonFrame = 0;
+                // Each case fills in four values: the text to reveal, the clip start, buttonFrame (the
+                // effFrame_ value at which the button appears) and, optionally, celebratePos (where
                 // the celebration sprite and the player figure are drawn).
                 if (type_ == TYPE_FIND_MAP)
                 {
                     game.TMap findMap = apdat_.maps_[arg1_];
                     apdat_.DrawTownMapChip(g, findMap.preview_, 100, originY + 100 - 10 + wheight / 2, false);
-                    debugH = 48;
+                    buttonFrame = 48;
                     g.SetClip(x, y + 70 - 10, width, effFrame_);
-                    debugText = "新的" + findMap.name_ + "\n的地图发现！";
+                    message = "新的" + findMap.name_ + "\n的地图发现！";
                     ypos = y + 70;
                 }
                 else if (type_ == TYPE_FIND_RACK)
@@ -1565,10 +1565,10 @@ namespace form
                     apdat_.resSChip_.seb[model.seb_].DrawFrame(g, 100, y + 50, apdat_.resSChip_.img, 0);
                     g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                     g.DrawString("恭喜！", 120, y + 10, 2);
-                    debugH = 48;
+                    buttonFrame = 48;
                     g.SetClip(x, y + 76 - 10, width, effFrame_);
-                    debugPos = new int[]{65, y + 68, 175, y + 68};
-                    debugText = "新的" + rackData.name_ + "\n可以设置了！";
+                    celebratePos = new int[]{65, y + 68, 175, y + 68};
+                    message = "新的" + rackData.name_ + "\n可以设置了！";
                     ypos = y + 76;
                 }
                 else if (type_ == TYPE_FIND_CATEGORY)
@@ -1583,10 +1583,10 @@ namespace form
                     g.DrawString(category.name_, 120 - categoryNameWidth / 2 + 12 + 6, y + 45);
                     g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                     g.DrawString("恭喜！", 120, y + 10, 2);
-                    debugH = 48;
+                    buttonFrame = 48;
                     g.SetClip(x, y + 76 - 10, width, effFrame_);
-                    debugPos = new int[]{65, y + 68, 175, y + 68};
-                    debugText = "新的" + category.name_ + "的商品\n可以交易了！";
+                    celebratePos = new int[]{65, y + 68, 175, y + 68};
+                    message = "新的" + category.name_ + "的商品\n可以交易了！";
                     ypos = y + 76;
                 }
                 else if (type_ == TYPE_FIND_ITEM)
@@ -1596,7 +1596,7 @@ namespace form
                     apdat_.resCom_.seb[76].Draw(g, x + 20, y + 24, apdat_.resCom_.img, 0);
                     g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                     g.DrawString("恭喜！", 120, y + 10, 2);
-                    debugH = 79;
+                    buttonFrame = 79;
                     // In the item case the clip is set before the icon and the name, so they are
                     // revealed along with the message. In the rack and category cases the picture
                     // is drawn before the clip and stays fully visible.
@@ -1604,9 +1604,9 @@ namespace form
                     apdat_.DrawIcon(g, 120 - itemNameWidth / 2, y + 45, item.icon_);
                     g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                     g.DrawString(item.name_, 120 - itemNameWidth / 2 + 12 + 6, y + 45);
-                    debugText = "新的" + item.name_ + "\n可以交易了！";
+                    message = "新的" + item.name_ + "\n可以交易了！";
                     ypos = y + 76;
-                    debugPos = new int[]{55, y + 68, 185, y + 68};
+                    celebratePos = new int[]{55, y + 68, 185, y + 68};
                 }
                 else if (type_ == TYPE_CATEGORY_LEVELUP)
                 {
@@ -1615,14 +1615,14 @@ namespace form
                     // categoryLevel_ of at least 2.
                     if (page_ == 0)
                     {
-                        debugH = 84;
+                        buttonFrame = 84;
                         g.SetClip(x, y + 14 - 10, width, effFrame_);
                         g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                         g.DrawString(apdat_.categories_[arg1_].name_ + "的级别提升一级", 120, y + 14, 2);
                         int nameWidth = font.StringWidth(apdat_.categories_[arg1_].name_);
                         // Total row width = icon slot + name + 7 px + 14 px per star, centred on
-                        // 120. For example, a 40 px name at level 3 with a 12 px icon slot gives
-                        // 12 + 40 + 7 + 42 = 101, so it starts at 70.
+                        // 120. For example, a 40 px name at level 3 with a 22 px icon slot gives
+                        // 22 + 40 + 7 + 42 = 111, so it starts at 65.
                         int extW = 22 + nameWidth + 7 + apdat_.categoryLevel_[arg1_] * 14;
                         int px = 120 - extW / 2;
                         apdat_.DrawIcon(g, px, y + 33, apdat_.categories_[arg1_].icon_);
@@ -1639,7 +1639,7 @@ namespace form
                     }
                     else
                     {
-                        debugH = 80;
+                        buttonFrame = 80;
                         g.SetClip(x, y + 14 - 10, width, effFrame_);
                         apdat_.DrawIcon(g, x + 55, y + 14, apdat_.categories_[arg1_].icon_);
                         g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
@@ -1648,26 +1648,26 @@ namespace form
                         g.DrawString("贩卖价格 " + apdat_.categories_[arg1_].rankupPrice_[apdat_.categoryLevel_[arg1_] - 2] + "%提升!!", x + 40, y + 32);
                         g.DrawString(("一次最大进货量增加!!"), x + 34, y + 48);
                     }
-                    debugPos = new int[]{x + 87, y + 102, x + 114, y + 102};
+                    celebratePos = new int[]{x + 87, y + 102, x + 114, y + 102};
                 }
-                if ((debugText != null))
+                if ((message != null))
                 {
-                    TextLayout.Draw(g, debugText, x, ypos, width, 30, Graphics.GetColorOfRGB(30, 30, 30), 4, 2);
+                    TextLayout.Draw(g, message, x, ypos, width, 30, Graphics.GetColorOfRGB(30, 30, 30), 4, 2);
                 }
                 // The clip is cleared before the celebration sprites are drawn, so they always
                 // show in full.
                 g.ClearClip();
-                if ((debugPos != null))
+                if ((celebratePos != null))
                 {
                     int frmMax = apdat_.resCom_.seb[48].GetMaxFrame();
                     // Both sprites run at half speed, and the frame count of seb[48] is used for
                     // both the sprite and the player figure.
-                    apdat_.resCom_.seb[48].DrawFrame(g, debugPos[0], debugPos[1], apdat_.resCom_.img, (frame_ / 2) % frmMax);
-                    apdat_.DrawHuman(g, debugPos[2], debugPos[3], apdat_.player_.resourceId_, 12, (frame_ / 2) % frmMax, 1, apdat_.player_.gender_, apdat_.player_);
+                    apdat_.resCom_.seb[48].DrawFrame(g, celebratePos[0], celebratePos[1], apdat_.resCom_.img, (frame_ / 2) % frmMax);
+                    apdat_.DrawHuman(g, celebratePos[2], celebratePos[3], apdat_.player_.resourceId_, 12, (frame_ / 2) % frmMax, 1, apdat_.player_.gender_, apdat_.player_);
                 }
                 // The confirm button and its touch appear only once effFrame_ reaches this
-                // notice's debugH. Until then the window takes no touch at all.
-                if ((effFrame_ >= debugH))
+                // notice's buttonFrame. Until then the window takes no touch at all.
+                if ((effFrame_ >= buttonFrame))
                 {
                     g.SetColor(Graphics.GetColorOfRGB(175, 175, 255));
                     g.FillRect(102, y + height + 3 - 1, 37, 14);

@@ -451,7 +451,7 @@ namespace form
 					}
 					// Closing saves the system data first. A failure is only logged when
 					// Config.PRINT is set, and the form pops either way.
-					if ( apdat_.IsPushSoftLabel( 3, 1048576 ) ) {
+					if ( apdat_.IsPushSoftLabel( 3, Canvas.K_FIRE ) ) {
 						try {
 							apdat_.SaveSystem();
 						} catch ( Exception e ) {
@@ -483,7 +483,7 @@ namespace form
 						textLay_.SetText( apdat_.manualTexts_[ page_ ] );
 						textLay_.Flush();
 					}
-					if ( apdat_.IsPushSoftLabel( 3, 1048576 ) ) {
+					if ( apdat_.IsPushSoftLabel( 3, Canvas.K_FIRE ) ) {
 						// フォーム表示マネージャを呼び出す
 						return( formMan_.Pop() );
 					}
@@ -503,7 +503,7 @@ namespace form
 							text_ = "保存失败";
 						}
 						saveState_ = 2;
-					} else if ( saveState_ == 2 && apdat_.IsPushSoftLabel( 3, 1048576 ) ) {
+					} else if ( saveState_ == 2 && apdat_.IsPushSoftLabel( 3, Canvas.K_FIRE ) ) {
 						// フォーム表示マネージャを呼び出す
 						return( formMan_.Pop() );
 					}
@@ -943,7 +943,7 @@ namespace form
 						if ( type_ == TYPE_COMMODITY_ADD && canvas_.CheckKeyPulse( Canvas.K_FIRE ) ) {
 							inputMode_ = false;
 							select_ = subFrmTypeAdd;
-						} else if ( apdat_.IsPushSoftLabel( 3, 1048576 ) ) {
+						} else if ( apdat_.IsPushSoftLabel( 3, Canvas.K_FIRE ) ) {
 							inputMode_ = false;
 						}
 					} else {

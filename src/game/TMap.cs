@@ -124,7 +124,7 @@ public class TMap {
         explain_            = tk[idx++];
         // Residents are "&"-separated pairs written as "a,b"; a pair with fewer than two numbers
         // fails to parse.
-        string[] pairs         = StringUtil.Split(tk[idx++], "&");
+        string[] pairs      = StringUtil.Split(tk[idx++], "&");
         residents_          = JTool.MakeArray<int[][]>(pairs.Length, 2);
         for (int i = 0; i < pairs.Length; i++)
         {
@@ -146,13 +146,13 @@ public class TMap {
         buyMaxRatio_        = JInteger.ParseInt( tk[idx++] );
         orderSmileRatio_    = JInteger.ParseInt( tk[idx++] );
         orderEffectRatio_   = JInteger.ParseInt( tk[idx++] );
-        string[] values         = StringUtil.Split(tk[idx++], ",");
+        string[] values     = StringUtil.Split(tk[idx++], ",");
         purchaseAffinity_   = new int[values.Length];
         for (int i = 0; i < values.Length; i++)
         {
             purchaseAffinity_[i] = JInteger.ParseInt( values[i] );
         }
-        values                  = StringUtil.Split(tk[idx++], ",");
+        values              = StringUtil.Split(tk[idx++], ",");
         popularity_         = new int[values.Length];
         for (int i = 0; i < popularity_.Length; i++)
         {

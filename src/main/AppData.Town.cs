@@ -7,7 +7,6 @@
 using kairo.unity.util;
 using data;
 using game;
-using form;
 
 namespace main
 {
