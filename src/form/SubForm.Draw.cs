@@ -495,7 +495,7 @@ namespace form
                 g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                 // Page letters count from 'A', so page_ 0 shows A and page_ 2 shows C.
                 DrawStringC(g, "计算通关分数 " + ((char)('A' + page_)), 120, top + 58);
-                int bln = 0;
+                int line = 0;
                 int idx = 0;
                 // POINT_PAGE holds the end index of each page, counting from the start of the
                 // list. Page p covers items from POINT_PAGE[p − 1] (or 0 for the first page) up to
@@ -516,16 +516,16 @@ namespace form
                         break;
                     }
                     g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-                    g.DrawString(edItems_[idx], 26, top + 76 + 6 + 16 * bln);
+                    g.DrawString(edItems_[idx], 26, top + 76 + 6 + 16 * line);
                     // An item with POINT_LINES equal to 2 puts its label on one line and its
-                    // points on the next, so bln advances twice for that item.
+                    // points on the next, so line advances twice for that item.
                     if (POINT_LINES[idx] == 2)
                     {
-                        bln++;
+                        line++;
                     }
                     g.SetColor(Graphics.GetColorOfRGB(0, 0, 60));
-                    DrawStringR(g, "= + " + main.AppData.CommaSeparate(edEffectPoints_[idx]) + "P", 214, top + 76 + 6 + 16 * bln);
-                    bln++;
+                    DrawStringR(g, "= + " + main.AppData.CommaSeparate(edEffectPoints_[idx]) + "P", 214, top + 76 + 6 + 16 * line);
+                    line++;
                 }
                 // The continue prompt appears once select_ equals POINT_PAGE[page_], one step past
                 // the page's last item.
@@ -1142,20 +1142,20 @@ namespace form
                     g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
                     g.FillRect(0, ypos - 1, 240, 44);
                     TextLayout.Draw(g, apdat_.GetPurchaseMax(itemData.no_) + "个", 10, ypos, Graphics.GetColorOfRGB(255, 255, 255), 0);
-                    int bln = (apdat_.categoryPurchase_[itemData.category_] + 160) / itemData.purchase_;
-                    TextLayout.Draw(g, "a=<co=00ffff>" + bln + "</co>:160+技能(<co=ff0000>" + apdat_.categoryPurchase_[itemData.category_] + "</co>)÷难度(<co=ff0000>" + itemData.purchase_ + "</co>)", 50, ypos, Graphics.GetColorOfRGB(255, 255, 255), 0);
-                    int prevValue = bln;
-                    bln = bln * apdat_.GetPurchasePower() / 100;
-                    TextLayout.Draw(g, ("b=<co=00ffff>" + bln + "</co>:a(<co=ff0000>" + prevValue + ("</co>)×回收力(<co=ff0000>" + apdat_.GetPurchasePower() / 100 + "." + (apdat_.GetPurchasePower() % 100)) + "</co>)"), 10, (ypos + 14), Graphics.GetColorOfRGB(255, 255, 255), 0);
+                    int count = (apdat_.categoryPurchase_[itemData.category_] + 160) / itemData.purchase_;
+                    TextLayout.Draw(g, "a=<co=00ffff>" + count + "</co>:160+技能(<co=ff0000>" + apdat_.categoryPurchase_[itemData.category_] + "</co>)÷难度(<co=ff0000>" + itemData.purchase_ + "</co>)", 50, ypos, Graphics.GetColorOfRGB(255, 255, 255), 0);
+                    int prevValue = count;
+                    count = count * apdat_.GetPurchasePower() / 100;
+                    TextLayout.Draw(g, ("b=<co=00ffff>" + count + "</co>:a(<co=ff0000>" + prevValue + ("</co>)×回收力(<co=ff0000>" + apdat_.GetPurchasePower() / 100 + "." + (apdat_.GetPurchasePower() % 100)) + "</co>)"), 10, (ypos + 14), Graphics.GetColorOfRGB(255, 255, 255), 0);
                     int[] rates = new int[]{75, 100, 150};
-                    prevValue = bln;
+                    prevValue = count;
                     // Worked example: skill 40 and difficulty 20 give a = 10. Power 150 gives b =
                     // 15. Affinity index 2 (rate 150) with revise 0 gives 15 × 150 × 100 / 100 /
                     // 100 = 22.
-                    bln = bln * rates[map.purchaseAffinity_[itemData.category_]] * (100 + apdat_.revisePurchase_[itemData.category_]) / 100 / 100;
+                    count = count * rates[map.purchaseAffinity_[itemData.category_]] * (100 + apdat_.revisePurchase_[itemData.category_]) / 100 / 100;
                     // Percentages are printed as whole part and remainder, so rate 150 shows 1.50
                     // and rate 75 shows 0.75.
-                    TextLayout.Draw(g, ("个数=<co=00ffff>" + bln + "</co>:b(<co=ff0000>" + prevValue + "</co>)×相性(<co=ff0000>" + (rates[map.purchaseAffinity_[itemData.category_]] / 100) + ".") + ((rates[map.purchaseAffinity_[itemData.category_]] % 100)) + ("</co>)×称号(<co=ff0000>" + ((100 + apdat_.revisePurchase_[itemData.category_]) / 100) + ".") + (((100 + apdat_.revisePurchase_[itemData.category_]) % 100)) + "</co>)", 10, (ypos + 28), Graphics.GetColorOfRGB(255, 255, 255), 0);
+                    TextLayout.Draw(g, ("个数=<co=00ffff>" + count + "</co>:b(<co=ff0000>" + prevValue + "</co>)×相性(<co=ff0000>" + (rates[map.purchaseAffinity_[itemData.category_]] / 100) + ".") + ((rates[map.purchaseAffinity_[itemData.category_]] % 100)) + ("</co>)×称号(<co=ff0000>" + ((100 + apdat_.revisePurchase_[itemData.category_]) / 100) + ".") + (((100 + apdat_.revisePurchase_[itemData.category_]) % 100)) + "</co>)", 10, (ypos + 28), Graphics.GetColorOfRGB(255, 255, 255), 0);
                 }
             }
             else if (type_ == TYPE_WORKER_PLAN)
@@ -1192,8 +1192,7 @@ namespace form
                 DrawScroll(g, wnd, plans_.Length, 5, 0, 131072);
                 apdat_.DrawHuman(g, x + 18, y - 4, human_.resourceId_, 8, 0, 2, human_.gender_, human_);
                 g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                String name = human_.name_;
-                g.DrawString(name, 75, y - 32);
+                g.DrawString(human_.name_, 75, y - 32);
                 int itemNo = - 1;
                 if (human_.judgmentIndex_ != - 1)
                 {
@@ -1716,9 +1715,8 @@ namespace form
                 }
                 else
                 {
-                    String text2 = "统计期间";
                     g.SetColor(0, 0, 0);
-                    g.DrawString(text2, x + 3, y - 32 + 15);
+                    g.DrawString("统计期间", x + 3, y - 32 + 15);
                     g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
                     g.DrawString(StringUtil.Replace("<0>月1周", months[0].ToString()), x + 120, y - 32 + 15, 4);
                     g.DrawString("～", x + 130, y - 32 + 15);

@@ -163,10 +163,9 @@ namespace form
 				// under 120 gets it past its right edge, otherwise just left of it.
 				if (i == select_ && apdat_.IsTopForm(this))
 				{
-					int ax = 0;
 					if (originX < 120)
 					{
-						apdat_.resCom_.seb[0].Draw(g, x + 1 + width + 1 + ax, y + 5 + cy * i + 8, apdat_.resCom_.img, -1);
+						apdat_.resCom_.seb[0].Draw(g, x + 1 + width + 1, y + 5 + cy * i + 8, apdat_.resCom_.img, -1);
 					} else
 					{
 						apdat_.resCom_.seb[1].Draw(g, x - 2, y + 5 + cy * i + 8, apdat_.resCom_.img, -1);
