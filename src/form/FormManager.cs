@@ -122,11 +122,6 @@ namespace form
 				}
 			}
 			this.oldTime_ = JSystem.CurrentTimeMillis();
-			long realDelta = JSystem.CurrentTimeMillis() - this.oldTime_;
-			if ((realDelta < 0))
-			{
-				realDelta = delta;
-			}
 			// fps_ holds the frames counted over the last second and is never below 1.
 			if (JSystem.CurrentTimeMillis() - this.fpsTime_ >= 1000)
 			{

@@ -383,7 +383,6 @@ namespace form
 			// extra height, so a game height of 320 gives offY 40.
 			int offH = view_.GetGameHeight() - 240;
 			int offY = 0 + offH / 2;
-			int height2 = g.GetOriginY() + height + TITLE_HEIGHT + 6;
 			// This sets a render mode before drawing; otherwise it works the same as DrawWindow.
 			g.SetRenderMode(1, 59, 196);
 			apdat_.DrawWindow(g, width, height, offY, title);
@@ -463,7 +462,6 @@ namespace form
 			// offY centres the 240-unit layout on taller screens: (gameHeight - 240) / 2.
 			int offH = view_.GetGameHeight() - 240;
 			int offY = 0 + offH / 2;
-			int height2 = g.GetOriginY() + height + TITLE_HEIGHT + 6;
 			apdat_.DrawWindow(g, width, height, offY, title);
 
 			// ページ移動カーソルクリックでページ切り替え（左クリックで前のページ）

@@ -236,16 +236,16 @@ namespace form {
             // frame_%16.
             frame_=(frame_+1)%int.MaxValue;
             if(state_==STATE_MAIN){
-                if(canvas_.CheckKeyRepeat(131072)){
+                if(canvas_.CheckKeyRepeat(Canvas.K_UP)){
                     // Adding Size() before the modulo wraps selection from the first entry to the
                     // last. This assumes the command list is never empty, and Init always adds at
                     // least the slot and send-all entries.
                     select_=(select_-1+commands_.Size())%commands_.Size();
                 }
-                else if(canvas_.CheckKeyRepeat(524288)){
+                else if(canvas_.CheckKeyRepeat(Canvas.K_DOWN)){
                     select_=(select_+1)%commands_.Size();
                 }
-                else if(canvas_.CheckKeyPulse(1048576)){
+                else if(canvas_.CheckKeyPulse(Canvas.K_FIRE)){
                     string[] command=(string[])commands_.ElementAt(select_);
                     // Only commands with more than two fields can be activated. This keeps empty
                     // slots from being selected.
@@ -467,17 +467,17 @@ namespace form {
                     bool detail=command.Length>2;
                     int id=JInteger.ParseInt(command[0]);
                     string text=command[1];
-                    int commandx1=wr[WNDRET_BOX_LEFT]+10;
-                    int commandx2=wr[WNDRET_BOX_RIGHT]-wr[WNDRET_BOX_LEFT]-20;
+                    int rowX=wr[WNDRET_BOX_LEFT]+10;
+                    int rowWidth=wr[WNDRET_BOX_RIGHT]-wr[WNDRET_BOX_LEFT]-20;
                     int extra=0;
                     if(id>=0){
                         extra+=16;
                     }
                     if(select_==i){
                         g.SetColor(200,200,255);
-                        g.FillRect(commandx1-6,y1-2+oy,commandx2+12,16+extra);
+                        g.FillRect(rowX-6,y1-2+oy,rowWidth+12,16+extra);
                     }
-                    surface.GameView.AddTouch(g,3,commandx1-6,y1-2+oy,commandx2+12,16,131072|i,TouchOption.Create().Margin(0,0,10,10+extra));
+                    surface.GameView.AddTouch(g,3,rowX-6,y1-2+oy,rowWidth+12,16,131072|i,TouchOption.Create().Margin(0,0,10,10+extra));
                     if(detail){
                         g.SetColor(30,30,30);
                     }
@@ -496,7 +496,7 @@ namespace form {
                         g.DrawString((JInteger.ParseInt(command[2])+1023)/1024+"k",wr[WNDRET_BOX_RIGHT]-10,y1+oy,4);
                     }
                     if(id>=0){
-                        int x3=commandx1+20+60;
+                        int x3=rowX+20+60;
                         int x2=wr[WNDRET_BOX_RIGHT]-10-24;
                         g.DrawString((!detail?"":command[3]),x3+(x2-x3)/2,y1+oy,2);
                     }
@@ -511,16 +511,16 @@ namespace form {
                             // The packed date is unpacked, and each part is shown plus one. For
                             // example, 20503 shows as year 3, month 6, week 4.
                             int year=num/10000;
-                            int month_=(num%10000)/100;
+                            int month=(num%10000)/100;
                             int week=num%100;
                             g.SetColor(Graphics.GetColorOfRGB(30,30,30));
-                            g.DrawString(LayoutFormat("10,,+2"),LocalizeText("<0>年<1>月<2>周",StringUtil.FormatString(JString.ValueOf(year+1),2,' ')+"\t"+StringUtil.FormatString(JString.ValueOf(month_+1),2,' ',false)+"\t"+JString.ValueOf(week+1)),x1+24+66-72,y1+oy);
+                            g.DrawString(LayoutFormat("10,,+2"),LocalizeText("<0>年<1>月<2>周",StringUtil.FormatString(JString.ValueOf(year+1),2,' ')+"\t"+StringUtil.FormatString(JString.ValueOf(month+1),2,' ',false)+"\t"+JString.ValueOf(week+1)),x1+24+66-72,y1+oy);
                             g.DrawString(FormatYen(JLong.ParseLong(command[5])),wr[WNDRET_BOX_RIGHT]-10,y1+oy,4);
                         }
                     }
                     if(select_==i&&Active()){
                         try{
-                            apdat_.resCom_.seb[1].Draw(g,commandx1-8,sly+9+oy,apdat_.resCom_.img,-1);
+                            apdat_.resCom_.seb[1].Draw(g,rowX-8,sly+9+oy,apdat_.resCom_.img,-1);
                         }catch(Exception){}
                         try{
                             apdat_.resCom_.seb[1].Frame();
