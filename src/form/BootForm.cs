@@ -589,10 +589,10 @@ namespace form
                 AppData.COMMODITY_LENGTH = 0;
                 for(int i=0; i<apdat_.itemData_.Length; i++) {
                     // アイテムのみです
-                    if(apdat_.itemData_[i].type_ != 0) {
+                    if(apdat_.itemData_[i].type_ != Item.TYPE_COMMODITY) {
                         continue;
                     }
-                    // When no item has type 0, START stays at -1 and LENGTH stays at 0.
+                    // When no item is a TYPE_COMMODITY, START stays at -1 and LENGTH stays at 0.
                     if(AppData.COMMODITY_START == -1) {
                         AppData.COMMODITY_START = i;
                     }
@@ -821,14 +821,14 @@ namespace form
                     string[] parts = StringUtil.Split(s, ";");
                     String[] values = StringUtil.Split(parts[0], ",");
                     int mapId = JInteger.ParseInt(values[0]);
-                    int param1 = JInteger.ParseInt(values[1]);
-                    int param2 = JInteger.ParseInt(values[2]);
-                    int param3 = JInteger.ParseInt(values[3]);
-                    int param4 = JInteger.ParseInt(values[4]);
+                    int width = JInteger.ParseInt(values[1]);
+                    int height = JInteger.ParseInt(values[2]);
+                    int shopX = JInteger.ParseInt(values[3]);
+                    int shopY = JInteger.ParseInt(values[4]);
                     for(int i=0; i<apdat_.maps_.Length; i++) {
                         TMap map = apdat_.maps_[i];
                         if(map.id_ == mapId) {
-                            map.Load(parts[1], param1, param2, param3, param4);
+                            map.Load(parts[1], width, height, shopX, shopY);
                         }
                     }
                 }

@@ -122,9 +122,9 @@ public class DebugForm : MyFormBase {
                 {
                     for (int i = 0; i < apdat_.findItems_.Length; i++)
                     {
-                        // Only items of type 0 are marked found. The loop bound comes from
+                        // Only TYPE_COMMODITY items are marked found. The loop bound comes from
                         // findItems_, so itemData_ must be at least that long.
-                        if (apdat_.itemData_[i].type_ != 0)
+                        if (apdat_.itemData_[i].type_ != Item.TYPE_COMMODITY)
                             continue;
                         apdat_.SetFindItem(i);
                     }

@@ -507,12 +507,12 @@ namespace form {
                     if(id>=0){
                         y1+=16;
                         if(detail){
-                            int num=JInteger.ParseInt(command[4]);
+                            int packedDate=JInteger.ParseInt(command[4]);
                             // The packed date is unpacked, and each part is shown plus one. For
                             // example, 20503 shows as year 3, month 6, week 4.
-                            int year=num/10000;
-                            int month=(num%10000)/100;
-                            int week=num%100;
+                            int year=packedDate/10000;
+                            int month=(packedDate%10000)/100;
+                            int week=packedDate%100;
                             g.SetColor(Graphics.GetColorOfRGB(30,30,30));
                             g.DrawString(LayoutFormat("10,,+2"),LocalizeText("<0>年<1>月<2>周",StringUtil.FormatString(JString.ValueOf(year+1),2,' ')+"\t"+StringUtil.FormatString(JString.ValueOf(month+1),2,' ',false)+"\t"+JString.ValueOf(week+1)),x1+24+66-72,y1+oy);
                             g.DrawString(FormatYen(JLong.ParseLong(command[5])),wr[WNDRET_BOX_RIGHT]-10,y1+oy,4);
@@ -546,14 +546,14 @@ namespace form {
                 for(int i=4;i<frame_%16;i+=4){
                     msg2+=".";
                 }
-                int num=0;
+                int percent=0;
                 if(taskMax_!=0){
                     // Progress is the share of tasks completed. For example, with 4 tasks and 1
                     // left it shows 75%. While taskMax_ is still zero it shows 0%.
-                    num=(taskMax_-(task_!=null?task_.Size():0))*100/taskMax_;
+                    percent=(taskMax_-(task_!=null?task_.Size():0))*100/taskMax_;
                 }
                 g.DrawString(msg1+msg2,105-f.StringWidthF(msg1)/2,y1);
-                g.DrawString(num+"%",105+f.StringWidthF(msg1)/2+19,y1);
+                g.DrawString(percent+"%",105+f.StringWidthF(msg1)/2+19,y1);
                 msg1="请不要按下电源键";
                 g.DrawString(msg1,120,y1+16,2);
             }
@@ -566,12 +566,12 @@ namespace form {
                 for(int i=4;i<frame_%16;i+=4){
                     msg2+=".";
                 }
-                int num=0;
+                int percent=0;
                 if(taskMax_!=0){
-                    num=(taskMax_-(task_!=null?task_.Size():0))*100/taskMax_;
+                    percent=(taskMax_-(task_!=null?task_.Size():0))*100/taskMax_;
                 }
                 g.DrawString(msg1+msg2,105-f.StringWidthF(msg1)/2,y1);
-                g.DrawString(num+"%",105+f.StringWidthF(msg1)/2+19,y1);
+                g.DrawString(percent+"%",105+f.StringWidthF(msg1)/2+19,y1);
                 msg1="请不要按下电源键";
                 g.DrawString(msg1,120,y1+16,2);
             }
@@ -604,16 +604,16 @@ namespace form {
                 Push(text,buttons);
             }
             else{
-                int flag=0;
+                int dialogType=0;
                 if(buttons.IndexOf('\t')!=-1){
-                    flag=3;
+                    dialogType=3;
                 }
-                Dialog dlg=new Dialog(flag,"信息");
+                Dialog dlg=new Dialog(dialogType,"信息");
                 dlg.SetText(text);
                 int result=dlg.Show();
                 // When no common resources exist, a blocking native dialog is used. A two-button
                 // result of 4 is mapped to result_ 0, which Update treats as "yes".
-                if(flag==3){
+                if(dialogType==3){
                     dialog_=new SubForm(1);
                     if(result==4){
                         dialog_.result_=0;

@@ -764,7 +764,7 @@ namespace form
                         {
                             itemNo = apdat_.maps_[apdat_.save_.ints[5]].treasureItems_[human.judgmentIndex_];
                         }
-                        if (apdat_.planData_[human.plan_].type_ != 0)
+                        if (apdat_.planData_[human.plan_].type_ != data.PlanData.TYPE_BASE)
                         {
                             orderText = apdat_.planData_[human.plan_].GetName2(itemNo) + "";
                         }
@@ -1182,11 +1182,11 @@ namespace form
                     }
                 }
                 int width = 207;
-                int height2 = 87;
+                int height = 87;
                 int x = originX + (240 - width) / 2;
-                int y = originY + (240 - height2) / 2 + 20 + wheight / 2;
+                int y = originY + (240 - height) / 2 + 20 + wheight / 2;
                 data.PlanData curPlanData = apdat_.planData_[human_.plan_];
-                apdat_.DrawBox(g, x, y, x + width, y + height2);
+                apdat_.DrawBox(g, x, y, x + width, y + height);
                 // The plan list shows five rows starting at scrollValue_. Row touches carry 131072
                 // | i, and the same base value goes to DrawScroll.
                 DrawScroll(g, wnd, plans_.Length, 5, 0, 131072);
@@ -1214,7 +1214,7 @@ namespace form
                     g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                     g.DrawString((leftPercent + "%"), x + width - 6, y - 19 - 16, 4);
                 }
-                int texty = y + height2;
+                int texty = y + height;
                 y += 7;
                 // Rows past the end of plans_ are skipped with continue, and y does not advance
                 // for them, so a short list leaves the remaining rows empty.
@@ -1772,7 +1772,7 @@ namespace form
                     {
                         int[] term = titleData.terms_[j];
                         String nameText = "";
-                        int value1 = 0;
+                        int target = 0;
                         int remain = 0;
                         String unit = "";
                         int icon = - 1;
@@ -1780,18 +1780,18 @@ namespace form
                         {
                             nameText = apdat_.itemData_[term[1]].name_;
                             icon = apdat_.itemData_[term[1]].icon_;
-                            value1 = term[2];
+                            target = term[2];
                             // Example: a target of 50 with 30 of the item sold this season leaves
                             // 20, drawn in red.
-                            remain = main.AppData.ClampMin(value1 - apdat_.seasonSaleItem_[term[1]], 0);
+                            remain = main.AppData.ClampMin(target - apdat_.seasonSaleItem_[term[1]], 0);
                             unit = "个";
                         }
                         if (term[0] == data.TitleData.TERM_CATEGORY)
                         {
                             nameText = apdat_.categories_[term[1]].name_ + "种类";
                             icon = apdat_.categories_[term[1]].icon_;
-                            value1 = term[2];
-                            remain = value1;
+                            target = term[2];
+                            remain = target;
                             // The category total sums seasonSaleItem_ over items of that category,
                             // so itemData_ needs at least as many entries as seasonSaleItem_.
                             for (int k = 0; k < apdat_.seasonSaleItem_.Length; k++)
@@ -1807,22 +1807,22 @@ namespace form
                         if (term[0] == data.TitleData.TERM_SERVICE)
                         {
                             nameText = "服务柜台";
-                            value1 = term[1];
-                            remain = main.AppData.ClampMin(value1 - apdat_.seasonComeService_, 0);
+                            target = term[1];
+                            remain = main.AppData.ClampMin(target - apdat_.seasonComeService_, 0);
                             unit = "人";
                         }
                         if (term[0] == data.TitleData.TERM_SHOP)
                         {
                             nameText = "客流量";
-                            value1 = term[1];
-                            remain = main.AppData.ClampMin(value1 - apdat_.seasonComeShop_, 0);
+                            target = term[1];
+                            remain = main.AppData.ClampMin(target - apdat_.seasonComeShop_, 0);
                             unit = "人";
                         }
                         if (term[0] == data.TitleData.TERM_STOCK)
                         {
                             nameText = "库存数";
-                            value1 = term[1];
-                            remain = main.AppData.ClampMin(value1 - apdat_.GetStockTotal(), 0);
+                            target = term[1];
+                            remain = main.AppData.ClampMin(target - apdat_.GetStockTotal(), 0);
                             unit = "个";
                         }
                         if (icon != - 1)
@@ -1831,7 +1831,7 @@ namespace form
                         }
                         g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                         g.DrawString(nameText, x + 30, ypos);
-                        g.DrawString((value1 + "" + unit), x + 142, ypos, 4);
+                        g.DrawString((target + "" + unit), x + 142, ypos, 4);
                         if (remain > 0)
                         {
                             g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
@@ -1879,8 +1879,8 @@ namespace form
                 g.DrawString("收入", x + 78, y - 14);
                 g.DrawString("支出", x + 156, y - 14);
                 apdat_.DrawBox(g, x, y, x + width, y + height);
-                long sum = 0;
-                long sum2 = 0;
+                long incomeSum = 0;
+                long expenseSum = 0;
                 // recordReports_[page_] picks the week, month or year table. Row [0] holds income
                 // and row [1] holds expenses for six categories. Index 6 is the total row, and
                 // [0][6] and [0][7] hold the visitor counts.
@@ -1889,23 +1889,23 @@ namespace form
                 {
                     int ypos = y + 9 + i * 16;
                     String text = null;
-                    long value1 = 0;
-                    long value2 = 0;
+                    long income = 0;
+                    long expense = 0;
                     if (i == 6)
                     {
                         text = "合计";
-                        value1 = sum;
-                        value2 = sum2;
+                        income = incomeSum;
+                        expense = expenseSum;
                     }
                     else
                     {
                         text = main.AppData.REPORTTEXT[i];
-                        value1 = recordReports[0][i];
-                        value2 = recordReports[1][i];
+                        income = recordReports[0][i];
+                        expense = recordReports[1][i];
                         // The totals add every category, even ones whose column is hidden by
                         // REPORTFLAGS, so the total row can include amounts that are not drawn.
-                        sum += value1;
-                        sum2 += value2;
+                        incomeSum += income;
+                        expenseSum += expense;
                     }
                     g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
                     g.DrawString(text, x + 43, ypos, 4);
@@ -1915,12 +1915,12 @@ namespace form
                     if (kairo.unity.util.BitUtil.Check(main.AppData.REPORTFLAGS[i], 1))
                     {
                         g.SetColor(Graphics.GetColorOfRGB(30, 30, 230));
-                        g.DrawString(("\\" + main.AppData.CommaSeparate(value1)), x + 114, ypos, 4);
+                        g.DrawString(("\\" + main.AppData.CommaSeparate(income)), x + 114, ypos, 4);
                     }
                     if (kairo.unity.util.BitUtil.Check(main.AppData.REPORTFLAGS[i], 2))
                     {
                         g.SetColor(Graphics.GetColorOfRGB(230, 30, 30));
-                        g.DrawString(("\\" + main.AppData.CommaSeparate(value2)), x + 197, ypos, 4);
+                        g.DrawString(("\\" + main.AppData.CommaSeparate(expense)), x + 197, ypos, 4);
                     }
                     g.SetColor(Graphics.GetColorOfRGB(240, 240, 255));
                     g.DrawLine(x + 24, ypos + 12, x + width - 6, ypos + 12, 1);

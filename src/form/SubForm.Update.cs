@@ -621,12 +621,12 @@ namespace form
 									if ( !apdat_.employWorkers_[ k ] ) {
 										continue;
 									}
-									Character c2 = apdat_.characters_[ k ];
+									Character candidate = apdat_.characters_[ k ];
 									bool found = true;
 									for ( int l = 0; l < apdat_.workers_.Length; ++l ) {
 										for ( int m = 0; m < apdat_.workers_[l].Length; ++m ) {
 											Human human = apdat_.workers_[ l ][ m ];
-											if ( human != null && human.characterIndex_ == c2.no_ ) {
+											if ( human != null && human.characterIndex_ == candidate.no_ ) {
 												found = false;
 											}
 										}
@@ -853,10 +853,10 @@ namespace form
 						RackData rd = apdat_.rackData_[ rackList_[ page_ ] ];
 						int items_max = apdat_.GetStoreMax();
 						int items_all = apdat_.GetStockTotal();
-						// For a rack of type_ 0, passiveScript_[0][1] is subtracted from the
+						// For a TYPE_COMMODITY rack, passiveScript_[0][1] is subtracted from the
 						// current capacity. If the result is below the current stock total, the
 						// dialog warning that part of the stock will be discarded is used.
-						if ( rd.type_ == 0 && items_max - rd.passiveScript_[ 0 ][ 1 ] < items_all ) {
+						if ( rd.type_ == RackData.TYPE_COMMODITY && items_max - rd.passiveScript_[ 0 ][ 1 ] < items_all ) {
 							dialog_ = MakeDialog( rd.name_ + "撤除后\n库存的一部分将被放弃", "是\t否", 1 );
 							return( base.Push( dialog_ ) );
 						} else {
@@ -889,32 +889,32 @@ namespace form
 						subFrmTypeAdd = -1;
 					}
 					int[] curItm = null;
-					int n1 = -1;
-					int n2 = 0;
+					int slotIndex = -1;
+					int stockMax = 0;
 					// slots_ holds {item id, amount} pairs. The pair for the item on page_ is
 					// found, its amount is copied into value1_, and its array is kept in curItm so
-					// edits write straight back. n1 is its slot index, or -1 when the item has no
-					// slot.
+					// edits write straight back. slotIndex is its slot index, or -1 when the item
+					// has no slot.
 					for ( int i = 0; i < apdat_.slots_.Size(); ++i ) {
 						int[] value = ( int[] )apdat_.slots_.ElementAt( i );
 						if ( value[0] == items_[page_] ) {
 							value1_ = value[ 1 ];
 							curItm = value;
-							n1 = i;
+							slotIndex = i;
 						} else {
-							n2 += value[ 1 ];
+							stockMax += value[ 1 ];
 						}
 					}
 					// ストック全量
-					n2 = 999;
+					stockMax = 999;
 					if ( dialog_ != null ) {
 						// On a yes, if the cancel command was selected, the item's stock is zeroed
 						// and its slot removed; either way the form pops.
 						if ( dialog_.result_ == 0 ) {
 							if ( select_ == subFrmTypeCmd ) {
-								int[] value = ( int[] )apdat_.slots_.ElementAt( n1 );
+								int[] value = ( int[] )apdat_.slots_.ElementAt( slotIndex );
 								apdat_.stocks_[ value[ 0 ] ] = 0;
-								apdat_.slots_.RemoveElementAt( n1 );
+								apdat_.slots_.RemoveElementAt( slotIndex );
 							} 
 							// フォーム表示マネージャを呼び出す
 							return( base.Pop() );
@@ -925,7 +925,7 @@ namespace form
 
 					// During quantity input the step d comes from apdat_.Pow(1, inputFig_):
 					// positive on K_UP and negative on K_DOWN. The amount is clamped to
-					// 1..n2 and written back into the slot.
+					// 1..stockMax and written back into the slot.
 					if ( inputMode_ && type_ != TYPE_COMMODITY_ADD ) {
 						// 法1:注文数入力
 						int d = 0;
@@ -935,7 +935,7 @@ namespace form
 							d = -apdat_.Pow( 1, inputFig_ );
 						}
 						if ( d != 0 && select_ == subFrmTypeOk ) {
-							value1_ = AppData.Clamp( value1_ + d, 1, n2 );
+							value1_ = AppData.Clamp( value1_ + d, 1, stockMax );
 							if ( curItm != null ) {
 								curItm[ 1 ] = value1_;
 							}
@@ -1004,27 +1004,26 @@ namespace form
 					// Each row of plans_ is {index into planData_, treasure index on the current
 					// map or -1, index in workers_[1] of a worker already running it or -1}.
 					// human_ is the worker whose plan is being set.
-					TMap m1 = apdat_.maps_[ apdat_.save_.ints[ 5 ] ];
+					TMap map = apdat_.maps_[ apdat_.save_.ints[ 5 ] ];
 					AppData.newFlg = false;
-					int[][] plans = plans_;
 					if ( dialog_ != null ) {
 						if ( dialog_.result_ == 0 ) {
-							PlanData data = apdat_.planData_[ plans[ select_ ][ 0 ] ];
+							PlanData data = apdat_.planData_[ plans_[ select_ ][ 0 ] ];
 							human_.plan_ = data.no_;
 							human_.mapGetIndex_ = -1;
 							human_.mapGetFrame_ = 0;
 							// 鑑定物の指定がされている場合は品物の形にする
-							int treasureItm = plans[select_][ 1 ];
+							int treasureItm = plans_[select_][ 1 ];
 							if ( treasureItm != -1 ) {
 								treasureItm = apdat_.maps_[apdat_.save_.ints[ 5 ]].treasureItems_[ treasureItm ];
 							}
 							// 笑い度
 							int smile = data.smile_;
-							if ( data.type_ == 1 ) {
-								smile = smile * m1.orderSmileRatio_ / 100;
+							if ( data.type_ == PlanData.TYPE_ORDER ) {
+								smile = smile * map.orderSmileRatio_ / 100;
 							}
 							if ( treasureItm != -1 ) {
-								smile = apdat_.maps_[apdat_.save_.ints[ 5 ]].treasureJudgSmile_[ plans[ select_ ][ 1 ] ];
+								smile = apdat_.maps_[apdat_.save_.ints[ 5 ]].treasureJudgSmile_[ plans_[ select_ ][ 1 ] ];
 							}
 							// お金と笑いを減らす
 							if ( data.price_ > 0 ) {
@@ -1034,21 +1033,21 @@ namespace form
 								apdat_.SubSmile( smile );
 							}
 							// 鑑定の場合は開始時の初期設定もする
-							if ( data.type_ == 2 ) {
-								human_.judgmentIndex_ = plans[ select_ ][ 1 ];
+							if ( data.type_ == PlanData.TYPE_JUDGMENT ) {
+								human_.judgmentIndex_ = plans_[ select_ ][ 1 ];
 								human_.planMaxTime_ = human_.planRestTime_ = apdat_.itemData_[treasureItm].judgTime_ * 24 * 60 * 60;
 								apdat_.talkRideCharaIndex_ = human_.characterIndex_;
 								// 札を貼るイベントを実行
 								apdat_.ExecEvent( 11, apdat_.itemData_[treasureItm].unjudgeName_ );
-								human_.mapXi_ = m1.treasurePositions_[ human_.judgmentIndex_ ][ 0 ];
-								human_.mapYi_ = m1.treasurePositions_[ human_.judgmentIndex_ ][ 1 ];
+								human_.mapXi_ = map.treasurePositions_[ human_.judgmentIndex_ ][ 0 ];
+								human_.mapYi_ = map.treasurePositions_[ human_.judgmentIndex_ ][ 1 ];
 								int[] position = apdat_.GetTreasurePosition( human_.judgmentIndex_ );
 								human_.mapX_ = position[ 0 ];
 								human_.mapY_ = position[ 1 ];
 								human_.mapDir_ = 2;
 							}
 							// 納入の場合
-							else if ( data.type_ == 1 ) {
+							else if ( data.type_ == PlanData.TYPE_ORDER ) {
 								human_.planMaxTime_ = human_.planRestTime_ = 2 * 24 * 60 * 60;
 							}
 							// The map fields reset above and mapResetWait_ are cleared each time a
@@ -1062,12 +1061,12 @@ namespace form
 
 					// ダウンアイコン
 					apdat_.resCom_.seb[ 1 ].Frame();
-					if ( plans.Length > 0 ) {
+					if ( plans_.Length > 0 ) {
 						if ( canvas_.CheckKeyRepeat( Canvas.K_UP ) ) {
-							select_ = ( select_ - 1 + plans.Length ) % plans.Length;
+							select_ = ( select_ - 1 + plans_.Length ) % plans_.Length;
 						}
 						if ( canvas_.CheckKeyRepeat( Canvas.K_DOWN ) ) {
-							select_ = ( select_ + 1 ) % plans.Length;
+							select_ = ( select_ + 1 ) % plans_.Length;
 						}
 						// Five rows are visible and scrollValue_ follows select_ to keep it inside
 						// them. Moving to row 7 from scroll 0 sets scroll to 3, showing rows 3 to
@@ -1091,34 +1090,34 @@ namespace form
 					// without a cost, and otherwise the smile balance in save_.ints[11] is
 					// checked.
 					if ( canvas_.CheckKeyPulse( Canvas.K_FIRE ) ) {
-						PlanData data = apdat_.planData_[ plans[ select_ ][ 0 ] ];
+						PlanData data = apdat_.planData_[ plans_[ select_ ][ 0 ] ];
 						if ( data.no_ == human_.plan_ ) {
-							if ( data.type_ != 2 || human_.judgmentIndex_ == plans[ select_ ][ 1 ] ) {
+							if ( data.type_ != PlanData.TYPE_JUDGMENT || human_.judgmentIndex_ == plans_[ select_ ][ 1 ] ) {
 								return( base.Push( MakeDialog( "现在正在执行" ) ) );
 							}
 						}
 						// 鑑定物の指定がされている場合は品物の形にする
-						int treasureItm = plans[ select_ ][ 1 ];
+						int treasureItm = plans_[ select_ ][ 1 ];
 						if ( treasureItm != -1 ) {
 							treasureItm = apdat_.maps_[apdat_.save_.ints[ 5 ]].treasureItems_[ treasureItm ];
 						}
 						// 笑い度
 						int smile = data.smile_;
-						if ( data.type_ == 1 ) {
-							smile = smile * m1.orderSmileRatio_ / 100;
+						if ( data.type_ == PlanData.TYPE_ORDER ) {
+							smile = smile * map.orderSmileRatio_ / 100;
 						}
 						if ( treasureItm != -1 ) {
-							smile = apdat_.maps_[apdat_.save_.ints[ 5 ]].treasureJudgSmile_[ plans[ select_ ][ 1 ] ];
+							smile = apdat_.maps_[apdat_.save_.ints[ 5 ]].treasureJudgSmile_[ plans_[ select_ ][ 1 ] ];
 						}
-						if ( apdat_.planData_[human_.plan_].type_ == 2 || apdat_.planData_[human_.plan_].type_ == 1 ) {
+						if ( apdat_.planData_[human_.plan_].type_ == PlanData.TYPE_JUDGMENT || apdat_.planData_[human_.plan_].type_ == PlanData.TYPE_ORDER ) {
 							treasureItm = human_.judgmentIndex_;
 							if ( treasureItm != -1 ) {
 								treasureItm = apdat_.maps_[apdat_.save_.ints[ 5 ]].treasureItems_[ treasureItm ];
 							}
 							return( base.Push( MakeDialog( apdat_.planData_[ human_.plan_ ].GetName2( treasureItm ) + "中\n无法变更" ) ) );
 						}
-						if ( plans[ select_ ][ 2 ] != -1 ) {
-							return( base.Push( MakeDialog( apdat_.workers_[ 1 ][ plans[ select_ ][ 2 ] ].name_ + "\n正在执行" ) ) );
+						if ( plans_[ select_ ][ 2 ] != -1 ) {
+							return( base.Push( MakeDialog( apdat_.workers_[ 1 ][ plans_[ select_ ][ 2 ] ].name_ + "\n正在执行" ) ) );
 						}
 						if ( data.no_ == 0 ) {
 							dialog_ = MakeDialog( data.name2_ + "", "是\t否" );
@@ -1199,7 +1198,7 @@ namespace form
 								bool judgStop = false;
 								for ( int i = 0; i < apdat_.workers_[ 1 ].Length; ++i ) {
 									Human human = apdat_.workers_[ 1 ][ i ];
-									if ( human != null && apdat_.planData_[ human.plan_ ].type_ == 2 ) {
+									if ( human != null && apdat_.planData_[ human.plan_ ].type_ == PlanData.TYPE_JUDGMENT ) {
 										judgStop = true;
 									}
 								}

@@ -462,14 +462,14 @@ namespace game {
 					script_.RemoveElementAt(0);
 					continue;
 				} else if (type == SCR_MOVE2) {
-					int si = script_.Size();
+					int movesStart = script_.Size();
 					// AddMoveCommand appends its moves at the tail; the loop below moves them to
 					// just after this MOVE2 command so they run before the commands already
 					// queued.
 					AddMoveCommand(x_, y_, command[1], command[2], command[3], (command[4] == 1));
 					
 					// 入替
-					for (int i = si, j = 1; i < script_.Size(); j++) {
+					for (int i = movesStart, j = 1; i < script_.Size(); j++) {
 						object o = script_.ElementAt(i);
 						script_.RemoveElementAt(i);
 						script_.InsertElementAt(o, j);
@@ -943,17 +943,17 @@ namespace game {
 				return overwriteSeb_;
 			}
 			
-			// dm is 1 for left/down-facing? dir 0..1 gives 1, dir 2..3 gives 0, so only two facing
-			// variants exist for action sprites.
-			int dm = ((3 - dir_) / 2);
+			// facingVariant is 1 facing up or right (dir 0..1) and 0 facing down or left (dir
+			// 2..3), so only two facing variants exist for action sprites.
+			int facingVariant = ((3 - dir_) / 2);
 			if (state_ == STATE_REGI_EXEC) {
 				if (type_ == TYPE_PLAYER) {
-					return 6 + dm;
+					return 6 + facingVariant;
 				} else if (type_ == TYPE_SHOPKEEPER) {
-					return 6 + dm;
+					return 6 + facingVariant;
 				}
 			} else if (state_ == STATE_BUY) {
-				return 10 + dm;
+				return 10 + facingVariant;
 			} else if (state_ == STATE_GET) {
 				return 14;
 			} else if (state_ == STATE_SERVICE_EXEC) {
@@ -1029,16 +1029,16 @@ namespace game {
 					packing = -1;
 					int total = 0;
 					for (int p = 0; p < item.packings_.Length; p++) {
-						int pp = item.packings_[p][0];
+						int packingId = item.packings_[p][0];
 						// Packing 5 is only offered in seasons 7 and 8 (save index 2 plus one).
-						if (pp == 5 && (season < 7 || 8 < season)) {
+						if (packingId == 5 && (season < 7 || 8 < season)) {
 							continue;
 						}
 						// Weight is item weight times job preference, raised by the packing's
 						// revise percentage; packing 0 stands for no packing.
-						int ratio = item.packings_[p][1] * apdat_.jobs_[job_].packings_[pp];
-						if (pp != 0) {
-							ratio = (ratio * (100 + apdat_.revisePackingRatio_[pp])) / 100;
+						int ratio = item.packings_[p][1] * apdat_.jobs_[job_].packings_[packingId];
+						if (packingId != 0) {
+							ratio = (ratio * (100 + apdat_.revisePackingRatio_[packingId])) / 100;
 						}
 						total += ratio;
 					}
@@ -1048,8 +1048,8 @@ namespace game {
 					if (apdat_.save_.ints[20] != -1 && 0 < apdat_.save_.ints[21]) {
 						bool hasPacking = false;
 						for (int p = 0; p < item.packings_.Length; p++) {
-							int pp = item.packings_[p][0];
-							if (pp == apdat_.save_.ints[20]) {
+							int packingId = item.packings_[p][0];
+							if (packingId == apdat_.save_.ints[20]) {
 								hasPacking = true;
 								break;
 							}
@@ -1082,19 +1082,19 @@ namespace game {
 						int hit = AppData.Random(total);
 						total = 0;
 						for (int p = 0; p < item.packings_.Length; p++) {
-							int pp = item.packings_[p][0];
-							if (pp == 5 && (season < 7 || 8 < season)) {
+							int packingId = item.packings_[p][0];
+							if (packingId == 5 && (season < 7 || 8 < season)) {
 								continue;
 							}
 							
-							int ratio = item.packings_[p][1] * apdat_.jobs_[job_].packings_[pp];
-							if (pp != 0) {
-								ratio = (ratio * (100 + apdat_.revisePackingRatio_[pp])) / 100;
+							int ratio = item.packings_[p][1] * apdat_.jobs_[job_].packings_[packingId];
+							if (packingId != 0) {
+								ratio = (ratio * (100 + apdat_.revisePackingRatio_[packingId])) / 100;
 							}
 							total += ratio;
 							if (hit >= total)
 								continue;
-							packing = pp;
+							packing = packingId;
 							if (packing == 0) {
 								packing = -1;
 							}
