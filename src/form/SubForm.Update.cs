@@ -823,8 +823,7 @@ namespace form
 								// 有効なカテゴリごとに1個ずつ下ろす
 								for ( int i = 0; i < apdat_.slots_.Size(); ++i ) {
 									int[] value = ( int[] )apdat_.slots_.ElementAt( i );
-									int n = apdat_.stocks_[ value[ 0 ] ];
-									if ( n <= 0 ) {
+									if ( apdat_.stocks_[ value[ 0 ] ] <= 0 ) {
 										continue;
 									}
 									itemCount[ i ]++;
@@ -1343,14 +1342,14 @@ namespace form
 					frame2_ = ( frame2_ + 1 ) % int.MaxValue;
 					if ( titles_.Length > 1 ) {
 						// プルダウン
-						int n = page_;
+						int previousPage = page_;
 						if ( canvas_.CheckKeyRepeat( Canvas.K_LEFT ) ) {
 							page_ = ( page_ - 1 + titles_.Length ) % titles_.Length;
 						}
 						if ( canvas_.CheckKeyRepeat( Canvas.K_RIGHT ) ) {
 							page_ = ( page_ + 1 ) % titles_.Length;
 						}
-						if ( page_ != n ) {
+						if ( page_ != previousPage ) {
 							frame2_ = 0;
 							apdat_.save_.ints[ 26 ] = titles_[ page_ ];
 						}
